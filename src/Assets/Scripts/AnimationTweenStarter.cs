@@ -1,0 +1,20 @@
+using UnityEngine;
+
+public class AnimationTweenStarter : MonoBehaviour {
+
+	public UITweener[] tweeners;
+
+	public bool tweenOnEnable;
+
+	// Use this for initialization
+	void Start () {
+	}
+	
+	void OnEnable () {
+		foreach (UITweener tweener in tweeners)
+		{
+			tweener.Toggle();
+		}
+	}
+
+}
