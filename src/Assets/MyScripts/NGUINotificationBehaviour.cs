@@ -285,7 +285,7 @@ public class NGUINotificationBehaviour : MonoBehaviour
             }
         }
 
-        if ((Enums.PlayersType)PhotonNetwork.room.customProperties["C8"] == Enums.PlayersType.PremiumOnly && !friend.isPremium)
+        if ((Enums.PlayersType)PhotonNetwork.room.customProperties["C8"] == Enums.PlayersType.Golden && !friend.isPremium)
         {
             GlobalGameObject.game.ShowMessage(ArabicFixer.Fix("لابد أن يكون صديقك مشترك ذهبي أيضا!"), null);
         }

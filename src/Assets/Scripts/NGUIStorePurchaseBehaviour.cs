@@ -1,6 +1,5 @@
 using ArabicSupport;
 using I2.Loc;
-using UnityAnalyticsIntegration;
 using UnityEngine;
 
 public class NGUIStorePurchaseBehaviour : MonoBehaviour

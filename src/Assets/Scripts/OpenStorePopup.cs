@@ -1,5 +1,4 @@
 using ArabicSupport;
-using UnityAnalyticsIntegration;
 using UnityEngine;
 
 public class OpenStorePopup : MonoBehaviour

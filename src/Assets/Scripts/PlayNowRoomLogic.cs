@@ -245,7 +245,7 @@ public class PlayNowRoomLogic : MonoBehaviour
 
         Debug.Log("loading game scene " + (int)PhotonNetwork.player.customProperties["TeamPosition"]);
         NetworkLoadingBehaviour.Instance.EndLoading();
-        GlobalGameObject.game.gameStyle = Enums.GameType.Ranked;
+        GlobalGameObject.game.gameStyle = 0;
         GlobalGameObject.game.LoadScene("GameScene");
     }
 

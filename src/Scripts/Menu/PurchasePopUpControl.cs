@@ -1,5 +1,4 @@
 using UnityEngine;
-using BeloteAPI;
 using ArabicSupport;
 
 public class PurchasePopUpControl : MonoBehaviour {

@@ -186,7 +186,7 @@ public class NetworkSceneNGUIBehaviour : NGuiBehaviour {
         }
     }
 
-	public virtual void ShowTableNGUI() {
+	public override void ShowTableNGUI() {
         if (!GameNetworkController.networkInstance.gameHosted)
         {
             GlobalGameObject.game.ShowMessage("Game hasn't started yet");

@@ -329,20 +329,20 @@ public class RoomsManager : MonoBehaviour
         if (IfFreeUserCreateRoom == cp)
         {
             // Normal user input
-            roomOptions.customRoomProperties.Add("C6", PlaySystemOptions[2].value ? Enums.PlaySystem.Standard : Enums.PlaySystem.Restricted);
-            roomOptions.customRoomProperties.Add("C7", RoomTypeOptions[2].value ? Enums.GameType.Ranked : Enums.GameType.Friendly);
+            roomOptions.customRoomProperties.Add("C6", PlaySystemOptions[2].value ? Enums.PlaySystem.free : Enums.PlaySystem.Restricted);
+            roomOptions.customRoomProperties.Add("C7", RoomTypeOptions[2].value ? Enums.GameType.Ranked : Enums.GameType.Normal);
             roomOptions.customRoomProperties.Add("C5", TimerOptions[3].value ? 10 : TimerOptions[4].value ? 15 : 20);
         }
         else
         {
             // Premium user input
-            roomOptions.customRoomProperties.Add("C6", PlaySystemOptions[0].value ? Enums.PlaySystem.Standard : Enums.PlaySystem.Restricted);
-            roomOptions.customRoomProperties.Add("C7", RoomTypeOptions[0].value ? Enums.GameType.Ranked : Enums.GameType.Friendly);
+            roomOptions.customRoomProperties.Add("C6", PlaySystemOptions[0].value ? Enums.PlaySystem.free : Enums.PlaySystem.Restricted);
+            roomOptions.customRoomProperties.Add("C7", RoomTypeOptions[0].value ? Enums.GameType.Ranked : Enums.GameType.Normal);
             roomOptions.customRoomProperties.Add("C5", TimerOptions[0].value ? 10 : TimerOptions[1].value ? 15 : 20);
         }
-        roomOptions.customRoomProperties.Add("C8", PremPeopleOption.value == true ? Enums.PlayersType.Golden : Enums.PlayersType.Normal);
+        roomOptions.customRoomProperties.Add("C8", PremPeopleOption.value == true ? Enums.PlayersType.Golden : Enums.PlayersType.Original);
 
-        roomOptions.customRoomProperties.Add("C0", GenerateID() + ((Enums.GameType)roomOptions.customRoomProperties["C7"] == Enums.GameType.Friendly ? "_1" : "_0"));
+        roomOptions.customRoomProperties.Add("C0", GenerateID() + ((Enums.GameType)roomOptions.customRoomProperties["C7"] == Enums.GameType.Normal ? "_1" : "_0"));
 
         roomOptions.customRoomProperties.Add(RoomProperty.Players[0], GlobalGameObject.game.userName + "Master");
         roomOptions.customRoomProperties.Add(RoomProperty.Players[1], null);

@@ -2646,7 +2646,7 @@ public class GameNetworkController : MonoBehaviour
 		{
 			int diff = networkInstance.GetAIForDifficulty(pos);
 			
-			BotProfile profile = nGui.GetAiProfile(diff);
+			NGuiBehaviour.GameProfileData profile = nGui.GetAiProfile(diff);
 			
 			elo = profile.elo;
 		}

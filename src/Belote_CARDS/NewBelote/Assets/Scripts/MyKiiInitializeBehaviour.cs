@@ -1,3 +1,4 @@
+using Connector = KiiCorp.Cloud.Storage.Connector;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

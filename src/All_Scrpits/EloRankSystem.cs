@@ -1,0 +1,9 @@
+public enum EloRank { None, Bronze, Silver, Gold }
+
+[System.Serializable]
+public class EloRankSystem
+{
+	public int MinElo;
+	public int MaxElo;
+	public EloRank Rank;
+}

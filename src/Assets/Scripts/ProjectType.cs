@@ -1,0 +1,7 @@
+public enum ProjectType
+{
+	Sira,
+	Fifty,
+	Hundred,
+	Fourhundred
+}

@@ -1,0 +1,8 @@
+public enum HandCardPosition
+{
+	SOUTH = 0,
+	WEST = 1,
+	NORTH = 2,
+	EAST = 3,
+	NONE
+}

@@ -1,0 +1,8 @@
+public enum CardColor
+{
+    NONE,
+    CLUB,
+    HEART,
+    DIAMOND,
+    SPADE
+}

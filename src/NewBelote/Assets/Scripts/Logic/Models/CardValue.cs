@@ -1,0 +1,11 @@
+public enum CardValue
+{
+    SEVEN,
+    EIGHT,
+    NINE,
+    JACK,
+    QUEEN,
+    KING,
+    TEN,
+    ACE
+}

@@ -1,0 +1,6 @@
+public enum RoundResult
+{
+    NONE,
+    WON_CONTRACT,
+    FAILED_CONTRACT
+}

@@ -1,0 +1,6 @@
+public enum EmojiType
+{
+    Moving,
+    NotMoving,
+    AppearInTarget
+}

@@ -1,0 +1,7 @@
+public enum EmojisActionType
+{
+    Bomb,
+    Tomato,
+    Knife,
+    Gun
+}

@@ -1,0 +1,8 @@
+public enum ExplosionType
+{
+    Bomb,
+    Tomato,
+    Knife,
+    Gun,
+    None
+}

@@ -1,0 +1,14 @@
+// Stand-in for ExitGames.Client.Photon.Hashtable (Photon's property table): a dictionary whose indexer answers null for a missing key.
+using System.Collections.Generic;
+
+namespace ExitGames.Client.Photon
+{
+	public class Hashtable : Dictionary<object, object>
+	{
+		public new object this[object key]
+		{
+			get { return TryGetValue(key, out object value) ? value : null; }
+			set { base[key] = value; }
+		}
+	}
+}

@@ -1,0 +1,17 @@
+// Stand-in for UnityEngine.SceneManagement: scene switches at the end of the frame through Runtime.SceneBuilder.
+using UnityEngine.StandIn;
+
+namespace UnityEngine.SceneManagement
+{
+	public struct Scene
+	{
+		public string name { get; internal set; }
+		public int buildIndex { get; internal set; }
+	}
+
+	public static class SceneManager
+	{
+		public static Scene GetActiveScene() { return new Scene { name = Runtime.sceneName, buildIndex = Runtime.sceneIndex }; }
+		public static void LoadScene(string sceneName) { Runtime.pendingScene = sceneName; }
+	}
+}
