@@ -90,8 +90,8 @@ namespace Host
 			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) { if (value == null) f.SetValue(c, Activator.CreateInstance(t)); return; }
 			if (!typeof(UnityEngine.Object).IsAssignableFrom(t))
 			{
-				if (value == null && t.IsClass && t.IsDefined(typeof(SerializableAttribute)) && t.GetConstructor(Type.EmptyTypes) != null && !typeof(Delegate).IsAssignableFrom(t))
-					f.SetValue(c, Activator.CreateInstance(t));
+				if (value == null && t.IsClass && t.IsDefined(typeof(SerializableAttribute)) && !typeof(Delegate).IsAssignableFrom(t))
+					f.SetValue(c, t.GetConstructor(Type.EmptyTypes) != null ? Activator.CreateInstance(t) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t));
 				return;
 			}
 			if ((value as UnityEngine.Object) != null) return;

@@ -15,7 +15,7 @@ namespace Host
 		public const float FrameStep = 0.05f;
 		readonly string prefix;
 
-		public Player(int index, string dataPath, bool offline, bool many)
+		public Player(int index, string dataPath, bool offline, bool many, bool admin)
 		{
 			prefix = many ? "[" + index + "] " : "";
 			Runtime.Reset();
@@ -27,7 +27,7 @@ namespace Host
 			Runtime.Scenes = Scenes.Names;
 			Runtime.SceneBuilder = Scenes.Load;
 			Scenes.RegisterResources();
-			UnityEngine.SceneManagement.SceneManager.LoadScene(Scenes.Names[0]);
+			UnityEngine.SceneManagement.SceneManager.LoadScene(admin ? "AdminScene" : Scenes.Names[0]);
 			Runtime.Frame();
 		}
 
@@ -76,11 +76,14 @@ namespace Host
 
 		void TypeText(string arg)
 		{
-			string[] parts = arg.Split(new[] { ' ' }, 2);
-			GameObject go = Find(parts[0]);
+			// the path may hold spaces ("UI Root/..."): the text starts after the first space that ends an input's path
+			int cut = arg.IndexOf(' ');
+			while (cut >= 0 && Find(arg.Substring(0, cut))?.GetComponent<UIInput>() == null) cut = arg.IndexOf(' ', cut + 1);
+			string path = cut < 0 ? arg : arg.Substring(0, cut);
+			GameObject go = Find(path);
 			UIInput input = go == null ? null : go.GetComponent<UIInput>();
-			if (input == null) { Say("no input at " + parts[0]); return; }
-			input.value = parts.Length > 1 ? parts[1] : "";
+			if (input == null) { Say("no input at " + path); return; }
+			input.value = cut < 0 ? "" : arg.Substring(cut + 1);
 			input.Submit();
 		}
 
@@ -114,7 +117,7 @@ namespace Host
 			return System.Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
 		}
 
-		// The screen: active objects under PATH with their label texts and sprite names; hidden panels are left out.
+		// The screen: active objects under PATH with their label texts, sprite names, textures and bars; hidden panels and widgets are left out.
 		public static string Show(string path)
 		{
 			var sb = new StringBuilder();
@@ -126,8 +129,8 @@ namespace Host
 		static void Show(Transform t, int depth, StringBuilder sb)
 		{
 			if (!t.gameObject.activeSelf) return;
-			UIPanel panel = t.GetComponent<UIPanel>();
-			if (panel != null && panel.alpha <= 0f) return;
+			UIRect rect = t.GetComponent<UIRect>();
+			if (rect != null && rect.alpha <= 0f) return;
 			var parts = new List<string>();
 			UILabel label = t.GetComponent<UILabel>();
 			if (label != null && label.enabled && !string.IsNullOrEmpty(label.text)) parts.Add("\"" + label.text + "\"");
@@ -137,6 +140,10 @@ namespace Host
 			if (input != null) parts.Add("<input \"" + input.value + "\">");
 			UIToggle toggle = t.GetComponent<UIToggle>();
 			if (toggle != null) parts.Add(toggle.value ? "(on)" : "(off)");
+			UITexture texture = t.GetComponent<UITexture>();
+			if (texture != null && texture.mainTexture != null) parts.Add("<texture " + texture.mainTexture.width + "x" + texture.mainTexture.height + ">");
+			UIProgressBar bar = t.GetComponent<UIProgressBar>();
+			if (bar != null) parts.Add("<" + Math.Round(bar.value * 100) + "%>");
 			UIButton button = t.GetComponent<UIButton>();
 			if (button != null && button.onClick.Count > 0) parts.Add("(button)");
 			sb.Append(new string(' ', depth * 2)).Append(t.name);

@@ -8,7 +8,7 @@ namespace Host
 {
 	// Starts the game: one client per player, each in its own AssemblyLoadContext (own copy of the game and
 	// of the client stand-ins); the server stand-ins (Server.dll) are loaded once and shared.
-	// Usage: dotnet run --project example -- [--data DIR] [--players N] [--offline] [SCRIPT]
+	// Usage: dotnet run --project example -- [--data DIR] [--players N] [--offline] [--admin] [SCRIPT]
 	public static class Program
 	{
 		class PlayerContext : AssemblyLoadContext
@@ -25,27 +25,38 @@ namespace Host
 
 		public static int Main(string[] args)
 		{
+			if (args.Length > 0 && args[0] == "--console") { ConsoleGame.Run(); return 0; }
+			Run(args, null);
+			return 0;
+		}
+
+		// Runs the game with these arguments, reading the commands from input (else the script or standard input).
+		public static void Run(string[] args, TextReader input)
+		{
 			string data = "playerdata", script = null;
 			int players = 1;
-			bool offline = false;
+			bool offline = false, admin = false;
 			for (int i = 0; i < args.Length; i++)
 			{
 				if (args[i] == "--data") data = args[++i];
 				else if (args[i] == "--players") players = int.Parse(args[++i]);
 				else if (args[i] == "--offline") offline = true;
+				else if (args[i] == "--admin") admin = true;
 				else script = args[i];
 			}
 			Directory.CreateDirectory(data);
+			KiiCloud.Reset();
+			PhotonRelay.Reset();
 			KiiCloud.DataFile = Path.Combine(Path.GetFullPath(data), "kii-cloud.json");
 			string dir = AppContext.BaseDirectory;
 			var clients = new List<Func<string, bool>>();
 			for (int p = 1; p <= players; p++)
 			{
 				Assembly host = new PlayerContext(dir).LoadFromAssemblyPath(Path.Combine(dir, "Host.dll"));
-				object player = Activator.CreateInstance(host.GetType("Host.Player"), p, Path.Combine(Path.GetFullPath(data), "player" + p), offline, players > 1);
+				object player = Activator.CreateInstance(host.GetType("Host.Player"), p, Path.Combine(Path.GetFullPath(data), "player" + p), offline, players > 1, admin);
 				clients.Add((Func<string, bool>)Delegate.CreateDelegate(typeof(Func<string, bool>), player, "Execute"));
 			}
-			TextReader input = script == null ? Console.In : new StreamReader(script);
+			input = input ?? (script == null ? Console.In : new StreamReader(script));
 			int current = 0;
 			string line;
 			while ((line = input.ReadLine()) != null)
@@ -72,7 +83,6 @@ namespace Host
 				foreach (var c in clients) c("frame");
 			}
 			foreach (var c in clients) c("quit");
-			return 0;
 		}
 	}
 }

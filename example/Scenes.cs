@@ -8,14 +8,19 @@ namespace Host
 	// The scenes and Resources prefabs, built from code when the game loads them (what Unity's scene files hold).
 	public static partial class Scenes
 	{
-		public static readonly string[] Names = { "MenuScene", "GameScene", "LoadingScene" };
+		public static readonly string[] Names = { "MenuScene", "GameScene", "LoadingScene", "AdminScene" };
 
 		public static void Load(string name)
 		{
-			if (name == "MenuScene") MenuScene();
+			if (name == "MenuScene") { MenuScene(); ComputerGameChoice(); }
 			else if (name == "GameScene") GameScene();
-			else if (name == "LoadingScene") Scene(root => Build.Obj(root.transform, "Loading", typeof(LoadingBehaviour)));
+			else if (name == "LoadingScene") LoadingScene();
+			else if (name == "AdminScene") AdminScene();
 		}
+
+		static partial void GameScene();
+		// the game-mode chooser's choice of a game against the computer (GameScene.cs)
+		static partial void ComputerGameChoice();
 
 		// a scene under "UI Root": built inactive, wired, then activated (Awake and OnEnable run)
 		static GameObject Scene(Action<GameObject> fill)

@@ -1875,11 +1875,11 @@ public class BeloteAPI
         var response = new UserDataResponse();
         var entry = Kii.ServerCodeEntry("claimVideoBonus");
         JsonObject args = new JsonObject();
-        args.Put("Type", 0);
+        args.Put("Type", type);
 
         KiiServerCodeEntryArgument arg = KiiServerCodeEntryArgument.NewArgument(args);
 
-        entry.Execute(null, (retEntry, args2, result, e) =>
+        entry.Execute(arg, (retEntry, args2, result, e) =>
         {
             if (e != null)
             {

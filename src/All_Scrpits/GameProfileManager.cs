@@ -15,7 +15,8 @@ public class GameProfileManager {
     {
         this.noGames = noGames;
         this.gamesWon = gamesWon;
-       
+        this.lastRank = lastRank;
+        this.highestRank = highestRank;
         this.currentNumberofNewtworkGameWon = currentNumberofNewtworkGameWon;
     }
 

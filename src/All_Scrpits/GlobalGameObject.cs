@@ -309,7 +309,7 @@ public class GlobalGameObject : MonoBehaviour
         SceneLoadingBehaviour sl = NGUITools.AddChild(GameObject.Find("UI Root"), (GameObject)Resources.Load("SceneLoading")).GetComponent<SceneLoadingBehaviour>();
        if(sceneName == "MenuScene" && Application.loadedLevelName == "GameScene")
         {
-            if (!PhotonNetwork.inRoom)
+            if (!PhotonNetwork.inRoom || PhotonNetwork.offlineMode)
             {
                 sl.Load(sceneName);
             }
@@ -485,9 +485,10 @@ public class GlobalGameObject : MonoBehaviour
 
             experienceManager = new GameExperienceManager(playerData.totalExp);
             moneyManager = new GameMoneyManager(playerData.money, playerData.Hardcurrency);
-            profileManager = new GameProfileManager(playerData.noGames, playerData.gamesWon, playerData.highestRank, playerData.lastRank, playerData.CurrentNumberofNetworkWonGames);
+            profileManager = new GameProfileManager(playerData.noGames, playerData.gamesWon, playerData.lastRank, playerData.highestRank, playerData.CurrentNumberofNetworkWonGames);
             storeManager = new GameStoreManager(playerData.storeCardIndex, playerData.storeAvatarIndex);
             storeManager.BlessingIndex = playerData.storeBlessingIndex;
+            storeManager.RemaningBlessingMatches = playerData.RemaningBlessingMatches;
             storeManager.BoosterDate = playerData.boosterDate;
             storeManager.MoneyBoosterDate = playerData.moneyBoosterDate;
             storeManager.setGameStoreArrays(playerData.chatOwned, playerData.cardsOwned, playerData.avatarsOwned, playerData.packsActive, playerData.blessingsOwned, playerData.EmojisOwned);

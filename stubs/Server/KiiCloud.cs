@@ -2,7 +2,8 @@
 // users and access tokens, app-scope buckets of objects (fields and a body), topics, ACLs, subscriptions,
 // push installations and per-user push inboxes, and the game's server code entries (KiiCloudServerCode.cs).
 // Kept in memory, saved to DataFile on each change and loaded from it at first use; a fresh cloud is
-// seeded from kii-data.json (SeedFile). Clients exchange plain data only: ids, JSON text, bytes.
+// seeded from kii-data.json (SeedFile; an object's body as text in "body", or as bytes in "bodyBase64").
+// Clients exchange plain data only: ids, JSON text, bytes.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -68,9 +69,10 @@ public static partial class KiiCloud
 					foreach (var o in (JsonObject)b.Value)
 					{
 						JsonObject fields = (JsonObject)o.Value.DeepClone();
-						string body = fields.ContainsKey("body") ? (string)fields["body"] : null;
+						string body = fields.ContainsKey("body") ? Convert.ToBase64String(Encoding.UTF8.GetBytes((string)fields["body"])) : (string)fields["bodyBase64"];
 						fields.Remove("body");
-						Bucket(b.Key)[o.Key] = new Obj { Fields = fields, Body = body == null ? null : Convert.ToBase64String(Encoding.UTF8.GetBytes(body)) };
+						fields.Remove("bodyBase64");
+						Bucket(b.Key)[o.Key] = new Obj { Fields = fields, Body = body };
 					}
 			Save();
 			return state;
@@ -290,11 +292,12 @@ public static partial class KiiCloud
 		}
 	}
 
-	// Only a user owning every object of the bucket may drop it.
+	// Only a user owning every object of the bucket may drop it; a bucket that was never made is not found.
 	public static void DeleteBucket(string userId, string bucket)
 	{
 		lock (sync)
 		{
+			if (!Data.Buckets.ContainsKey(bucket)) throw new KiiCloudException(404, "Requested entity not found: BUCKET_NOT_FOUND " + bucket);
 			if (Bucket(bucket).Values.Any(o => o.Owner == null || o.Owner != userId)) throw new KiiCloudException(403, "Forbidden: BUCKET_ACCESS_DENIED " + bucket);
 			Data.Buckets.Remove(bucket);
 			Save();

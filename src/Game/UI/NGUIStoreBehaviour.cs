@@ -275,7 +275,7 @@ public class NGUIStoreBehaviour : NGUIMenuBehaviour
 
 	public void ShowChat()
 	{
-		SelectCurrentGrid(155);
+		SelectCurrentGrid(6);
 	}
 
 	public void ShowCards()

@@ -1,5 +1,5 @@
-// Stand-in for NGUI's EventDelegate: a callback (a delegate, or a parameterless method named on a
-// MonoBehaviour) kept in the lists that buttons, toggles, inputs and tweens execute.
+// Stand-in for NGUI's EventDelegate: a callback (a delegate, or a method named on a MonoBehaviour,
+// parameterless or given a scene object) kept in the lists that buttons, toggles, inputs and tweens execute.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -15,6 +15,7 @@ public class EventDelegate
 	readonly Callback callback;
 	readonly MonoBehaviour target;
 	readonly string methodName;
+	readonly UnityEngine.Object argument;
 
 	public EventDelegate(Callback call) { callback = call; }
 
@@ -23,6 +24,9 @@ public class EventDelegate
 		this.target = target;
 		this.methodName = methodName;
 	}
+
+	// a scene file's entry whose parameter is an object of the scene (remapped when the object is copied)
+	public EventDelegate(MonoBehaviour target, string methodName, UnityEngine.Object argument) : this(target, methodName) { this.argument = argument; }
 
 	public bool Execute()
 	{
@@ -34,9 +38,9 @@ public class EventDelegate
 		if (target == null || string.IsNullOrEmpty(methodName)) return false;
 		for (Type t = target.GetType(); t != null; t = t.BaseType)
 		{
-			MethodInfo m = t.GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
+			MethodInfo m = t.GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, argument == null ? Type.EmptyTypes : new[] { argument.GetType() }, null);
 			if (m == null) continue;
-			m.Invoke(target, BindingFlags.DoNotWrapExceptions, null, null, null);
+			m.Invoke(target, BindingFlags.DoNotWrapExceptions, null, argument == null ? null : new object[] { argument }, null);
 			return true;
 		}
 		Debug.LogError("EventDelegate: " + target.GetType().Name + " has no method " + methodName + "()");

@@ -714,11 +714,11 @@ public abstract class NGuiBehaviour : MonoBehaviour {
 	}
 
 	private void SetProjectLabelColors(Color col) {
-		projectsContainer.transform.Find("Number").GetComponent<UILabel>().color = (col == Color.black ? Color.white : col);
-		projectsContainer.transform.Find("Sira/Amount/Label").GetComponent<UILabel>().color = col;
-		projectsContainer.transform.Find("50/Amount/Label").GetComponent<UILabel>().color = col;
-		projectsContainer.transform.Find("100/Amount/Label").GetComponent<UILabel>().color = col;
-		projectsContainer.transform.Find("400/Amount/Label").GetComponent<UILabel>().color = col;
+		projectsContainer.transform.Find("Container/Number").GetComponent<UILabel>().color = (col == Color.black ? Color.white : col);
+		projectsContainer.transform.Find("Container/Sira/Amount/Label").GetComponent<UILabel>().color = col;
+		projectsContainer.transform.Find("Container/50/Amount/Label").GetComponent<UILabel>().color = col;
+		projectsContainer.transform.Find("Container/100/Amount/Label").GetComponent<UILabel>().color = col;
+		projectsContainer.transform.Find("Container/400/Amount/Label").GetComponent<UILabel>().color = col;
 	}
 
 	public void ShowProjects(HandCardPosition pos, Project p1, Project p2 = null) {

@@ -74,7 +74,7 @@ public class Triangulator
             Vector2 qval = m_points[q];
             A += pval.x * qval.y - qval.x * pval.y;
         }
-        return Mathf.Abs(A * 0.5f);
+        return (A * 0.5f);
     }
 
     public static float Area(List<Vector2> points)

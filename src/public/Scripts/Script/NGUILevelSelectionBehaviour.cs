@@ -127,14 +127,14 @@ public class NGUILevelSelectionBehaviour : NGUIMenuBehaviour {
 				Debug.Log ("Inviting friend");
 				NetworkLoadingBehaviour.Instance.StartLoading (false);
 				TweenAlpha.Begin (cancelPanel.gameObject, .15f, 1);
-				GlobalGameObject.game.photonManager.InviteFriendToRoom (KiiUser.FindUserByUserName ("user#tester").ID, delegate(string roomId) {
+				GlobalGameObject.game.photonManager.InviteFriendToRoom (invitedFriendId, delegate(string roomId) {
 						if (roomId != null) {
 								StartCoroutine ("FriendInviteTimeout");
 								NGuiNotification notification = new NGuiNotification ("-1", NGuiNotification.NotiType.GameInvite, KiiUser.CurrentUser.ID, System.DateTime.Now, new JsonObject ()
 										.Put ("show", true).Put ("senderName", GlobalGameObject.game.userName).Put ("level", GlobalGameObject.game.skillLevel).Put ("bid", GameConstants.levels [GlobalGameObject.game.skillLevel].bid)
 										.Put ("roomId", roomId));
 								KiiPushMessageData kiiMessage = new KiiPushMessageData ().Put ("stringifiedData", UnityConstants.ConvertNGuiNotificationToJsonObject (notification).ToString ());
-								GlobalGameObject.game.api.SendNotificationToUser (KiiUser.FindUserByUserName ("user#tester").ID, "GameInvite", kiiMessage, delegate(bool success) {
+								GlobalGameObject.game.api.SendNotificationToUser (invitedFriendId, "GameInvite", kiiMessage, delegate(bool success) {
 										if (!success) {
 												NetworkLoadingBehaviour.Instance.EndLoading ();
 												TweenAlpha.Begin (cancelPanel.gameObject, .15f, 0);

@@ -100,6 +100,7 @@ public class NGuiBehaviourProxy : MonoBehaviour {
 
 	public void ForcePlayAway(string pos)
 	{
+		GameNetworkController.networkInstance.ForcePlayInactivePlayer(pos);
 	}
 
 	public void AddFriend()

@@ -3799,7 +3799,7 @@ public class GameNetworkController : MonoBehaviour
 			//if player is joinable
 			if(!ids.Contains(PhotonNetwork.playerList[i].ID)
 			   && PhotonNetwork.playerList[i].customProperties["currentScene"].ToString() == "gameScene"
-			   && (bool)PhotonNetwork.playerList[i].customProperties["HasFocus"])
+			   && PhotonNetwork.playerList[i].customProperties["hasFocus"].ToString() == "true")
 			{
 				if((PhotonNetwork.room.customProperties[RoomProperty.PlayersIDs[(int)PhotonNetwork.playerList[i].customProperties["TeamPosition"] - 1]] != null)
 				   && (PhotonNetwork.playerList[i].customProperties["hasFocus"].ToString() != "false"))
@@ -4101,11 +4101,11 @@ public class GameNetworkController : MonoBehaviour
 			}
 			while(indexWest != 8 - num + 1)
 			{
-				TweenAlpha.Begin(tempHandEast[tempHandEast.Length - indexWest++], 0f, 0f);
+				TweenAlpha.Begin(tempHandWest[tempHandWest.Length - indexWest++], 0f, 0f);
 			}
 			while(indexEast != 8 - num + 1)
 			{
-				TweenAlpha.Begin(tempHandWest[tempHandWest.Length - indexEast++], 0f, 0f);
+				TweenAlpha.Begin(tempHandEast[tempHandEast.Length - indexEast++], 0f, 0f);
 			}
 			tableScoreText[2].text = myTotal.ToString();
 			tableScoreText[3].text = theirTotal.ToString();

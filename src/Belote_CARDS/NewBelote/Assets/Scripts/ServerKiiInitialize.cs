@@ -58,6 +58,7 @@ public class ServerKiiInitialize : KiiInitializeBehaviour
     void Execute()
     {
         CreateTopics();
+        UpdateAcl();
     }
 
     void UpdateAcl()

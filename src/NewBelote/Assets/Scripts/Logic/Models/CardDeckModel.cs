@@ -28,6 +28,7 @@ public class CardDeckModel : CardSet
             }
             foreach (CardValue value in Enum.GetValues(typeof(CardValue)))
             {
+                addCard(new CardModel(color, value, null));
             }
         }
     }

@@ -1,5 +1,3 @@
-using System;
-
 public class CardDef
 {
     protected internal UIAtlas atlas;

@@ -1,0 +1,279 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
+using ArabicSupport;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+// Issue 3: the start and the menu screens' jobs, run from the host's start by typed commands.
+public class MenuTests
+{
+	const string M = "UI Root/Menus/MainMenu/", R = "UI Root/ManualRegisteration/", Msg = "show UI Root/MessagePopup(Clone)/messageLbl\ntap UI Root/MessagePopup(Clone)/Popup/OK\nwait 0.5\n";
+	const string Guest = "wait 2\ntap UI Root/Menus/LoginMenu/Play\nwait 3\n";
+	const string SignUp = "wait 2\ntap UI Root/Menus/LoginMenu/Email\ntap " + R + "LoginForm/SignUp\n";
+	const string Registered = SignUp + "type " + R + "SignupForm/Email a@b.com\ntype " + R + "SignupForm/Password secret1\ntype "
+		+ R + "SignupForm/PasswordConfirm secret1\ntype " + R + "SignupForm/UserName Sami\ntap " + R + "SignupForm/Register\nwait 3\n";
+	const string Settings = "tap " + M + "Settings\nwait 1\n";
+
+	static string Said(string text) { return "messageLbl  \"" + ArabicFixer.Fix(text) + "\""; }
+
+	// the output of each `show` command, in order
+	static string[] Shows(string output)
+	{
+		return System.Text.RegularExpressions.Regex.Split(output, @"\n(?:\[\d+\])?> ").Where(b => b.StartsWith("show")).ToArray();
+	}
+
+	static void EditCloud(string data, Action<JsonNode> edit)
+	{
+		string file = Path.Combine(data, "kii-cloud.json");
+		JsonNode cloud = JsonNode.Parse(File.ReadAllText(file));
+		edit(cloud);
+		File.WriteAllText(file, cloud.ToJsonString());
+	}
+
+	static JsonNode MyData(JsonNode cloud, string user) { return cloud["Buckets"]["mydata"][user]["Fields"]; }
+
+	[Fact]
+	public void FirstRunShowsLoginMenuThenTheMainMenuHeaderShowsThePlayersData()
+	{
+		string data = GameRun.NewDataFolder();
+		Assert.Contains("LoginMenu\n      Languages", GameRun.Script("wait 2\nshow UI Root/Menus", data, 2));
+		EditCloud(data, c =>
+		{
+			MyData(c, "user00001")["exp"] = 250; MyData(c, "user00001")["money"] = 1234; MyData(c, "user00001")["elo"] = 1600;
+			MyData(c, "user00001")["friends"] = new JsonArray("user00002"); MyData(c, "user00002")["friends"] = new JsonArray("user00001");
+			c["Buckets"]["notifications"]["user00001"]["Fields"]["notifications"] = JsonNode.Parse("[{\"id\":\"n1\",\"type\":\"FriendRequest\",\"relatedUser\":\"user00002\",\"date\":"
+				+ DateTimeOffset.UtcNow.AddDays(1).ToUnixTimeMilliseconds() + ",\"data\":null}]");
+		});
+		string header = Shows(GameRun.Script("wait 7\nshow UI Root/Menus/MainMenu", data, 2))[0];
+		foreach (string part in new[] { "Count  \"1\"", "avatar  [avatar0]", "lvl  \"Lvl. 2\"", "userName  \"Player\"", "money  \"1234\"", "RankSprite  [Gold]", "exp  <75%>", "onlineFriends  \"1 online\"" })
+			Assert.Contains(part, header);
+	}
+
+	[Fact]
+	public void LanguageChoiceThenPlayOpensTheMainMenu()
+	{
+		string[] shows = Shows(GameRun.Script("wait 2\ntap UI Root/Menus/LoginMenu/Languages/enToggle\nshow UI Root/Menus/LoginMenu/Languages\n"
+			+ "tap UI Root/Menus/LoginMenu/Play\nwait 1\nshow UI Root/Menus"));
+		Assert.Contains("enToggle  (on)\n    Label  \"English\"\n  frToggle  (off)", shows[0]);
+		Assert.StartsWith("show UI Root/Menus\nMenus\n  MainMenu\n", shows[1]);
+	}
+
+	[Fact]
+	public void SoundToggleHidesAndShowsTheMutedMark()
+	{
+		string[] shows = Shows(GameRun.Script(Guest + "show " + M + "Sound\ntap " + M + "Sound\nshow " + M + "Sound\ntap " + M + "Sound\nshow " + M + "Sound"));
+		Assert.Contains("BanMusic", shows[0]);
+		Assert.DoesNotContain("BanMusic", shows[1]);
+		Assert.Contains("BanMusic", shows[2]);
+	}
+
+	[Fact]
+	public void DailyBonusIsOfferedThenClaimedAndDoubledThroughTheRewardedVideo()
+	{
+		string[] shows = Shows(GameRun.Script(Guest + "show " + M + "DailyBonus/reward 0\ntap " + M + "DailyBonus/Claim\nwait 2\nshow " + M + "DailyBonus\nshow " + M + "money\nkey O\nwait 2"));
+		Assert.Contains("s_highLighted", shows[0]);
+		Assert.DoesNotContain("\nDailyBonus", shows[1]);
+		Assert.Contains("money  \"1100\"", shows[2]);
+		string[] claims = KiiCloud.ServerCodeCalls.Where(c => c.Entry == "claimDailyBonus").Select(c => c.Arguments).ToArray();
+		Assert.Equal(new[] { "{\"Type\":0}", "{\"Type\":1}" }, claims);
+	}
+
+	[Fact]
+	public void UniqueIdMessageShowsOnce()
+	{
+		string data = GameRun.NewDataFolder();
+		string first = GameRun.Script(Guest + Msg, data);
+		string code = (string)JsonNode.Parse(File.ReadAllText(Path.Combine(data, "kii-cloud.json")))["Users"]["user00001"]["Fields"]["longCode"];
+		Assert.Contains("messageLbl  \"UniqueID\n[c][66b2ff]" + code + "[-][/c]\"", first);
+		Assert.DoesNotContain("\nmessageLbl", Shows(GameRun.Script("wait 3\n" + Msg, data))[0]);
+	}
+
+	[Fact]
+	public void RegistrationFormChecksItsFieldsThenLinksTheEmail()
+	{
+		string data = GameRun.NewDataFolder();
+		string script = SignUp + "tap " + R + "SignupForm/Register\nwait 0.5\n" + Msg + "type " + R + "SignupForm/Password abc\ntype " + R + "SignupForm/UserName Sami\n";
+		foreach (string email in new[] { "ab.com", "a.b@c", "a@b." })
+			script += "type " + R + "SignupForm/Email " + email + "\ntype " + R + "SignupForm/PasswordConfirm abc\ntap " + R + "SignupForm/Register\nwait 0.5\n" + Msg;
+		script += "type " + R + "SignupForm/Email a@b.com\ntype " + R + "SignupForm/PasswordConfirm abd\ntap " + R + "SignupForm/Register\nwait 0.5\n" + Msg
+			+ "type " + R + "SignupForm/PasswordConfirm abc\ntap " + R + "SignupForm/Register\nwait 0.5\n" + Msg
+			+ "type " + R + "SignupForm/Password secret1\ntype " + R + "SignupForm/PasswordConfirm secret1\ntap " + R + "SignupForm/Register\nwait 3\nshow UI Root/Menus";
+		string[] shows = Shows(GameRun.Script(script, data));
+		Assert.Equal(new[] { "من فضلك قم بملئ جميع الفراغات المطلوبة", "من فضلك أدخل بريد الكتروني صحيح", "من فضلك أدخل بريد الكتروني صحيح", "من فضلك أدخل بريد الكتروني صحيح",
+			"كلمات المرور غير متطابقة", "كلمة المرور يجب أن تكون أكثر من 6 أحرف أو أرقام" }.Select(Said), shows.Take(6).Select(s => s.Split('\n')[1]));
+		Assert.StartsWith("show UI Root/Menus\nMenus\n  MainMenu\n", shows[6]);
+		Assert.Equal("a@b.com", (string)JsonNode.Parse(File.ReadAllText(Path.Combine(data, "kii-cloud.json")))["Users"]["user00001"]["Email"]);
+	}
+
+	[Fact]
+	public void AnotherDeviceLogsInWithTheEmailAccount()
+	{
+		string output = GameRun.Script(Registered + "player 2\ntap UI Root/Menus/LoginMenu/Email\ntype " + R + "LoginForm/Email a@b.com\ntype " + R + "LoginForm/Password wrong11\n"
+			+ "tap " + R + "LoginForm/Login\nwait 2\n" + Msg + "type " + R + "LoginForm/Password secret1\ntap " + R + "LoginForm/Login\nwait 3\nshow UI Root/Menus", null, 2);
+		Assert.Contains(Said("البيانات غير صحيحة"), output);
+		Assert.Contains("[2] signeeeeeeeeeeeeeeeeeeeeeed\n[2] booster Date", output);
+		Assert.StartsWith("show UI Root/Menus\nMenus\n  MainMenu\n", Shows(output).Last());
+	}
+
+	[Fact]
+	public void PasswordChangeChecksTheFormThenSignsOut()
+	{
+		string change = "type UI Root/ChangePassword/Old {0}\ntype UI Root/ChangePassword/New {1}\ntype UI Root/ChangePassword/Confirm {1}\ntap UI Root/ChangePassword/Change\nwait 2\n" + Msg;
+		string output = GameRun.Script(Registered + Msg + Settings + "tap UI Root/Menus/SettingsPopup/ChangePassword\nwait 1\n"
+			+ string.Format(change, "secret1", "secret1") + string.Format(change, "wrong11", "secret2") + string.Format(change, "secret1", "secret2"));
+		Assert.Equal(new[] { "كلمة المرور الجديدة لابد أن تكون مختلفة عن كلمة المرور السابقة", "كلمة المرور السابقة غير صحيحة", "تم تغيير كلمة المرور بنجاح" }.Select(Said),
+			Shows(output).Skip(1).Select(s => s.Split('\n')[1]));
+		Assert.Contains("change password done\nRegistered User URI : user00002", output);
+	}
+
+	[Fact]
+	public void SettingsLoginButtonSignsOutThenOpensTheLoginMenu()
+	{
+		string[] shows = Shows(GameRun.Script(Registered + Msg + Settings + "show UI Root/Menus/SettingsPopup\ntap UI Root/Menus/SettingsPopup/LoginButton\nwait 3\n"
+			+ Settings + Settings + "show UI Root/Menus/SettingsPopup/LoginButton\ntap UI Root/Menus/SettingsPopup/LoginButton\nwait 1\nshow UI Root/Menus/LoginMenu/Email"));
+		Assert.Contains("Facebook  (button)\n  LoginButton\n    Label  \"" + ArabicFixer.Fix("تسجيل الخروج") + "\"\n  ChangePassword  (button)", shows[1]);
+		Assert.Contains("Label  \"" + ArabicFixer.Fix("تسجيل الدخول") + "\"", shows[2]);
+		Assert.Contains("Email  (button)", shows[3]);
+	}
+
+	[Fact]
+	public void LinkingFacebookAndTwitterReportsNotSignedIn()
+	{
+		string output = GameRun.Script(Guest + Msg + "tap " + M + "SocialLogin/Facebook\nwait 2\n" + Msg + "tap " + M + "SocialLogin/Twitter\nwait 1");
+		Assert.Contains("messageLbl  \"Failed to fetch facebook data, please make sure you provided the required info\"", output);
+		Assert.Contains("===========link twitter===========\nTwitter inited\n> wait 1\nTwitter sign-in is not available", output);
+	}
+
+	[Fact]
+	public void RateUsShowsAtLevelTwoAndFewStarsThank()
+	{
+		string data = GameRun.NewDataFolder();
+		GameRun.Script("wait 2", data);
+		EditCloud(data, c => MyData(c, "user00001")["exp"] = 150);
+		string[] shows = Shows(GameRun.Script("wait 4\ntap UI Root/RateUs/HelpUs_Content/Star3\nshow UI Root/RateUs\ntap UI Root/RateUs/HelpUs_Content/Confirm\nwait 1\nshow UI Root/RateUs", data));
+		Assert.Contains("Star1  (on)\n    Star2  (on)\n    Star3  (on)\n    Star4  (off)", shows[0]);
+		Assert.Contains("Unfortunate_Content\n    Label  \"Thanks\"", shows[1]);
+	}
+
+	[Fact]
+	public void NewsFeedShowsTheTextAndImageFromTheNewsBucket()
+	{
+		string[] shows = Shows(GameRun.Script(Guest + "show " + M + "NewsFeed\ntap " + M + "NewsFeed/Open\nwait 1\nshow UI Root/NewsFeedPanel\nshow " + M + "NewsFeed"));
+		Assert.Contains("Open  (button)\n    New", shows[0]);
+		Assert.Contains("Image  <texture 4x3>\n        Text  \"" + ArabicFixer.Fix("مرحبا بكم في بلوت", false, false) + "\"", shows[1]);
+		Assert.DoesNotContain("    New", shows[2]);
+	}
+
+	[Fact]
+	public void LeaguesInformationOpensAndCloses()
+	{
+		string[] shows = Shows(GameRun.Script(Guest + "tap " + M + "Leagues/Cup\nwait 1\nshow UI Root/LeaguesInfoPanel\ntap UI Root/LeaguesInfoPanel/Popup/Close\nwait 1\nshow UI Root/LeaguesInfoPanel"));
+		Assert.Contains("Text  \"" + ArabicFixer.Fix("دوري البلوت: العب مباريات مصنفة واجمع النقاط") + "\"", shows[0]);
+		Assert.DoesNotContain("\nLeaguesInfoPanel", shows[1]);
+	}
+
+	[Fact]
+	public void ConnectionStatusOnlineAndOffline()
+	{
+		string data = GameRun.NewDataFolder();
+		Assert.Contains("ConnectionStatus  [GreenCircle]\n  s_mozamanahGuy\n    l_connected  \"Connected\"", GameRun.Script(Guest + "show " + M + "ConnectionStatus", data));
+		string offline = GameRun.Script("wait 3\nshow " + M + "ConnectionStatus\nshow " + M + "Connecting", data, 1, true);
+		Assert.Contains("l_disconnected  \"No Connection\"", offline);
+		Assert.Contains("Connecting\n  Label  \"No Connection\"", offline);
+	}
+
+	[Fact]
+	public void OfflineLoadingEndsWithAMessageThatReloadsTheMenu()
+	{
+		string data = GameRun.NewDataFolder();
+		GameRun.Script(Guest, data);
+		string output = GameRun.Script("wait 3\ntap " + M + "DailyBonus/Claim\nshow UI Root/NetworkLoading(Clone)\nwait 2\n" + Msg + "wait 1\nshow UI Root/Menus/MainMenu/lvl", data, 1, true);
+		Assert.Contains("NetworkLoading(Clone)\n  Popup  \"...\"", output);
+		Assert.Contains(Said(" يرجي التأكد من جودة الاتصال بالانترنت"), output);
+		Assert.Contains("Error: Error in loading\n> wait 0.5\nTrue\n", output);
+		Assert.Contains("lvl  \"Lvl. 1\"", Shows(output).Last());
+	}
+
+	[Fact]
+	public void EscapeAsksBeforeLeavingTheGame()
+	{
+		string output = GameRun.Script(Guest + Msg + "key Escape\nwait 1\nshow UI Root/ConfirmationPopup(Clone)/messageLabel\ntap UI Root/ConfirmationPopup(Clone)/No\nwait 1\n"
+			+ "show UI Root/ConfirmationPopup(Clone)\nkey Escape\nwait 1\ntap UI Root/ConfirmationPopup(Clone)/Yes\nwait 1");
+		Assert.Contains("messageLabel  \"" + ArabicFixer.Fix("هل ترغب في إغلاق اللعبة؟") + "\"", output);
+		Assert.DoesNotContain("\nConfirmationPopup", Shows(output)[2]);
+		Assert.Contains("AndroidJava com.unity3d.player.UnityPlayer.currentActivity.moveTaskToBack(True)", output);
+	}
+
+	[Fact]
+	public void NewerServerVersionPromptsForUpdate()
+	{
+		string data = GameRun.NewDataFolder();
+		GameRun.Script("wait 2", data);
+		foreach (var (version, outdated) in new[] { ("2.0", true), ("1.1", true), ("1.0", false) })
+		{
+			EditCloud(data, c => c["Buckets"]["meta"]["a0"]["Fields"]["version"]["android"] = version);
+			string output = GameRun.Script("wait 3\nshow UI Root/OutDate", data);
+			Assert.Equal(outdated, output.Contains("OutDate\n  Label"));
+			Assert.Equal(!outdated, output.Contains("Checking for daily bonus"));
+		}
+	}
+
+	[Fact]
+	public void SaveAndLoadRoundTrip()
+	{
+		Runtime.Reset();
+		Runtime.DataPath = GameRun.NewDataFolder();
+		GameObject go = new GameObject("g");
+		go.SetActive(false);
+		GlobalGameObject saved = go.AddComponent<GlobalGameObject>(), loaded = go.AddComponent<GlobalGameObject>();
+		saved.experienceManager = new GameExperienceManager(250);
+		saved.moneyManager = new GameMoneyManager(1234, 7);
+		saved.profileManager = new GameProfileManager(5, 3, 8, 2, 1);
+		saved.storeManager = new GameStoreManager(2, 4) { BlessingIndex = 3, RemaningBlessingMatches = 6 };
+		saved.aIManager = new GameAIManager(new List<int> { 1, 2 });
+		saved.userName = "Sami"; saved.shortCode = "ABC"; saved.fbid = "fb"; saved.highestElo = 1300;
+		saved.Save();
+		loaded.Load();
+		Assert.Equal((250, 1234, 7, 8, 2, 2, 4, 3, 6), (loaded.experienceManager.TotalExp, loaded.moneyManager.Money, loaded.moneyManager.Hardcurrency, loaded.profileManager.LastRank,
+			loaded.profileManager.HighestRank, loaded.storeManager.CardIndex, loaded.storeManager.AvatarIndex, loaded.storeManager.BlessingIndex, loaded.storeManager.RemaningBlessingMatches));
+		Assert.Equal(("Sami", "ABC", "fb", 1300, new List<int> { 1, 2 }), (loaded.userName, loaded.shortCode, loaded.fbid, loaded.highestElo, loaded.aIManager.DefeatedBots));
+	}
+
+	[Fact]
+	public void RankFromEloAndItsSprite()
+	{
+		Runtime.Reset();
+		GameObject go = new GameObject("g");
+		go.SetActive(false);
+		GlobalGameObject game = go.AddComponent<GlobalGameObject>();
+		game.RankSystem = new List<EloRankSystem> { new EloRankSystem { MinElo = 0, MaxElo = 999, Rank = EloRank.Bronze }, new EloRankSystem { MinElo = 1000, MaxElo = 1499, Rank = EloRank.Silver } };
+		Assert.Equal(new[] { EloRank.None, EloRank.Bronze, EloRank.Silver, EloRank.None }, new[] { -1, 999, 1000, 1500 }.Select(game.GetEloRank));
+		UISprite sprite = new GameObject("s").AddComponent<UISprite>();
+		game.RankSpriteUpdate(sprite, EloRank.Silver);
+		Assert.Equal(("Silver", true), (sprite.spriteName, sprite.enabled));
+		game.RankSpriteUpdate(sprite, EloRank.None);
+		Assert.False(sprite.enabled);
+	}
+
+	[Fact]
+	public void TipsAndScrollingText()
+	{
+		Runtime.Reset();
+		GameObject tip = new GameObject("Tip");
+		tip.AddComponent<UILabel>();
+		tip.AddComponent<TipsBehaviour>();
+		Assert.Matches("^Tip([0-9]|1[01])$", tip.GetComponent<UILabel>().text);
+		GameObject list = new GameObject("List"), grid = new GameObject("Grid"), item = new GameObject("Item");
+		grid.transform.SetParent(list.transform, false);
+		item.transform.SetParent(grid.transform, false);
+		item.transform.localPosition = new Vector3(0f, 1f, 0f);
+		UILabel label = item.AddComponent<UILabel>();
+		item.AddComponent<ScrollingText>();
+		Runtime.Frame();
+		Assert.Equal((0.5f, 0.95f), (label.transform.localScale.x, (float)Math.Round(label.color.a, 2)));
+	}
+}
