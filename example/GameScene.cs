@@ -210,6 +210,7 @@ namespace Host
 					p(s + "/avatar", new[] { typeof(UISprite) }); p(s + "/Menu/avatar", new[] { typeof(UISprite) }); o(s + "/Menu/s_goldUser").SetActive(false);
 					for (int i = 1; i <= 4; i++) { label(s + "/Players/Player" + i + "/name"); p(s + "/Players/Player" + i + "/avatar", new[] { typeof(UIShaderSprite) }); o(s + "/Players/Player" + i + "/s_goldUser").SetActive(false); }
 					p(s + "/Confetti", new[] { typeof(ParticleSystem) }); p(s + "/ExpSlider", new[] { typeof(UIProgressBar) });
+					o(s + "/NewAI").SetActive(false);
 					GameObject screen = panel(s, 0);
 					Button(screen, "Buttons/Rematch", proxy, "Rematch");
 					Button(screen, "Cancel", proxy, "GoToMainMenuWithoutPrompting");

@@ -45,6 +45,9 @@ namespace Host
 				case "type": TypeText(arg); break;
 				case "key": Runtime.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), arg, true)); break;
 				case "show": Console.Write(Show(arg)); break;
+				case "pause": Runtime.Pause(true); break;
+				case "resume": Runtime.Pause(false); break;
+				case "internet": Runtime.Offline = arg == "off"; break;
 				default: Say("unknown command: " + line); return false;
 			}
 			return true;

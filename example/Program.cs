@@ -25,7 +25,7 @@ namespace Host
 
 		public static int Main(string[] args)
 		{
-			if (args.Length > 0 && args[0] == "--console") { ConsoleGame.Run(); return 0; }
+			if (args.Length > 0 && args[0] == "--console") { UnityEngine.StandIn.Runtime.Log = Console.Error.WriteLine; ConsoleGame.Run(); return 0; }
 			Run(args, null);
 			return 0;
 		}

@@ -5,7 +5,7 @@ namespace Host
 {
 	// MenuScene's store parts: the store menu (tabs, item grids, item popup, change-name, emoji quantity and
 	// promo-code popups), the profile menu, the out-of-coins popup, the new-user discount popup and the main
-	// menu's store, profile, coins and discount-banner buttons.
+	// menu's coins button and discount banner.
 	public static partial class Scenes
 	{
 		static partial void StoreParts(GameObject root, MenuManager mm)
@@ -123,7 +123,7 @@ namespace Host
 				GameObject item = Build.Obj(grid.transform, "2Free " + i, typeof(OpenStorePopup));
 				item.GetComponent<OpenStorePopup>().title = type.Replace("Grid", "") + " " + i;
 				item.GetComponent<OpenStorePopup>().description = prices[g][i] + "";
-				Sprite(Build.At(item.transform, "Bg", typeof(UISprite)), new[] { "", "avatar", "Cards", "pack", "bless", "emoji", "chat" }[g] + i + (g == 2 ? "-back" : ""));
+				Sprite(Build.At(item.transform, "Bg", typeof(UISprite)), g == 5 ? emojis[i] : new[] { "", "avatar", "Cards", "pack", "bless", "", "chat" }[g] + i + (g == 2 ? "-back" : ""));
 				Transform t = item.transform;
 				UIButton free = Tap(item, "Buttons/Free", g == 3 ? (EventDelegate.Callback)(() => purchase.MakeActive(t, type)) : () => purchase.MakeOwned(t, type));
 				Sprite(free.gameObject, "Store-03");
@@ -133,7 +133,7 @@ namespace Host
 					Button(item, "Buttons/Owned", store, "OpenChangeName");
 				else if (g != 5)
 					Tap(item, "Buttons/Owned", () => purchase.MakeActive(t, type));
-				Label(item, "Buttons/Owned/Label", "Use");
+				Label(item, "Buttons/Owned/Label", g == 3 ? "Change name" : "Use");
 				Sprite(Build.At(t, "Buttons/Active", typeof(UISprite)), "Store-active");
 				if (g == 3)
 					Build.At(t, "Buttons/Active/Timer", typeof(UILabel), typeof(CountdownTimer)).GetComponent<UILabel>().enabled = false;
@@ -163,7 +163,7 @@ namespace Host
 				Button(go, "Close", mm, "OpenProfileMenu");
 			}
 
-			// the out-of-coins and new-user discount popups, and the main menu's buttons to the store and profile
+			// the out-of-coins and new-user discount popups, and the main menu's coins button and discount banner
 			static void Popups(GameObject root, MenuManager mm)
 			{
 				GameObject outOfCoins = Popup(root, "OutOfCoins", typeof(NGUIOutOfCoinsBehaviour));
@@ -177,8 +177,6 @@ namespace Host
 				Tap(discount, "Close", () => discount.GetComponent<TweenAlpha>().Toggle());
 
 				NGUIMainBehaviour main = (NGUIMainBehaviour)mm.MainMenu;
-				Button(main.gameObject, "StoreButton", main, "ShowStore");
-				Button(main.gameObject, "ProfileButton", main, "ShowProfile");
 				Button(main.gameObject, "CoinsButton", mm, "OpenStoreCoinsMenu");
 				Button(Banner(main.gameObject, "DiscountBanner"), "", mm, "OpenStoreCoinsMenu");
 			}

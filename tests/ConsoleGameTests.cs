@@ -29,7 +29,7 @@ public class ConsoleGameTests
 		Console.SetIn(new StringReader(input));
 		Console.SetOut(output);
 		Assembly host = new Fresh().LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, "Host.dll"));
-		try { host.GetType("ConsoleGame").GetMethod("Run").Invoke(null, null); }
+		try { host.GetType("Host.Program").GetMethod("Main").Invoke(null, new object[] { new[] { "--console" } }); }
 		finally { Console.SetIn(oldIn); Console.SetOut(oldOut); }
 		return output.ToString();
 	}

@@ -3,9 +3,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
-using UnityEngine.StandIn;
 
-// The console game (`--console`): South is the human (ConsoleController, answers typed on standard input),
+// The console game (the host's `--console` start): South is the human (ConsoleController, answers typed on standard input),
 // West, North and East are the computer (AIController), over the game's GameModel, CardDeckModel, CardTable
 // and RefereeEngine. Rounds are dealt, bid, played and scored as GameNetworkController does, until a team
 // wins the game or the input ends (the controller's read then fails and the game stops).
@@ -13,7 +12,6 @@ public static class ConsoleGame
 {
 	public static void Run()
 	{
-		Runtime.Log = line => Console.Error.WriteLine(line);
 		Answers answers = new Answers(Console.In);
 		Console.SetIn(answers);
 		GameModel model = new GameModel();
