@@ -309,7 +309,7 @@ public class GlobalGameObject : MonoBehaviour
         SceneLoadingBehaviour sl = NGUITools.AddChild(GameObject.Find("UI Root"), (GameObject)Resources.Load("SceneLoading")).GetComponent<SceneLoadingBehaviour>();
        if(sceneName == "MenuScene" && Application.loadedLevelName == "GameScene")
         {
-            if (!PhotonNetwork.inRoom || PhotonNetwork.offlineMode)
+            if (!PhotonNetwork.inRoom)
             {
                 sl.Load(sceneName);
             }

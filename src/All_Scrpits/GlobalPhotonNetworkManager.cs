@@ -157,6 +157,17 @@ public class GlobalPhotonNetworkManager : MonoBehaviour
 
 	}
 
+	// the game against the computer is left: online again, and back to the menu
+	void OnLeftRoom()
+	{
+		if (!PhotonNetwork.offlineMode)
+			return;
+		PhotonNetwork.offlineMode = false;
+		connectRequested = false;
+		if (Application.loadedLevelName == "GameScene")
+			GlobalGameObject.game.LoadScene("MenuScene");
+	}
+
 	void OnFailedToConnectToPhoton(DisconnectCause cause)
 	{
 		connected = false;
