@@ -10,26 +10,26 @@ namespace Host
 	{
 		static partial void FriendsParts(GameObject root, MenuManager mm)
 		{
-			FriendsUi.FriendPopup(mm.FriendPopup, mm.NotifPopup);
+			FriendsUi.FriendPopup(mm.FriendPopup, mm);
 			FriendsUi.Notifications(mm.NotifPopup);
+			Button(mm.MainMenu.gameObject, "Notifications0", mm.NotifPopup, "ShowHideNotificationMenu");
 			FriendsUi.SendGift(root);
 			FriendsUi.Leaderboards(mm.LeaderboardPopup);
 			FriendsUi.Tournament((NGUITournamentBehaviour)mm.TournamentMenu);
 			FriendsUi.LevelSelection(root, mm.LevelSelectionMenu);
-			if (root.GetComponentInChildren<NGUIOutOfCoinsBehaviour>(true) == null) FriendsUi.OutOfCoins(root);
 		}
 
 		// the parts, and their widgets
 		static class FriendsUi
 		{
-			public static void FriendPopup(NGUIFriendBehaviour f, NGUINotificationBehaviour n)
+			public static void FriendPopup(NGUIFriendBehaviour f, MenuManager mm)
 			{
 				GameObject go = f.gameObject;
 				go.GetComponent<UIPanel>().alpha = 0;
 				f.addFriendPanel = Build.At(go.transform, "BG/Tween/Sprite/AddFriend", typeof(UIPanel)).GetComponent<UIPanel>();
 				f.myCode = Label(go, "BG/Tween/Sprite/MyCode").GetComponent<UILabel>();
 				f.myCode2 = Label(go, "BG/Tween/Sprite/AddFriend/MyCode").GetComponent<UILabel>();
-				Button(go, "BG/Close", f, "Hide");
+				Button(go, "BG/Close", mm.MainMenu, "ShowFriendMenu");
 				GameObject grid = Grid(go, "BG/Tween/Sprite/Scroller/Scroll View/Friends");
 				GameObject row = f.friendItem = Row(grid, "FriendItem");
 				Label(row, "FriendID");
@@ -41,8 +41,7 @@ namespace Host
 				foreach (string b in new[] { "gift", "remove", "ask", "invite" }) Sprite(row, "Buttons/" + b, typeof(BoxCollider), typeof(UIButton));
 				row.transform.Find("Buttons/ask").gameObject.SetActive(false);
 				Label(row, "Buttons/invite/Label").GetComponent<UILabel>().text = "دعوة";
-				Build.At(row.transform, "Buttons/invite", typeof(UI_InviteFriendButton));
-				row.transform.Find("Buttons/invite").GetComponent<UIButton>().onClick.Add(new EventDelegate(n, "InvitePlayerNew", row.transform));
+				Build.At(row.transform, "Buttons/invite", typeof(UI_InviteFriendButton)).GetComponent<UIButton>().onClick.Add(new EventDelegate(mm.NotifPopup, "InvitePlayerNew", row.transform));
 			}
 
 			public static void Notifications(NGUINotificationBehaviour n)
@@ -108,7 +107,6 @@ namespace Host
 					star.enabled = false;
 					l.EnableRankSprites.Add(new LeaderBoardRankSprites { rank = r, Sprites = new List<UISprite> { star } });
 				}
-				Build.At(go.transform, "BG/Scroll View", typeof(UIPanel), typeof(UIScrollView));
 				l.grid = Grid(go, "BG/Scroll View/Grid").GetComponent<UIGrid>();
 				l.grid.sorting = UIGrid.Sorting.None;
 				GameObject row = l.leaderboardItem = Row(l.grid.gameObject, "LeaderboardItem");
@@ -157,15 +155,6 @@ namespace Host
 				c.positionTweener.duration = 2f;
 				c.positionTweener.enabled = false;
 				Label(chooser, "Opponents/Label").GetComponent<UILabel>().text = "...";
-			}
-
-			public static void OutOfCoins(GameObject root)
-			{
-				GameObject go = Build.Obj(root.transform, "OutOfCoins", typeof(UIPanel), typeof(NGUIOutOfCoinsBehaviour));
-				go.GetComponent<UIPanel>().alpha = 0;
-				Build.At(go.transform, "Blur", typeof(UITexture));
-				NGUIOutOfCoinsBehaviour o = go.GetComponent<NGUIOutOfCoinsBehaviour>();
-				foreach (string b in new[] { "WatchVideo", "BuyCoins", "AskForHelp", "Hide" }) Button(go, b, o, b);
 			}
 
 			public static GameObject Label(GameObject parent, string path) { return Build.At(parent.transform, path, typeof(UILabel)); }

@@ -17,7 +17,6 @@ namespace Host
 			GameObject chooser = Player.Find("UI Root/Menus/MainMenu").GetComponent<NGUIMainBehaviour>().selectionMenu;
 			Build.At(chooser.transform, "Computer", typeof(BoxCollider), typeof(ComputerGameButton));
 			Build.At(chooser.transform, "Computer/Label", typeof(UILabel)).GetComponent<UILabel>().text = "Computer";
-			Build.Wire(chooser);
 		}
 
 		static partial void GameScene()
@@ -245,7 +244,7 @@ namespace Host
 				gnc.keedSubmit.SetActive(false);
 				panel("KeedPanel/p_KeedPopup", 0).AddComponent<UI_KeedDetectPopup>();
 				p("KeedPanel/p_KeedPopup/Popup", new[] { typeof(UI_popupAnimControl) });
-				ActionsAnimationController actions = p("Emojis", new[] { typeof(ActionsAnimationController) }).GetComponent<ActionsAnimationController>();
+				p("Emojis", new[] { typeof(ActionsAnimationController) });
 				foreach (string s in Seats) tween("Emojis/" + s + "Emoji", typeof(TweenPosition)).AddComponent<UISprite>();
 				GameObject thrower = tween("Emojis/Throwing", typeof(TweenPosition));
 				ThrowingEmoji throwing = Build.Get<ThrowingEmoji>(thrower);

@@ -71,8 +71,14 @@ namespace Host
 			main.selectionMenu.GetComponent<UIPanel>().alpha = 0;
 			main.selectionMenu.GetComponent<TweenAlpha>().enabled = false;
 			Button(go, "SelectionMenu/PlayNow", main, "OpenLevelSelection");
-			foreach (string popup in new[] { "reconnectionPopup", "roomDisconnectPopup", "offlinePlayPopup", "PremiumBagdeObj" })
+			foreach (string popup in new[] { "roomDisconnectPopup", "offlinePlayPopup", "PremiumBagdeObj" })
 				Build.At(go.transform, popup).SetActive(false);
+			main.reconnectionPopup = Build.At(go.transform, "reconnectionPopup", typeof(TweenScale), typeof(AnimationTweenStarter));
+			main.reconnectionPopup.GetComponent<TweenScale>().enabled = false;
+			main.reconnectionPopup.GetComponent<AnimationTweenStarter>().tweeners = new UITweener[] { main.reconnectionPopup.GetComponent<TweenScale>() };
+			Label(main.reconnectionPopup, "Label", "Reconnected");
+			Click(main.reconnectionPopup, "Reload", () => GlobalGameObject.game.LoadScene("MenuScene"));
+			main.reconnectionPopup.SetActive(false);
 			Button(go, "Sound", main, "ToggleSound");
 			main.BanMusic = Build.At(go.transform, "Sound/BanMusic", typeof(UISprite));
 			main.facebookLoginContainer = Build.At(go.transform, "SocialLogin");

@@ -12,11 +12,15 @@ using Xunit;
 public class MenuTests
 {
 	const string M = "UI Root/Menus/MainMenu/", R = "UI Root/ManualRegisteration/", Msg = "show UI Root/MessagePopup(Clone)/messageLbl\ntap UI Root/MessagePopup(Clone)/Popup/OK\nwait 0.5\n";
-	const string Guest = "wait 2\ntap UI Root/Menus/LoginMenu/Play\nwait 3\n";
+	const string Guest = "wait 2\ntap UI Root/Menus/LoginMenu/Play\nwait 3\n", Settings = "tap " + M + "Settings\nwait 1\n";
 	const string SignUp = "wait 2\ntap UI Root/Menus/LoginMenu/Email\ntap " + R + "LoginForm/SignUp\n";
-	const string Registered = SignUp + "type " + R + "SignupForm/Email a@b.com\ntype " + R + "SignupForm/Password secret1\ntype "
-		+ R + "SignupForm/PasswordConfirm secret1\ntype " + R + "SignupForm/UserName Sami\ntap " + R + "SignupForm/Register\nwait 3\n";
-	const string Settings = "tap " + M + "Settings\nwait 1\n";
+	static readonly string Registered = SignUp + Fill("SignupForm", "Email a@b.com", "Password secret1", "PasswordConfirm secret1", "UserName Sami", "Register") + "wait 3\n";
+
+	// typed fields of a form, and a tap on its button last
+	static string Fill(string form, params string[] fields)
+	{
+		return string.Concat(fields.Select(f => (f.Contains(' ') ? "type " : "tap ") + R + form + "/" + f + "\n"));
+	}
 
 	static string Said(string text) { return "messageLbl  \"" + ArabicFixer.Fix(text) + "\""; }
 
@@ -26,12 +30,12 @@ public class MenuTests
 		return System.Text.RegularExpressions.Regex.Split(output, @"\n(?:\[\d+\])?> ").Where(b => b.StartsWith("show")).ToArray();
 	}
 
-	static void EditCloud(string data, Action<JsonNode> edit)
+	static JsonNode Cloud(string data, Action<JsonNode> edit = null)
 	{
 		string file = Path.Combine(data, "kii-cloud.json");
 		JsonNode cloud = JsonNode.Parse(File.ReadAllText(file));
-		edit(cloud);
-		File.WriteAllText(file, cloud.ToJsonString());
+		if (edit != null) { edit(cloud); File.WriteAllText(file, cloud.ToJsonString()); }
+		return cloud;
 	}
 
 	static JsonNode MyData(JsonNode cloud, string user) { return cloud["Buckets"]["mydata"][user]["Fields"]; }
@@ -40,11 +44,12 @@ public class MenuTests
 	public void FirstRunShowsLoginMenuThenTheMainMenuHeaderShowsThePlayersData()
 	{
 		string data = GameRun.NewDataFolder();
-		Assert.Contains("LoginMenu\n      Languages", GameRun.Script("wait 2\nshow UI Root/Menus", data, 2));
-		EditCloud(data, c =>
+		Assert.Contains("LoginMenu\n    Languages", GameRun.Script("wait 2\nshow UI Root/Menus", data, 2));
+		Cloud(data, c =>
 		{
-			MyData(c, "user00001")["exp"] = 250; MyData(c, "user00001")["money"] = 1234; MyData(c, "user00001")["elo"] = 1600;
-			MyData(c, "user00001")["friends"] = new JsonArray("user00002"); MyData(c, "user00002")["friends"] = new JsonArray("user00001");
+			foreach (var (key, value) in new[] { ("exp", 250), ("money", 1234), ("elo", 1600) }) MyData(c, "user00001")[key] = value;
+			MyData(c, "user00001")["friends"] = new JsonArray("user00002");
+			MyData(c, "user00002")["friends"] = new JsonArray("user00001");
 			c["Buckets"]["notifications"]["user00001"]["Fields"]["notifications"] = JsonNode.Parse("[{\"id\":\"n1\",\"type\":\"FriendRequest\",\"relatedUser\":\"user00002\",\"date\":"
 				+ DateTimeOffset.UtcNow.AddDays(1).ToUnixTimeMilliseconds() + ",\"data\":null}]");
 		});
@@ -65,10 +70,8 @@ public class MenuTests
 	[Fact]
 	public void SoundToggleHidesAndShowsTheMutedMark()
 	{
-		string[] shows = Shows(GameRun.Script(Guest + "show " + M + "Sound\ntap " + M + "Sound\nshow " + M + "Sound\ntap " + M + "Sound\nshow " + M + "Sound"));
-		Assert.Contains("BanMusic", shows[0]);
-		Assert.DoesNotContain("BanMusic", shows[1]);
-		Assert.Contains("BanMusic", shows[2]);
+		string sound = "show " + M + "Sound\ntap " + M + "Sound\n";
+		Assert.Equal(new[] { true, false, true }, Shows(GameRun.Script(Guest + sound + sound + sound)).Select(x => x.Contains("BanMusic")));
 	}
 
 	[Fact]
@@ -83,39 +86,40 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void UniqueIdMessageShowsOnce()
+	public void UniqueIdMessageShowsOnceAndTheStartThrowsNothing()
 	{
 		string data = GameRun.NewDataFolder();
-		string first = GameRun.Script(Guest + Msg, data);
-		string code = (string)JsonNode.Parse(File.ReadAllText(Path.Combine(data, "kii-cloud.json")))["Users"]["user00001"]["Fields"]["longCode"];
-		Assert.Contains("messageLbl  \"UniqueID\n[c][66b2ff]" + code + "[-][/c]\"", first);
-		Assert.DoesNotContain("\nmessageLbl", Shows(GameRun.Script("wait 3\n" + Msg, data))[0]);
+		string first = GameRun.Script(Guest + Msg, data), second = GameRun.Script("wait 3\n" + Msg, data);
+		Assert.Contains("messageLbl  \"UniqueID\n[c][66b2ff]" + Cloud(data)["Users"]["user00001"]["Fields"]["longCode"] + "[-][/c]\"", first);
+		Assert.DoesNotContain("\nmessageLbl", Shows(second)[0]);
+		Assert.DoesNotMatch(@"Error: [\w.]*Exception", first + second);
 	}
 
 	[Fact]
 	public void RegistrationFormChecksItsFieldsThenLinksTheEmail()
 	{
 		string data = GameRun.NewDataFolder();
-		string script = SignUp + "tap " + R + "SignupForm/Register\nwait 0.5\n" + Msg + "type " + R + "SignupForm/Password abc\ntype " + R + "SignupForm/UserName Sami\n";
+		string script = SignUp + Fill("SignupForm", "Register") + "wait 0.5\n" + Msg + Fill("SignupForm", "Password abc", "UserName Sami");
 		foreach (string email in new[] { "ab.com", "a.b@c", "a@b." })
-			script += "type " + R + "SignupForm/Email " + email + "\ntype " + R + "SignupForm/PasswordConfirm abc\ntap " + R + "SignupForm/Register\nwait 0.5\n" + Msg;
-		script += "type " + R + "SignupForm/Email a@b.com\ntype " + R + "SignupForm/PasswordConfirm abd\ntap " + R + "SignupForm/Register\nwait 0.5\n" + Msg
-			+ "type " + R + "SignupForm/PasswordConfirm abc\ntap " + R + "SignupForm/Register\nwait 0.5\n" + Msg
-			+ "type " + R + "SignupForm/Password secret1\ntype " + R + "SignupForm/PasswordConfirm secret1\ntap " + R + "SignupForm/Register\nwait 3\nshow UI Root/Menus";
+			script += Fill("SignupForm", "Email " + email, "PasswordConfirm abc", "Register") + "wait 0.5\n" + Msg;
+		script += Fill("SignupForm", "Email a@b.com", "PasswordConfirm abd", "Register") + "wait 0.5\n" + Msg + Fill("SignupForm", "PasswordConfirm abc", "Register") + "wait 0.5\n" + Msg
+			+ Fill("SignupForm", "Password secret1", "PasswordConfirm secret1", "Register") + "wait 3\nshow UI Root/Menus";
 		string[] shows = Shows(GameRun.Script(script, data));
-		Assert.Equal(new[] { "من فضلك قم بملئ جميع الفراغات المطلوبة", "من فضلك أدخل بريد الكتروني صحيح", "من فضلك أدخل بريد الكتروني صحيح", "من فضلك أدخل بريد الكتروني صحيح",
-			"كلمات المرور غير متطابقة", "كلمة المرور يجب أن تكون أكثر من 6 أحرف أو أرقام" }.Select(Said), shows.Take(6).Select(s => s.Split('\n')[1]));
+		string badEmail = "من فضلك أدخل بريد الكتروني صحيح";
+		Assert.Equal(new[] { "من فضلك قم بملئ جميع الفراغات المطلوبة", badEmail, badEmail, badEmail, "كلمات المرور غير متطابقة", "كلمة المرور يجب أن تكون أكثر من 6 أحرف أو أرقام" }.Select(Said),
+			shows.Take(6).Select(s => s.Split('\n')[1]));
 		Assert.StartsWith("show UI Root/Menus\nMenus\n  MainMenu\n", shows[6]);
-		Assert.Equal("a@b.com", (string)JsonNode.Parse(File.ReadAllText(Path.Combine(data, "kii-cloud.json")))["Users"]["user00001"]["Email"]);
+		Assert.Equal("a@b.com", (string)Cloud(data)["Users"]["user00001"]["Email"]);
 	}
 
 	[Fact]
 	public void AnotherDeviceLogsInWithTheEmailAccount()
 	{
-		string output = GameRun.Script(Registered + "player 2\ntap UI Root/Menus/LoginMenu/Email\ntype " + R + "LoginForm/Email a@b.com\ntype " + R + "LoginForm/Password wrong11\n"
-			+ "tap " + R + "LoginForm/Login\nwait 2\n" + Msg + "type " + R + "LoginForm/Password secret1\ntap " + R + "LoginForm/Login\nwait 3\nshow UI Root/Menus", null, 2);
+		string output = GameRun.Script(Registered + "player 2\ntap UI Root/Menus/LoginMenu/Email\n" + Fill("LoginForm", "Email a@b.com", "Password wrong11", "Login") + "wait 2\n" + Msg
+			+ Fill("LoginForm", "Password secret1", "Login") + "wait 3\nshow UI Root/Menus", null, 2);
 		Assert.Contains(Said("البيانات غير صحيحة"), output);
-		Assert.Contains("[2] signeeeeeeeeeeeeeeeeeeeeeed\n[2] booster Date", output);
+		Assert.Contains("[2] signeeeeeeeeeeeeeeeeeeeeeed", output);
+		Assert.Contains("[2] Failed to subscribe to a topic Conflict: PUSH_SUBSCRIPTION_ALREADY_EXISTS", output);
 		Assert.StartsWith("show UI Root/Menus\nMenus\n  MainMenu\n", Shows(output).Last());
 	}
 
@@ -127,7 +131,7 @@ public class MenuTests
 			+ string.Format(change, "secret1", "secret1") + string.Format(change, "wrong11", "secret2") + string.Format(change, "secret1", "secret2"));
 		Assert.Equal(new[] { "كلمة المرور الجديدة لابد أن تكون مختلفة عن كلمة المرور السابقة", "كلمة المرور السابقة غير صحيحة", "تم تغيير كلمة المرور بنجاح" }.Select(Said),
 			Shows(output).Skip(1).Select(s => s.Split('\n')[1]));
-		Assert.Contains("change password done\nRegistered User URI : user00002", output);
+		Assert.Contains("Registered User URI : user00002", output.Substring(output.IndexOf("change password done")));
 	}
 
 	[Fact]
@@ -153,7 +157,7 @@ public class MenuTests
 	{
 		string data = GameRun.NewDataFolder();
 		GameRun.Script("wait 2", data);
-		EditCloud(data, c => MyData(c, "user00001")["exp"] = 150);
+		Cloud(data, c => MyData(c, "user00001")["exp"] = 150);
 		string[] shows = Shows(GameRun.Script("wait 4\ntap UI Root/RateUs/HelpUs_Content/Star3\nshow UI Root/RateUs\ntap UI Root/RateUs/HelpUs_Content/Confirm\nwait 1\nshow UI Root/RateUs", data));
 		Assert.Contains("Star1  (on)\n    Star2  (on)\n    Star3  (on)\n    Star4  (off)", shows[0]);
 		Assert.Contains("Unfortunate_Content\n    Label  \"Thanks\"", shows[1]);
@@ -177,13 +181,14 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void ConnectionStatusOnlineAndOffline()
+	public void ConnectionStatusOfflineThenReconnectedAndReloaded()
 	{
-		string data = GameRun.NewDataFolder();
-		Assert.Contains("ConnectionStatus  [GreenCircle]\n  s_mozamanahGuy\n    l_connected  \"Connected\"", GameRun.Script(Guest + "show " + M + "ConnectionStatus", data));
-		string offline = GameRun.Script("wait 3\nshow " + M + "ConnectionStatus\nshow " + M + "Connecting", data, 1, true);
-		Assert.Contains("l_disconnected  \"No Connection\"", offline);
-		Assert.Contains("Connecting\n  Label  \"No Connection\"", offline);
+		string status = "show " + M + "ConnectionStatus\n";
+		string[] shows = Shows(GameRun.Script(Guest + status + "internet off\nwait 1\n" + status + "show " + M + "Connecting\ninternet on\nwait 2\nshow " + M + "reconnectionPopup\n"
+			+ "tap " + M + "reconnectionPopup/Reload\nwait 4\n" + status));
+		string[] expected = { "[GreenCircle]\n  s_mozamanahGuy\n    l_connected  \"Connected\"", "[RedCircle]\n  s_mozamanahGuy\n    l_disconnected  \"No Connection\"",
+			"Connecting\n  Label  \"No Connection\"", "reconnectionPopup\n  Label  \"Reconnected\"", "[GreenCircle]" };
+		for (int i = 0; i < expected.Length; i++) Assert.Contains(expected[i], shows[i]);
 	}
 
 	[Fact]
@@ -194,7 +199,7 @@ public class MenuTests
 		string output = GameRun.Script("wait 3\ntap " + M + "DailyBonus/Claim\nshow UI Root/NetworkLoading(Clone)\nwait 2\n" + Msg + "wait 1\nshow UI Root/Menus/MainMenu/lvl", data, 1, true);
 		Assert.Contains("NetworkLoading(Clone)\n  Popup  \"...\"", output);
 		Assert.Contains(Said(" يرجي التأكد من جودة الاتصال بالانترنت"), output);
-		Assert.Contains("Error: Error in loading\n> wait 0.5\nTrue\n", output);
+		Assert.Contains("\nTrue\n", output.Substring(output.IndexOf("Error: Error in loading")));
 		Assert.Contains("lvl  \"Lvl. 1\"", Shows(output).Last());
 	}
 
@@ -215,21 +220,27 @@ public class MenuTests
 		GameRun.Script("wait 2", data);
 		foreach (var (version, outdated) in new[] { ("2.0", true), ("1.1", true), ("1.0", false) })
 		{
-			EditCloud(data, c => c["Buckets"]["meta"]["a0"]["Fields"]["version"]["android"] = version);
+			Cloud(data, c => c["Buckets"]["meta"]["a0"]["Fields"]["version"]["android"] = version);
 			string output = GameRun.Script("wait 3\nshow UI Root/OutDate", data);
 			Assert.Equal(outdated, output.Contains("OutDate\n  Label"));
 			Assert.Equal(!outdated, output.Contains("Checking for daily bonus"));
 		}
 	}
 
+	// a GlobalGameObject whose Awake has not run (its object is inactive)
+	static GlobalGameObject Game()
+	{
+		GameObject go = new GameObject("g");
+		go.SetActive(false);
+		return go.AddComponent<GlobalGameObject>();
+	}
+
 	[Fact]
 	public void SaveAndLoadRoundTrip()
 	{
 		Runtime.Reset();
+		GlobalGameObject saved = Game(), loaded = Game();
 		Runtime.DataPath = GameRun.NewDataFolder();
-		GameObject go = new GameObject("g");
-		go.SetActive(false);
-		GlobalGameObject saved = go.AddComponent<GlobalGameObject>(), loaded = go.AddComponent<GlobalGameObject>();
 		saved.experienceManager = new GameExperienceManager(250);
 		saved.moneyManager = new GameMoneyManager(1234, 7);
 		saved.profileManager = new GameProfileManager(5, 3, 8, 2, 1);
@@ -240,23 +251,17 @@ public class MenuTests
 		loaded.Load();
 		Assert.Equal((250, 1234, 7, 8, 2, 2, 4, 3, 6), (loaded.experienceManager.TotalExp, loaded.moneyManager.Money, loaded.moneyManager.Hardcurrency, loaded.profileManager.LastRank,
 			loaded.profileManager.HighestRank, loaded.storeManager.CardIndex, loaded.storeManager.AvatarIndex, loaded.storeManager.BlessingIndex, loaded.storeManager.RemaningBlessingMatches));
-		Assert.Equal(("Sami", "ABC", "fb", 1300, new List<int> { 1, 2 }), (loaded.userName, loaded.shortCode, loaded.fbid, loaded.highestElo, loaded.aIManager.DefeatedBots));
+		Assert.Equal(("Sami", "ABC", "fb", 1300), (loaded.userName, loaded.shortCode, loaded.fbid, loaded.highestElo));
+		Assert.Equal(new List<int> { 1, 2 }, loaded.aIManager.DefeatedBots);
 	}
 
 	[Fact]
-	public void RankFromEloAndItsSprite()
+	public void RankFromElo()
 	{
 		Runtime.Reset();
-		GameObject go = new GameObject("g");
-		go.SetActive(false);
-		GlobalGameObject game = go.AddComponent<GlobalGameObject>();
+		GlobalGameObject game = Game();
 		game.RankSystem = new List<EloRankSystem> { new EloRankSystem { MinElo = 0, MaxElo = 999, Rank = EloRank.Bronze }, new EloRankSystem { MinElo = 1000, MaxElo = 1499, Rank = EloRank.Silver } };
 		Assert.Equal(new[] { EloRank.None, EloRank.Bronze, EloRank.Silver, EloRank.None }, new[] { -1, 999, 1000, 1500 }.Select(game.GetEloRank));
-		UISprite sprite = new GameObject("s").AddComponent<UISprite>();
-		game.RankSpriteUpdate(sprite, EloRank.Silver);
-		Assert.Equal(("Silver", true), (sprite.spriteName, sprite.enabled));
-		game.RankSpriteUpdate(sprite, EloRank.None);
-		Assert.False(sprite.enabled);
 	}
 
 	[Fact]

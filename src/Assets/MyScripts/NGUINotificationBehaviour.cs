@@ -49,7 +49,7 @@ public class NGUINotificationBehaviour : MonoBehaviour
         NGuiNotification noti = UnityConstants.ConvertJsonObjectToNGuiNotification(data);
         foreach (NGuiNotification item in notificationQueue)
         {
-            if (item.data == noti.data)
+            if (item.data.ToString() == noti.data.ToString())
             {
                 return;
             }

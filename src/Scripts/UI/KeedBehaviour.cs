@@ -61,7 +61,7 @@ public class KeedBehaviour : MonoBehaviour {
 		{
             if (index > 8)
             {
-                return;
+                break;
             }
 			cardList.Add (new Dictionary<string, GameObject>());
 

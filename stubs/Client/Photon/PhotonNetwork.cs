@@ -470,9 +470,9 @@ public static class PhotonNetwork
 				Send(m.Kind == PhotonRelay.Kind.CreateFailed ? "OnPhotonCreateRoomFailed" : "OnPhotonJoinRoomFailed", new object[] { m.Code, m.Name });
 				break;
 			case PhotonRelay.Kind.Kicked:
-				PhotonRelay.Disconnect(peer);
-				Drop();
-				Send("OnDisconnectedFromPhoton");
+				// the master client's CloseConnection: PUN leaves the room, as LeaveRoom(false) does
+				if (inRoom)
+					LeaveRoom(false);
 				break;
 			default:
 				if (current != null && current.name == m.Room)

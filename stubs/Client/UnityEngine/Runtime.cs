@@ -83,6 +83,7 @@ namespace UnityEngine.StandIn
 				var name = pendingScene;
 				pendingScene = null;
 				LoadScene(name);
+				RunDestroys(); // what the new scene's Awake destroyed is gone before its Start
 			}
 			keys = new HashSet<KeyCode>();
 		}
