@@ -153,6 +153,59 @@ namespace Host
 			Button(dc, "No", dcPopup, "No");
 		}
 
+		// GameScene's wiring for games between people: the chat bar (its phrases from a CSV text asset) that shows the
+		// player's bubble and sends it to the others, the face emojis, the avatars' buttons that aim the throwing emojis,
+		// and the out-of-focus popup's tween that calls back to check whether the away player is back
+		static partial void OnlineGameParts()
+		{
+			GameObject ui = Player.Find("UI Root/GameNGUI");
+			GameNetworkController gnc = GameNetworkController.networkInstance;
+			gnc.outOfFocus.onFinished.Add(new EventDelegate(gnc, "OutOfFocusTimer"));
+
+			GameObject bubble = Build.At(ui.transform, "Chat/South", typeof(UIPanel), typeof(TweenAlpha), typeof(CloseBubble));
+			bubble.GetComponent<UIPanel>().alpha = 0;
+			TweenAlpha fade = bubble.GetComponent<TweenAlpha>();
+			fade.from = 0;
+			fade.enabled = false;
+			Build.At(bubble.transform, "Label", typeof(UILabel));
+			GameObject bar = Build.At(ui.transform, "ChatBar", typeof(TweenPosition), typeof(CSVReader), typeof(ChatButtonLabelControl));
+			bar.GetComponent<TweenPosition>().enabled = false;
+			bar.GetComponent<CSVReader>().csvFile = new TextAsset("السلام عليكم\nبالتوفيق\nيلا بسرعة\nأحسنت\n");
+			var labels = new UILabel[4];
+			for (int i = 0; i < 4; i++)
+			{
+				GameObject phrase = Build.At(bar.transform, "Phrase" + (i + 1), typeof(BoxCollider), typeof(UIButton), typeof(ChatButton));
+				ChatButton chat = phrase.GetComponent<ChatButton>();
+				chat.ChatBubble = bubble;
+				chat.MyContainer = bar;
+				labels[i] = Build.At(phrase.transform, "Label", typeof(UILabel)).GetComponent<UILabel>();
+				GameObject label = labels[i].gameObject;
+				phrase.GetComponent<UIButton>().onClick.Add(new EventDelegate(() => gnc.SendChatNew(label)));
+			}
+			bar.GetComponent<ChatButtonLabelControl>().ChatButtons = labels;
+			ChatBarAnimation open = Build.Get<ChatBarAnimation>(gnc.chatButton);
+			open.Container = bar;
+			Click(ui, gnc.chatButton.name, open.Click);
+
+			foreach (string face in new[] { "HappyEmoji", "CryEmoji", "AngryEmoji" })
+			{
+				EmojiButton emoji = Build.At(ui.transform, "FaceEmojis/" + face, typeof(BoxCollider), typeof(UISprite), typeof(EmojiButton)).GetComponent<EmojiButton>();
+				emoji.GetComponent<UISprite>().spriteName = emoji.Myeffect = face;
+				emoji.mysounds = new[] { face };
+			}
+
+			ThrowingEmoji throwing = UnityEngine.Object.FindObjectOfType<ThrowingEmoji>();
+			foreach (string seat in new[] { "West", "North", "East" })
+			{
+				string avatar = "Player " + seat;
+				Click(ui, "Players/" + avatar + "/Buttons/EmojiButton", () =>
+				{
+					throwing.SetAvatar(avatar);
+					throwing.GetComponent<TweenPosition>().PlayForward();
+				});
+			}
+		}
+
 		// a row of the rooms list: name, lock and golden marks, and four seats to tap (UI_RoomListItem)
 		static GameObject RoomItemPrefab()
 		{

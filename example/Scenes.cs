@@ -13,12 +13,14 @@ namespace Host
 		public static void Load(string name)
 		{
 			if (name == "MenuScene") { MenuScene(); ComputerGameChoice(); }
-			else if (name == "GameScene") GameScene();
+			else if (name == "GameScene") { GameScene(); OnlineGameParts(); }
 			else if (name == "LoadingScene") LoadingScene();
 			else if (name == "AdminScene") AdminScene();
 		}
 
 		static partial void GameScene();
+		// GameScene's parts for games between people (RoomsScene.cs)
+		static partial void OnlineGameParts();
 		// the game-mode chooser's choice of a game against the computer (GameScene.cs)
 		static partial void ComputerGameChoice();
 

@@ -16,6 +16,7 @@ namespace Host
 		static class StoreLayout
 		{
 			// the scroll view's grids, in the store's tab order (NGUIStoreBehaviour.Show*), and each item's price
+			// (blessings count from 1: 0 is none)
 			static readonly string[] grids = { "CurrencyGrid", "AvatarsGrid", "CardsGrid", "PacksGrid", "BlessingsGrid", "Emojis", "ChatGrid" };
 			static readonly string[] tabs = { "ShowCurrency", "ShowAvatars", "ShowCards", "ShowPacks", "ShowBlessings", "ShowEmojis", "ShowChat" };
 			static readonly string[] coins = { "Free", "$0.99", "$4.99", "$9.99", "$19.99", "$49.99" };
