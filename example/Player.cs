@@ -14,6 +14,7 @@ namespace Host
 	{
 		public const float FrameStep = 0.05f;
 		readonly string prefix;
+		bool paused;
 
 		public Player(int index, string dataPath, bool offline, bool many, bool admin)
 		{
@@ -37,7 +38,7 @@ namespace Host
 			string arg = parts.Length > 1 ? parts[1].Trim() : "";
 			switch (parts[0])
 			{
-				case "frame": Runtime.Frame(); break;
+				case "frame": if (!paused) Runtime.Frame(); break;
 				case "quit": Runtime.Quit(); break;
 				case "wait": Runtime.RunFor(float.Parse(arg, CultureInfo.InvariantCulture)); break;
 				case "tap": Tap(arg); break;
@@ -45,8 +46,8 @@ namespace Host
 				case "type": TypeText(arg); break;
 				case "key": Runtime.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), arg, true)); break;
 				case "show": Console.Write(Show(arg)); break;
-				case "pause": Runtime.Pause(true); break;
-				case "resume": Runtime.Pause(false); break;
+				case "pause": Runtime.Pause(paused = true); break; // the app goes to the background: no frames until resumed
+				case "resume": Runtime.Pause(paused = false); break;
 				case "internet": Runtime.Offline = arg == "off"; break;
 				default: Say("unknown command: " + line); return false;
 			}
