@@ -1943,7 +1943,7 @@ public class BeloteAPI
 
         KiiServerCodeEntryArgument arg = KiiServerCodeEntryArgument.NewArgument(args);
 
-        entry.Execute(null, (retEntry, args2, result, e) =>
+        entry.Execute(arg, (retEntry, args2, result, e) =>
         {
             if (e != null)
             {
