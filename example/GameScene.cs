@@ -119,6 +119,11 @@ namespace Host
 				TurnTimer[] timers = Seats.Select(s => Timer("GameNGUI/Timers/" + s)).ToArray();
 				foreach (TurnTimer t in timers) t.tag = "Timer";
 				timers[0].transform.GetChild(0).GetComponent<TweenPosition>().onFinished.Add(new EventDelegate(proxy, "ForcePlay"));
+				for (int i = 1; i < 4; i++)
+				{
+					string seat = "Player " + Seats[i]; // another seat's time ran out: it is played away if it stays inactive
+					timers[i].transform.GetChild(0).GetComponent<TweenPosition>().onFinished.Add(new EventDelegate(() => proxy.ForcePlayAway(seat)));
+				}
 				TurnTimer keedTimer = Timer("GameNGUI/KeedTimer");
 				keedTimer.keedTimer = true;
 				UIWidget lastTrick = p("GameNGUI/LastTrick", new[] { typeof(UIWidget) }).GetComponent<UIWidget>();

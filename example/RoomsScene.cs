@@ -4,10 +4,10 @@ using UnityEngine.StandIn;
 
 namespace Host
 {
-	// MenuScene's online parts: the game-mode chooser's Play Now and Rooms choices, the rooms screen (RoomsManager
-	// with its PhotonView, inactive until DelayedOpenRoomsPanel: its Awake hides it), its list, new-room and
-	// inside-room panels, popups and room chat (RoomsChatManager with its own PhotonView), the room list row
-	// prefab, and the main menu's room disconnect popup. The viewIDs are the same on every client.
+	// MenuScene's online parts: the game-mode chooser's Rooms choice, the rooms screen (RoomsManager with its PhotonView,
+	// inactive until DelayedOpenRoomsPanel: its Awake hides it), its list, new-room and inside-room panels, popups and
+	// room chat (RoomsChatManager with its own PhotonView), the room list row prefab, and the main menu's room
+	// disconnect popup (PlayNowRoomLogic is on the Menus object). The viewIDs are the same on every client.
 	public static partial class Scenes
 	{
 		public const int RoomsViewId = 2, RoomsChatViewId = 3;
@@ -153,11 +153,13 @@ namespace Host
 			Button(dc, "No", dcPopup, "No");
 		}
 
-		// GameScene's wiring for games between people: the chat bar (its phrases from a CSV text asset) that shows the
-		// player's bubble and sends it to the others, the face emojis, the avatars' buttons that aim the throwing emojis,
-		// and the out-of-focus popup's tween that calls back to check whether the away player is back
+		// GameScene's wiring for games between people (left out of a game against the computer): the chat bar (its phrases
+		// from a CSV text asset) that shows the player's bubble and sends it to the others, the face emojis, the avatars'
+		// buttons that aim the throwing emojis, and the out-of-focus popup's tween that checks whether the away player is back
 		static partial void OnlineGameParts()
 		{
+			if (!GlobalGameObject.game.networkGame)
+				return;
 			GameObject ui = Player.Find("UI Root/GameNGUI");
 			GameNetworkController gnc = GameNetworkController.networkInstance;
 			gnc.outOfFocus.onFinished.Add(new EventDelegate(gnc, "OutOfFocusTimer"));

@@ -1,7 +1,8 @@
 // Stand-in for the game's Kii server code (not rebuilt): every entry answers
 // {"returnedValue":{"error":false,"errorCode":0,"data":<data>}}, <data> being the caller's user record
 // (their mydata fields plus "id") with the fields of kii-data.json "serverCode"."<entry>" laid over it
-// (a non-object value replaces it). Each call is logged; a test or the host may override an entry.
+// (a non-object value replaces it); SetGameParamaters also stores its arguments in that record. Each call
+// is logged; a test or the host may override an entry.
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -40,6 +41,14 @@ public static partial class KiiCloud
 		lock (sync)
 		{
 			ServerCodeCalls.Add(new ServerCodeCall { Entry = entry, Arguments = argumentsJson, UserId = userId });
+			// SetGameParamaters keeps the game's room and seat in the caller's record, which GetGameParamaters answers
+			Obj caller;
+			if (entry == "SetGameParamaters" && argumentsJson != null && userId != null && Bucket("mydata").TryGetValue(userId, out caller))
+			{
+				foreach (var p in ((JsonObject)JsonNode.Parse(argumentsJson)).ToList())
+					caller.Fields[p.Key] = p.Value?.DeepClone();
+				Save();
+			}
 			string reply;
 			if (replyOverrides.TryGetValue(entry, out reply)) return reply;
 			string overridden;

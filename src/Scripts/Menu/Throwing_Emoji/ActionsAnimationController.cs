@@ -190,6 +190,7 @@ public class ActionsAnimationController : MonoBehaviour
                         break;
 
                     case EmojiType.AppearInTarget:
+                        StartCoroutine(NotifyOnFinish02(false));
                         break;
 
 

@@ -33,6 +33,7 @@ public class EmojsAction
 
         this.AdditionalPosition = Source.AdditionalPosition;
         this.TweenRotationTo = Source.TweenRotationTo;
+        this.AppearInTarget = Source.AppearInTarget;
 
         this.FirstSpriteSound  = Source.FirstSpriteSound;
         this.SecondSpriteSound = Source.SecondSpriteSound;

@@ -11,14 +11,15 @@ public class PlayerHandCards : HandCards
 		}
 	}
 
-	// Only the cards the rules allow can be tapped; the others are dimmed.
+	// Only the cards the rules allow can be tapped, the others are dimmed; in a free-play room (cheating allowed,
+	// caught by keed) every card can be played.
 	public override void AskUserToPlay()
 	{
 		List<CardModel> allowed = GetAllaGetPlayerallowedCard();
 		for (int i = 0; i < cardObjects.Count; i++)
 		{
 			PlayerCardController controller = cardObjects[i].GetComponent<PlayerCardController>();
-			bool playable = allowed.Contains(player.Hand.getCard(i));
+			bool playable = GameNetworkController.networkInstance.cheatingAllowed || allowed.Contains(player.Hand.getCard(i));
 			if (playable)
 			{
 				controller.EnableCard();
