@@ -10,12 +10,7 @@ public class AdminTests
 {
 	static string Admin(string data, string script = "wait 1\nquit\n")
 	{
-		var output = new StringWriter();
-		TextWriter old = Console.Out;
-		Console.SetOut(output);
-		try { Host.Program.Run(new[] { "--data", data, "--admin" }, new StringReader(script)); }
-		finally { Console.SetOut(old); }
-		return output.ToString();
+		return GameRun.Script(script, data, 1, "--admin");
 	}
 
 	[Fact]

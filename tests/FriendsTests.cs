@@ -16,25 +16,14 @@ public class FriendsTests
 	const string Ali = "user00001", Sara = "user00002", Omar = "user00003";
 	const string Friends = "UI Root/FriendPopup/BG/Tween/Sprite/Scroller/Scroll View/Friends", Popup = "show UI Root/NotifPopup/NotificationPopup";
 	const string Notis = "UI Root/NotifPopup/Menu/BG/Tween/Scroller/Scroll View/Notifications";
-	static readonly Lazy<string> signedUp = new Lazy<string>(() => { string d = GameRun.NewDataFolder(); GameRun.Script("wait 3", d, 3); return d; });
-
 	static string Cloud(Action<JsonObject, JsonObject> records = null)
 	{
-		string data = GameRun.NewDataFolder();
-		foreach (string f in Directory.GetFiles(signedUp.Value, "*", SearchOption.AllDirectories))
+		return GameRun.Returning("Ali Sara Omar", cloud =>
 		{
-			string to = data + f.Substring(signedUp.Value.Length);
-			Directory.CreateDirectory(Path.GetDirectoryName(to));
-			File.Copy(f, to);
-		}
-		string file = Path.Combine(data, "kii-cloud.json");
-		JsonNode cloud = JsonNode.Parse(File.ReadAllText(file));
-		JsonObject my = cloud["Buckets"]["mydata"].AsObject();
-		foreach (var (id, name) in new[] { (Ali, "Ali"), (Sara, "Sara"), (Omar, "Omar") }) my[id]["Fields"]["name"] = name;
-		my[Ali]["Fields"]["exp"] = 4500;
-		records?.Invoke(my, cloud["Buckets"]["notifications"].AsObject());
-		File.WriteAllText(file, cloud.ToJsonString());
-		return data;
+			JsonObject my = cloud["Buckets"]["mydata"].AsObject();
+			my[Ali]["Fields"]["exp"] = 4500;
+			records?.Invoke(my, cloud["Buckets"]["notifications"].AsObject());
+		});
 	}
 
 	static void Befriend(JsonObject my, params string[] others)
@@ -63,12 +52,7 @@ public class FriendsTests
 	// runs the commands and actions with two players and returns what was printed
 	static string Run(string data, params object[] lines)
 	{
-		var output = new StringWriter();
-		TextWriter old = Console.Out;
-		Console.SetOut(output);
-		try { Host.Program.Run(new[] { "--data", data, "--players", "2" }, new Lines(lines.SelectMany(l => l as object[] ?? new[] { l }))); }
-		finally { Console.SetOut(old); }
-		return output.ToString();
+		return GameRun.Run(_ => new Lines(lines.SelectMany(l => l as object[] ?? new[] { l })), data, 2);
 	}
 
 	class Lines(IEnumerable<object> items) : TextReader

@@ -196,7 +196,7 @@ public class MenuTests
 	{
 		string data = GameRun.NewDataFolder();
 		GameRun.Script(Guest, data);
-		string output = GameRun.Script("wait 3\ntap " + M + "DailyBonus/Claim\nshow UI Root/NetworkLoading(Clone)\nwait 2\n" + Msg + "wait 1\nshow UI Root/Menus/MainMenu/lvl", data, 1, true);
+		string output = GameRun.Script("wait 3\ntap " + M + "DailyBonus/Claim\nshow UI Root/NetworkLoading(Clone)\nwait 2\n" + Msg + "wait 1\nshow UI Root/Menus/MainMenu/lvl", data, 1, "--offline");
 		Assert.Contains("NetworkLoading(Clone)\n  Popup  \"...\"", output);
 		Assert.Contains(Said(" يرجي التأكد من جودة الاتصال بالانترنت"), output);
 		Assert.Contains("\nTrue\n", output.Substring(output.IndexOf("Error: Error in loading")));

@@ -17,23 +17,10 @@ public class OnlineTests
 	const string Rooms = "UI Root/Menus/RoomsManager/", Inside = Rooms + "RoomInside", Row = Rooms + "RoomsList/roomsListGridView/roomsListGrid/RoomItem(Clone)/";
 	const string G = "UI Root/GameNGUI/", Seats = G + "Players", Open = "tap UI Root/Menus/MainMenu/Play\ntap UI Root/Menus/MainMenu/SelectionMenu/Rooms\nwait 1\n";
 	const string PlayNow = "tap UI Root/Menus/MainMenu/Play\ntap UI Root/Menus/MainMenu/SelectionMenu/PlayNow\n", Both = "wait 2\nplayer 1\n" + PlayNow + "wait 5\nplayer 2\n" + PlayNow + "wait 63\n";
-	static readonly Lazy<string> signedUp = new Lazy<string>(() => { string d = GameRun.NewDataFolder(); GameRun.Script("wait 3", d, 4); return d; });
-
 	// the script, run with returning players named Ali, Sami, Nora and Huda
 	static string Run(string script, int players = 2)
 	{
-		string data = GameRun.NewDataFolder(), from = signedUp.Value;
-		foreach (string f in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
-			File.Copy(f, Directory.CreateDirectory(data + Path.GetDirectoryName(f).Substring(from.Length)).FullName + "/" + Path.GetFileName(f));
-		JsonNode cloud = JsonNode.Parse(File.ReadAllText(data + "/kii-cloud.json"));
-		for (int i = 0; i < 4; i++) cloud["Buckets"]["mydata"]["user0000" + (i + 1)]["Fields"]["name"] = "Ali Sami Nora Huda".Split()[i];
-		File.WriteAllText(data + "/kii-cloud.json", cloud.ToJsonString());
-		var output = new StringWriter();
-		TextWriter old = Console.Out;
-		Console.SetOut(output);
-		try { Host.Program.Run(new[] { "--data", data, "--players", players.ToString() }, new Lines("wait 3\n" + script, output)); }
-		finally { Console.SetOut(old); }
-		return output.ToString();
+		return GameRun.Run(output => new Lines("wait 3\n" + script, output), GameRun.Returning("Ali Sami Nora Huda"), players);
 	}
 
 	class Lines(string script, StringWriter output) : StringReader(script)

@@ -23,11 +23,7 @@ public class StoreTests
 	// a new player opens the store, then SCRIPT; setup runs once the clients exist (server answers, billing)
 	static string Run(string script, Action setup = null)
 	{
-		TextWriter output = new StringWriter(), old = Console.Out;
-		Console.SetOut(output);
-		try { Host.Program.Run(new[] { "--data", GameRun.NewDataFolder() }, new SetupReader(Start + script, setup)); }
-		finally { Console.SetOut(old); }
-		return output.ToString();
+		return GameRun.Run(_ => new SetupReader(Start + script, setup), GameRun.NewDataFolder());
 	}
 
 	static string Buy(string grid, string item) { return "tap " + S + "Tabs/" + grid + "\ntap " + G + grid + "/" + item + "/Buttons/Free\n" + Yes + "show " + V + "\n"; }
