@@ -89,17 +89,17 @@ namespace Host
 				Button(purchase.EmojiPopup, "Plus", quantity, "Increase");
 				Button(purchase.EmojiPopup, "Minus", quantity, "Decrease");
 				UIInput emojiInput = purchase.emojiInpute;
-				Tap(purchase.EmojiPopup, "Confirm", () => purchase.ConfirmBuying(emojiInput));
+				Click(purchase.EmojiPopup, "Confirm", () => purchase.ConfirmBuying(emojiInput));
 				GameObject emojiPopup = purchase.EmojiPopup;
-				Tap(emojiPopup, "Cancel", () => emojiPopup.SetActive(false));
+				Click(emojiPopup, "Cancel", () => emojiPopup.SetActive(false));
 				emojiPopup.SetActive(false);
 
 				// the promo-code popup
 				GameObject promo = Popup(go, "PromoPopup", typeof(PromoCode));
 				UIInput code = Build.At(promo.transform, "Code", typeof(UIInput)).GetComponent<UIInput>();
-				Tap(promo, "Redeem", () => promo.GetComponent<PromoCode>().CheckAndActivatePromoCode(code));
-				Tap(promo, "Close", () => promo.GetComponent<TweenAlpha>().Toggle());
-				Tap(go, "PromoButton", () => promo.GetComponent<TweenAlpha>().Toggle());
+				Click(promo, "Redeem", () => promo.GetComponent<PromoCode>().CheckAndActivatePromoCode(code));
+				Click(promo, "Close", () => promo.GetComponent<TweenAlpha>().Toggle());
+				Click(go, "PromoButton", () => promo.GetComponent<TweenAlpha>().Toggle());
 
 				Profile(mm);
 				Popups(root, mm);
@@ -113,7 +113,7 @@ namespace Host
 				item.GetComponent<OpenStorePopup>().description = k == 0 ? "Watch a video" : coins[k];
 				Sprite(Build.At(item.transform, "Bg", typeof(UISprite)), "coins" + k);
 				string id = k.ToString();
-				Sprite(Tap(item, "Buttons/Buy", () => purchase.BuyIAP(id)).gameObject, "Store-03");
+				Sprite(Click(item, "Buttons/Buy", () => purchase.BuyIAP(id)).gameObject, "Store-03");
 				Label(item, "Buttons/Buy/price", coins[k]);
 			}
 
@@ -126,14 +126,14 @@ namespace Host
 				item.GetComponent<OpenStorePopup>().description = prices[g][i] + "";
 				Sprite(Build.At(item.transform, "Bg", typeof(UISprite)), g == 5 ? emojis[i] : new[] { "", "avatar", "Cards", "pack", "bless", "", "chat" }[g] + i + (g == 2 ? "-back" : ""));
 				Transform t = item.transform;
-				UIButton free = Tap(item, "Buttons/Free", g == 3 ? (EventDelegate.Callback)(() => purchase.MakeActive(t, type)) : () => purchase.MakeOwned(t, type));
+				UIButton free = Click(item, "Buttons/Free", g == 3 ? (EventDelegate.Callback)(() => purchase.MakeActive(t, type)) : () => purchase.MakeOwned(t, type));
 				Sprite(free.gameObject, "Store-03");
 				Label(item, "Buttons/Free/price", prices[g][i] + "");
 				Label(item, "Buttons/Free/displayP", "").gameObject.SetActive(false);
 				if (g == 3)
 					Button(item, "Buttons/Owned", store, "OpenChangeName");
 				else if (g != 5)
-					Tap(item, "Buttons/Owned", () => purchase.MakeActive(t, type));
+					Click(item, "Buttons/Owned", () => purchase.MakeActive(t, type));
 				Label(item, "Buttons/Owned/Label", g == 3 ? "Change name" : "Use");
 				Sprite(Build.At(t, "Buttons/Active", typeof(UISprite)), "Store-active");
 				if (g == 3)
@@ -174,8 +174,8 @@ namespace Host
 
 				GameObject discount = Popup(root, "NewUserDiscount", typeof(NewUserDiscountManager));
 				Banner(discount, "Banner");
-				Tap(discount, "Buy", () => { discount.GetComponent<TweenAlpha>().Toggle(); mm.OpenStoreCoinsMenu(); });
-				Tap(discount, "Close", () => discount.GetComponent<TweenAlpha>().Toggle());
+				Click(discount, "Buy", () => { discount.GetComponent<TweenAlpha>().Toggle(); mm.OpenStoreCoinsMenu(); });
+				Click(discount, "Close", () => discount.GetComponent<TweenAlpha>().Toggle());
 
 				NGUIMainBehaviour main = (NGUIMainBehaviour)mm.MainMenu;
 				Button(main.gameObject, "CoinsButton", mm, "OpenStoreCoinsMenu");
@@ -217,21 +217,6 @@ namespace Host
 				UIButton b = Build.Get<UIButton>(parent);
 				b.onClick.Add(new EventDelegate(target, method));
 				return b;
-			}
-
-			// a button whose onClick is a scene file's call with arguments
-			static UIButton Tap(GameObject parent, string path, EventDelegate.Callback call)
-			{
-				UIButton b = Build.At(parent.transform, path, typeof(BoxCollider), typeof(UIButton)).GetComponent<UIButton>();
-				b.onClick.Add(new EventDelegate(call));
-				return b;
-			}
-
-			static UILabel Label(GameObject parent, string path, string text)
-			{
-				UILabel label = Build.At(parent.transform, path, typeof(UILabel)).GetComponent<UILabel>();
-				label.text = text;
-				return label;
 			}
 
 			static void Sprite(GameObject go, string name)
