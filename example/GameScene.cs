@@ -216,7 +216,7 @@ namespace Host
 					p(s + "/Confetti", new[] { typeof(ParticleSystem) }); p(s + "/ExpSlider", new[] { typeof(UIProgressBar) });
 					o(s + "/NewAI").SetActive(false);
 					GameObject screen = panel(s, 0);
-					Button(screen, "Buttons/Rematch", proxy, "Rematch");
+					if (GlobalGameObject.game.networkGame) Button(screen, "Buttons/Rematch", proxy, "Rematch"); // the vote; against the computer the next game starts by itself
 					Button(screen, "Cancel", proxy, "GoToMainMenuWithoutPrompting");
 					Button(screen, "b_cancelRematch", gnm, "CancelRematch");
 					Button(screen, "Fb", proxy, "Share");
