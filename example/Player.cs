@@ -49,6 +49,7 @@ namespace Host
 				case "pause": Runtime.Pause(paused = true); break; // the app goes to the background: no frames until resumed
 				case "resume": Runtime.Pause(paused = false); break;
 				case "internet": Runtime.Offline = arg == "off"; break;
+				case "calls": Console.WriteLine(KiiCloud.FormatServerCodeCalls()); break; // the server code called so far
 				default: Say("unknown command: " + line); return false;
 			}
 			return true;
