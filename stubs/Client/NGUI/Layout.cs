@@ -5,18 +5,10 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-// Lays its children out in cells, row by row (or column by column), when asked, on Start,
-// and on the frame after it is enabled.
-public class UIGrid : MonoBehaviour
+// What UIGrid and UITable share: their children (all, or the active ones), laid out on Start and on the
+// frame after the layout is enabled again.
+public abstract class UILayout : MonoBehaviour
 {
-	public enum Arrangement { Horizontal, Vertical }
-	public enum Sorting { None, Alphabetic }
-
-	public Arrangement arrangement = Arrangement.Horizontal;
-	public Sorting sorting = Sorting.None;
-	public int maxPerLine;
-	public float cellWidth = 200f;
-	public float cellHeight = 200f;
 	public bool hideInactive;
 
 	protected void Start()
@@ -31,13 +23,34 @@ public class UIGrid : MonoBehaviour
 		enabled = false;
 	}
 
-	public List<Transform> GetChildList()
+	public virtual List<Transform> GetChildList()
 	{
 		var list = new List<Transform>();
 		foreach (Transform t in transform)
 			if (!hideInactive || t.gameObject.activeSelf) list.Add(t);
-		if (sorting == Sorting.Alphabetic) list = list.OrderBy(t => t.name, System.StringComparer.Ordinal).ToList();
 		return list;
+	}
+
+	public abstract void Reposition();
+}
+
+// Lays its children out in cells, row by row (or column by column), when asked, on Start,
+// and on the frame after it is enabled.
+public class UIGrid : UILayout
+{
+	public enum Arrangement { Horizontal, Vertical }
+	public enum Sorting { None, Alphabetic }
+
+	public Arrangement arrangement = Arrangement.Horizontal;
+	public Sorting sorting = Sorting.None;
+	public int maxPerLine;
+	public float cellWidth = 200f;
+	public float cellHeight = 200f;
+
+	public override List<Transform> GetChildList()
+	{
+		List<Transform> list = base.GetChildList();
+		return sorting == Sorting.Alphabetic ? list.OrderBy(t => t.name, System.StringComparer.Ordinal).ToList() : list;
 	}
 
 	public Transform GetChild(int index)
@@ -55,7 +68,7 @@ public class UIGrid : MonoBehaviour
 		Reposition();
 	}
 
-	public void Reposition()
+	public override void Reposition()
 	{
 		int x = 0, y = 0;
 		foreach (Transform t in GetChildList())
@@ -75,32 +88,13 @@ public class UIGrid : MonoBehaviour
 
 // Stacks its children in rows of `columns` cells (0: a single row), each cell as large as the
 // child's UIWidget, when asked, on Start, and on the frame after it is enabled.
-public class UITable : MonoBehaviour
+public class UITable : UILayout
 {
 	public int columns;
-	public bool hideInactive = true;
 
-	protected void Start()
-	{
-		Reposition();
-		enabled = false;
-	}
+	public UITable() { hideInactive = true; }
 
-	protected void Update()
-	{
-		Reposition();
-		enabled = false;
-	}
-
-	public List<Transform> GetChildList()
-	{
-		var list = new List<Transform>();
-		foreach (Transform t in transform)
-			if (!hideInactive || t.gameObject.activeSelf) list.Add(t);
-		return list;
-	}
-
-	public void Reposition()
+	public override void Reposition()
 	{
 		float x = 0f, y = 0f, rowHeight = 0f;
 		int col = 0;
