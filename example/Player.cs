@@ -42,6 +42,7 @@ namespace Host
 				case "quit": Runtime.Quit(); break;
 				case "wait": Runtime.RunFor(float.Parse(arg, CultureInfo.InvariantCulture)); break;
 				case "tap": Tap(arg); break;
+				case "drag": Drag(arg); break;
 				case "call": Call(arg); break;
 				case "type": TypeText(arg); break;
 				case "key": Runtime.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), arg, true)); break;
@@ -59,6 +60,15 @@ namespace Host
 
 		public static GameObject Find(string path)
 		{
+			// NAME#N: the N-th of the children named NAME (a list's rows share one name)
+			var nth = System.Text.RegularExpressions.Regex.Match(path, @"^(.*)/([^/]+)#(\d+)(/.*)?$");
+			if (nth.Success)
+			{
+				GameObject parent = Find(nth.Groups[1].Value);
+				Transform row = parent == null ? null : parent.transform.Cast<Transform>().Where(c => c.name == nth.Groups[2].Value).Skip(int.Parse(nth.Groups[3].Value) - 1).FirstOrDefault();
+				Transform t = row == null || nth.Groups[4].Value == "" ? row : row.Find(nth.Groups[4].Value.Substring(1));
+				return t == null ? null : t.gameObject;
+			}
 			GameObject go = GameObject.Find(path);
 			if (go != null) return go;
 			// also reach objects under inactive parents, as a scene file's references do
@@ -77,6 +87,15 @@ namespace Host
 		{
 			GameObject go = Find(path);
 			if (go == null || !UICamera.Tap(go)) Say("nothing to tap at " + path);
+		}
+
+		// drag PATH DX DY: a finger on PATH moves by DX, DY, stays down for a frame, then lifts
+		void Drag(string arg)
+		{
+			string[] parts = arg.Split(' ');
+			string path = string.Join(" ", parts.Take(parts.Length - 2));
+			var delta = new Vector2(float.Parse(parts[parts.Length - 2], CultureInfo.InvariantCulture), float.Parse(parts[parts.Length - 1], CultureInfo.InvariantCulture));
+			if (!UICamera.Drag(Find(path), delta, Runtime.Frame)) Say("nothing to drag at " + path);
 		}
 
 		void TypeText(string arg)

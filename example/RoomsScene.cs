@@ -208,10 +208,10 @@ namespace Host
 			}
 		}
 
-		// a row of the rooms list: name, lock and golden marks, and four seats to tap (UI_RoomListItem)
+		// a row of the rooms list: name, lock and golden marks, and four seats to tap (UI_RoomListItem); a finger drags the list by it
 		static GameObject RoomItemPrefab()
 		{
-			GameObject p = Build.Prefab("RoomItem", typeof(UI_RoomListItem));
+			GameObject p = Build.Prefab("RoomItem", typeof(UI_RoomListItem), typeof(BoxCollider), typeof(UIDragScrollView));
 			Build.At(p.transform, "l_roomName", typeof(UILabel));
 			RoomSprite(p, "s_passwordProtected").spriteName = "lock";
 			RoomSprite(p, "s_premium").spriteName = "golden";

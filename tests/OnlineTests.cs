@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text.Json.Nodes;
+using System.Text.RegularExpressions;
 using ArabicSupport;
 using Xunit;
 using static CardColor;
@@ -52,10 +53,10 @@ public class OnlineTests
 		return System.Text.RegularExpressions.Regex.Split(output, @"\n(?:\[\d+\])?> ").Where(b => b.StartsWith("show")).ToArray();
 	}
 
-	// Ali creates the room Majlis with these options (toggles, or input:text)
-	static string Create(string options)
+	// Ali (or player p) creates the room Majlis (or name) with these options (toggles, or input:text)
+	static string Create(string options, int p = 1, string name = "Majlis")
 	{
-		return "player 1\n" + Open + "tap " + Rooms + "RoomsList/b_newRoom\ntype " + Rooms + "NewRoom/i_name Majlis\n" + string.Concat(options.Split(' ')
+		return "player " + p + "\n" + Open + "tap " + Rooms + "RoomsList/b_newRoom\ntype " + Rooms + "NewRoom/i_name " + name + "\n" + string.Concat(options.Split(' ')
 			.Select(o => (o.Contains(':') ? "type " : "tap ") + Rooms + "NewRoom/FreeRoomObjects/" + o.Replace(':', ' ') + "\n")) + "tap " + Rooms + "NewRoom/b_create\nwait 2\n";
 	}
 
@@ -101,6 +102,19 @@ public class OnlineTests
 		Assert.Contains("Seat3  (button)\n        l_name  \"Huda\"\n        s_avatar  [avatar0]\n      Seat4  (button)\n        l_name\n", shows[5]);
 		Assert.Contains("Seat2\n    Empty  \"+\" (button)\n  Seat3\n    Player\n      l_name  \"Huda\"", shows[7]);
 		Assert.EndsWith("Message  \"" + ArabicFixer.Fix("انقطع الاتصال بالإنترنت. هل ترغب بمحاولة الاتصال الآن؟") + "\"", shows[6]);
+	}
+
+	[Fact]
+	public void DraggingTheRoomsListShowsEveryRoomAndTheLastIsJoinedThroughItsSeat()
+	{
+		string list = Rooms + "RoomsList/roomsListGridView/roomsListGrid", drag = "drag " + list + "/RoomItem(Clone) -250 0\nwait 3\n";
+		string output = Run(Create("t_timer10") + Create("t_timer10", 3, "Diwan") + Create("t_timer10", 4, "Saloon") + "player 2\n" + Open + "show " + list + "\n"
+			+ drag + drag + "show " + list + "\ntap " + list + "/RoomItem(Clone)#3/Seat2\nwait 4\nshow " + Inside + "/Details/l_name\n", 4);
+		string[] shows = Shows(output);
+		// Sami sees the first room; each drag of the list brings the next one; he joins the third through its seat
+		Assert.Equal(new[] { "Majlis" }, Regex.Matches(shows[0], "l_roomName  \"(.*)\"").Select(m => m.Groups[1].Value));
+		Assert.Equal(new[] { "Majlis", "Diwan", "Saloon" }, Regex.Matches(shows[1], "l_roomName  \"(.*)\"").Select(m => m.Groups[1].Value));
+		Assert.EndsWith("l_name  \"Saloon\"\n", shows[2]);
 	}
 
 	[Fact]

@@ -115,10 +115,28 @@ public class UITable : UILayout
 	}
 }
 
+// Follows a finger's drag (passed on by a UIDragScrollView): the content moves with it and its UIPanel's clipOffset the
+// other way, as in NGUI; isDragging while the finger is down and has moved.
 public class UIScrollView : MonoBehaviour
 {
-	// Nothing drags here.
-	public bool isDragging { get { return false; } }
+	bool pressed, dragStarted;
+
+	public bool isDragging { get { return pressed && dragStarted; } }
+
+	public void Press(bool pressed)
+	{
+		this.pressed = pressed;
+		dragStarted = false;
+	}
+
+	public void Drag(Vector2 delta)
+	{
+		if (!pressed) return;
+		dragStarted = true;
+		transform.localPosition += new Vector3(delta.x, delta.y, 0f);
+		UIPanel p = GetComponent<UIPanel>();
+		if (p != null) p.clipOffset -= delta;
+	}
 
 	// Back to the start: the panel returns to where it was before any scrolling.
 	public void ResetPosition()
@@ -189,8 +207,21 @@ public class UICenterOnChild : MonoBehaviour
 	}
 }
 
+// Passes a finger's press and drag on its object to the UIScrollView above it.
 public class UIDragScrollView : MonoBehaviour
 {
+	public UIScrollView scrollView;
+
+	void OnPress(bool pressed)
+	{
+		if (scrollView == null) scrollView = GetComponentInParent<UIScrollView>();
+		if (scrollView != null) scrollView.Press(pressed);
+	}
+
+	void OnDrag(Vector2 delta)
+	{
+		if (scrollView != null) scrollView.Drag(delta);
+	}
 }
 
 // Moves a panel towards a target local position, closing in by `strength` per second.
