@@ -89,7 +89,10 @@ namespace Host
 					o(b + "/Trump");
 					p(b + "/Loading", new[] { typeof(UIWidget) });
 					p(b + "/LevelContainer", new[] { typeof(UIWidget) });
-					Fade(b + "/OverPanel/ProjectBubble");
+					// a seat's projects: the bubble shows them, then fades by itself
+					TweenAlpha bubble = Fade(b + "/OverPanel/ProjectBubble").GetComponent<TweenAlpha>();
+					bubble.duration = 4f;
+					bubble.animationCurve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.1f, 1f), new Keyframe(0.85f, 1f), new Keyframe(1f, 0f));
 					p(b + "/OverPanel/ProjectBubble/Projects", new[] { typeof(UIWidget) });
 					for (int n = 1; n <= 2; n++)
 					{

@@ -34,6 +34,19 @@ public class OfflineGameTests
 		Assert.DoesNotContain("Exception", output);
 	}
 
+	[Fact]
+	public void AProjectBubbleShowsASeatsProjectsThenFadesByItself()
+	{
+		// pass, tap the hand's cards and look at the seats each second until a bubble shows a seat's projects, then four turns more
+		string turn = string.Concat(new[] { "TakeBidCard", "TakeBidColor", "TakeBidSuns", "TakeBidDouble" }.Select(m => "tap UI Root/GameNGUI/" + m + "/Pass\n"))
+			+ string.Concat(Deck.Select(card => "tap UI Root/Cards/HandSouth/" + card + "\n")) + "wait 1\n", players = "show UI Root/GameNGUI/Players\n";
+		string script = "wait 2\ntap UI Root/Menus/LoginMenu/Play\nwait 3\ntap UI Root/Menus/MainMenu/Play\nwait 1\ntap UI Root/Menus/MainMenu/SelectionMenu/Computer\nwait 3\n"
+			+ OnlineTests.Until(1, "ProjectBubble", turn + players) + string.Concat(Enumerable.Repeat(turn, 4)) + players;
+		string[] shows = GameRun.Run(output => new OnlineTests.Lines(script, output), GameRun.NewDataFolder()).Split("> " + players);
+		Assert.Matches(@"OverPanel\n +ProjectBubble\n +Projects\n +Project1\n +C0  \[\w+-\w+\]", shows[^2]);
+		Assert.DoesNotContain("ProjectBubble", shows[^1]);
+	}
+
 	static CardModel C(CardColor color, CardValue value)
 	{
 		return new CardModel(color, value, new CardDef(null, null, value.ToString(), color.ToString()));

@@ -24,7 +24,7 @@ public class OnlineTests
 		return GameRun.Run(output => new Lines("wait 3\n" + script, output), GameRun.Returning("Ali Sami Nora Huda"), players);
 	}
 
-	class Lines(string script, StringWriter output) : StringReader(script)
+	internal class Lines(string script, StringWriter output) : StringReader(script)
 	{
 		string[] until;
 		readonly Queue<string> body = new Queue<string>();
@@ -46,7 +46,7 @@ public class OnlineTests
 	}
 
 	// a line of Lines' own: these lines again and again until the output holds TEXT n times
-	static string Until(int n, string text, string lines = "wait 1\n") { return "until " + n + " " + text + "|" + lines.TrimEnd('\n').Replace('\n', '|') + "\n"; }
+	internal static string Until(int n, string text, string lines = "wait 1\n") { return "until " + n + " " + text + "|" + lines.TrimEnd('\n').Replace('\n', '|') + "\n"; }
 
 	static string[] Shows(string output)
 	{

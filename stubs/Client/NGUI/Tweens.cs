@@ -1,6 +1,7 @@
 // Stand-in for NGUI's tweens: UITweener and TweenAlpha/TweenPosition/TweenRotation/TweenScale.
 // A tween moves its factor over `duration` seconds of simulated time (unscaled when ignoreTimeScale)
-// after `delay`, linearly, and applies the interpolated value to its object every frame.
+// after `delay`, linearly, and applies the interpolated value to its object every frame (through its
+// animationCurve when it has one).
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -12,6 +13,7 @@ public abstract class UITweener : MonoBehaviour
 	public bool ignoreTimeScale = true;
 	public float delay;
 	public float duration = 1f;
+	public AnimationCurve animationCurve;
 	public List<EventDelegate> onFinished = new List<EventDelegate>();
 
 	float factor;
@@ -27,7 +29,9 @@ public abstract class UITweener : MonoBehaviour
 
 	protected abstract void Sample(float f);
 
-	protected void Start() { Sample(factor); }
+	void Apply() { Sample(animationCurve != null ? animationCurve.Evaluate(factor) : factor); }
+
+	protected void Start() { Apply(); }
 
 	protected void Update()
 	{
@@ -58,12 +62,12 @@ public abstract class UITweener : MonoBehaviour
 		else if (style == Style.Once && (duration <= 0f || factor > 1f || factor < 0f))
 		{
 			factor = Mathf.Clamp01(factor);
-			Sample(factor);
+			Apply();
 			enabled = false;
 			EventDelegate.Execute(onFinished);
 			return;
 		}
-		Sample(factor);
+		Apply();
 	}
 
 	void Play(bool forward)
@@ -91,7 +95,7 @@ public abstract class UITweener : MonoBehaviour
 	{
 		started = false;
 		factor = direction < 0f ? 1f : 0f;
-		Sample(factor);
+		Apply();
 	}
 
 	public void AddOnFinished(EventDelegate.Callback callback) { EventDelegate.Add(onFinished, callback); }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's value types and maths: Vector2, Vector3, Quaternion, Color, Mathf, Random.
+// Stand-in for UnityEngine's value types and maths: Vector2, Vector3, Quaternion, Color, Mathf, AnimationCurve, Random.
 using System;
 
 namespace UnityEngine
@@ -135,6 +135,41 @@ namespace UnityEngine
 		public static float Clamp(float v, float min, float max) { return v < min ? min : v > max ? max : v; }
 		public static float Clamp01(float v) { return Clamp(v, 0f, 1f); }
 		public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
+	}
+
+	// A key of an AnimationCurve: a value at a time, with the flat tangents Unity gives a key made from these two.
+	public struct Keyframe
+	{
+		public float time;
+		public float value;
+
+		public Keyframe(float time, float value)
+		{
+			this.time = time;
+			this.value = value;
+		}
+	}
+
+	// Its keys' values (sorted by time), eased between two keys as Unity eases between flat tangents; the first key's
+	// value before it, the last's after it.
+	public class AnimationCurve
+	{
+		public Keyframe[] keys;
+
+		public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
+
+		public float Evaluate(float time)
+		{
+			if (keys.Length == 0) return 0f;
+			if (time <= keys[0].time) return keys[0].value;
+			for (int i = 1; i < keys.Length; i++)
+			{
+				if (time >= keys[i].time) continue;
+				float s = (time - keys[i - 1].time) / (keys[i].time - keys[i - 1].time);
+				return Mathf.Lerp(keys[i - 1].value, keys[i].value, s * s * (3f - 2f * s));
+			}
+			return keys[keys.Length - 1].value;
+		}
 	}
 
 	public static class Random
