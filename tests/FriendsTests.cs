@@ -94,7 +94,7 @@ public class FriendsTests
 			"call NGUIFriendBehaviour.AddFriendWithCode 8HXZJY", "wait 1", "show UI Root", "player 2", Push(Ali, Sara, "FriendRequest", "Ali"), "wait 0.5", NextPopup, Popup);
 		Assert.Contains("server code addFriendByCode {\"shortCode\":\"8hxzjy\"} by user00001\nserver code addFriendByCode {\"shortCode\":\"x1\"}", KiiCloud.FormatServerCodeCalls());
 		foreach (string message in new[] { "Friend request sent", "User not found", "Friend already added" }) Assert.Contains("messageLbl  \"" + message + "\"", output);
-		Assert.Contains("content  \"FriendRequestNotification\"", output);
+		Assert.Contains("content  \"" + UnityConstants.ConvertToNGUIArabicText("أرسل لك Ali طلب صداقة") + "\"", output);
 	}
 
 	// accepting a request also drops that user's other requests; the server then tells the sender by push
@@ -109,7 +109,7 @@ public class FriendsTests
 		Assert.Contains("Name  \"Omar\"", After(output, "show " + Notis));
 		Assert.DoesNotContain("Ali", After(output, "show " + Notis));
 		Assert.Contains("Name  \"Ali\"\n      Description  \"LVL. 10\"", After(output, "show " + Friends));
-		Assert.Contains("content  \"FriendAcceptNotification\"", output);
+		Assert.Contains("content  \"" + UnityConstants.ConvertToNGUIArabicText("قبل Sara طلب صداقتك") + "\"", output);
 	}
 
 	// short of coins for a level, the out-of-coins popup's "ask" lists the friends with only that button
@@ -123,7 +123,7 @@ public class FriendsTests
 		Assert.Matches("Buttons\n(  gift.*\n)?  ask  \\[ask\\] \\(button\\)\n\\[", After(output, "show " + Row));
 		Assert.Contains("server code askForHelp {\"friendId\":\"user00002\"} by user00001", KiiCloud.FormatServerCodeCalls());
 		Assert.Contains("\n  90-Sara\n", After(output, "show " + Friends));
-		Assert.Contains("content  \"AskedForHelpNotification\"", output);
+		Assert.Contains("content  \"" + UnityConstants.ConvertToNGUIArabicText("يحتاج Ali مساعدتك، أرسل له هدية") + "\"", output);
 	}
 
 	// from level 10, up to the day's allowance the server gives; the amount is the slider's share of it
@@ -139,7 +139,7 @@ public class FriendsTests
 		Assert.Contains("server code sendGift {\"receiverId\":\"user00002\",\"amount\":50,\"Type\":0} by user00001", KiiCloud.FormatServerCodeCalls());
 		Assert.Matches("money  \"950\"(.*\n)*.*money  \"1050\"", output);
 		Assert.Contains("messageLbl  \"" + ArabicFixer.Fix("عفوا لقد تجاوزت الحد المسموح لارسال الهداية يومياً"), output);
-		Assert.Contains("content  \"GiftNotification\"", output);
+		Assert.Contains("content  \"" + UnityConstants.ConvertToNGUIArabicText("أرسل لك Ali هدية بقيمة 50 عملة") + "\"", output);
 		Assert.Contains("messageLbl  \"" + ArabicFixer.Fix("عفوا ارسال الهداية متاح فقط بداية من المستوي العاشر"), output);
 	}
 
@@ -154,7 +154,7 @@ public class FriendsTests
 			"tap " + Notis + "/NotificationItem(Clone)/Buttons/delete", "wait 1", "show " + Notis + "/NotificationItem(Clone)/labels",
 			"tap UI Root/NotifPopup/Menu/BG/Clear", "wait 0.5", "tap UI Root/ConfirmationPopup(Clone)/Yes", "wait 1", "show " + Notis, "wait 1", Count);
 		Assert.Matches("\"Ali\"\n.*\"Accepted your friend request\"(.*\n){4} *delete.*\n(.*\n)*.*\"Omar\"\n.*\"Sent you a friend request\"\n *s_PremUser(.*\n){4} *accept.*\n *refuse"
-			+ ".*\n(.*\n)*.*\"Ali\"\n.*GiftNotification2\"(.*\n){4} *gift", output);
+			+ ".*\n(.*\n)*.*\"Ali\"\n.*\"" + UnityConstants.ConvertToNGUIArabicText("أرسل لك هدية بقيمة 50 عملة") + "\"(.*\n){4} *gift", output);
 		Assert.Matches("deleteNotification {\"notificationId\":\"n2\"} by user00002\n(.*\n)*server code clearNotifications null", KiiCloud.FormatServerCodeCalls());
 		Assert.Contains("Name  \"Omar\"", After(output, "show " + Notis + "/NotificationItem(Clone)/labels"));
 		Assert.DoesNotContain("Item", After(output, "show " + Notis));
@@ -179,7 +179,7 @@ public class FriendsTests
 			"tap UI Root/Menus/LevelSelectionMenu/Scroll View/Level_0", "wait 1", "player 2", "show UI Root/NotifPopup/InvitePopup",
 			"tap UI Root/NotifPopup/InvitePopup/Reject", "wait 1", "player 1", Popup, "show UI Root");
 		Assert.Matches("content  \"\\w{8} .* Ali .*\"\n  Accept  \\(button\\)\n  Reject", After(output, "show UI Root/NotifPopup/InvitePopup"));
-		Assert.Contains("content  \"GameRefuseNotification\"", output);
+		Assert.Contains("content  \"" + UnityConstants.ConvertToNGUIArabicText("رفض Sara دعوتك للعب") + "\"", output);
 		Assert.Contains("messageLbl  \"Friend rejected the game\"", output);
 	}
 

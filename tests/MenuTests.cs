@@ -90,7 +90,7 @@ public class MenuTests
 	{
 		string data = GameRun.NewDataFolder();
 		string first = GameRun.Script(Guest + Msg, data), second = GameRun.Script("wait 3\n" + Msg, data);
-		Assert.Contains("messageLbl  \"UniqueID\n[c][66b2ff]" + Cloud(data)["Users"]["user00001"]["Fields"]["longCode"] + "[-][/c]\"", first);
+		Assert.Contains("messageLbl  \"" + ArabicFixer.Fix("هذا رمزك الخاص، شاركه مع أصدقائك ليضيفوك") + "\n[c][66b2ff]" + Cloud(data)["Users"]["user00001"]["Fields"]["longCode"] + "[-][/c]\"", first);
 		Assert.DoesNotContain("\nmessageLbl", Shows(second)[0]);
 		Assert.DoesNotMatch(@"Error: [\w.]*Exception", first + second);
 	}

@@ -1,16 +1,16 @@
 // Stand-in for I2 Localization's LocalizationManager: a term's translation in the current language, else the term itself.
+using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Text.Json;
 
 namespace I2.Loc
 {
 	public static class LocalizationManager
 	{
-		// The suits and doubling calls in Arabic, as the game's own clips (Sherea, Has, Diman, Spet) and bubbles (الدبل, الفور) name them.
-		static readonly Dictionary<string, string> Arabic = new Dictionary<string, string>
-		{
-			{ "CLUB", "شريه" }, { "HEART", "هاص" }, { "DIAMOND", "ديمن" }, { "SPADE", "سبيت" },
-			{ "Double", "دبل" }, { "Triple", "ثري" }, { "Quadruple", "فور" }, { "Gahwa", "قهوة" }
-		};
+		// The game's translations (src/Resources/I2Languages.json, copied beside the game): language, then term.
+		static readonly Dictionary<string, Dictionary<string, string>> Languages = JsonSerializer.Deserialize<Dictionary<string, Dictionary<string, string>>>(
+			File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "I2Languages.json")));
 
 		static string currentLanguage = "Arabic";
 		public static bool IsRight2Left = true;
@@ -27,8 +27,9 @@ namespace I2.Loc
 
 		public static string GetTermTranslation(string term)
 		{
+			Dictionary<string, string> terms;
 			string translation;
-			if (term != null && currentLanguage == "Arabic" && Arabic.TryGetValue(term, out translation))
+			if (term != null && Languages.TryGetValue(currentLanguage, out terms) && terms.TryGetValue(term, out translation))
 				return translation;
 			return term;
 		}
