@@ -161,14 +161,14 @@ public class FriendsTests
 		Assert.Matches("Count  \"3\"(.*\n)*.*Count  \"0\"", output);
 	}
 
-	// each topic reaches its handler: refusals show at once, notifications one at a time, and one already waiting is not queued twice
+	// each topic reaches its handler: refusals show at once, notifications one at a time, and one already waiting is not queued twice (another from the same sender is)
 	[Fact]
 	public void PushesAreDispatchedByTopicAndAWaitingDuplicateIsDropped()
 	{
 		Action gift = Push(Omar, Ali, "Gift", "Omar", ",\"amount\":50");
-		string output = Run(Cloud(), "wait 2", gift, gift, Push(Omar, Ali, "FriendRequest", "Omar"), Push(Omar, Ali, "GameRefuseInGame", "Omar"), "wait 0.5", Popup, NextPopup, NextPopup, NextPopup, "wait 0.5", "show UI Root/Menus/MainMenu/money");
+		string output = Run(Cloud(), "wait 2", gift, gift, Push(Omar, Ali, "FriendRequest", "Omar"), Push(Omar, Ali, "FriendAccept", "Omar"), Push(Omar, Ali, "GameRefuseInGame", "Omar"), "wait 0.5", Popup, NextPopup, NextPopup, NextPopup, NextPopup, "wait 0.5", "show UI Root/Menus/MainMenu/money");
 		Assert.Contains("content  \"" + UnityConstants.ConvertToNGUIArabicText("صديقك Omar يلعب في غرفة أخرى!") + "\"", output);
-		Assert.Equal(new[] { "GameRefuseInGame", "Gift", "FriendRequest" }, output.Split('\n').Where(l => l.Contains("serving popup for")).Select(l => l.Substring(l.IndexOf(" for") + 4)));
+		Assert.Equal(new[] { "GameRefuseInGame", "Gift", "FriendRequest", "FriendAccept" }, output.Split('\n').Where(l => l.Contains("serving popup for")).Select(l => l.Substring(l.IndexOf(" for") + 4)));
 		Assert.Contains("money  \"1050\"", output);
 	}
 

@@ -49,7 +49,7 @@ public class NGUINotificationBehaviour : MonoBehaviour
         NGuiNotification noti = UnityConstants.ConvertJsonObjectToNGuiNotification(data);
         foreach (NGuiNotification item in notificationQueue)
         {
-            if (item.data.ToString() == noti.data.ToString())
+            if (UnityConstants.ConvertNGuiNotificationToJsonObject(item).ToString() == UnityConstants.ConvertNGuiNotificationToJsonObject(noti).ToString())
             {
                 return;
             }
