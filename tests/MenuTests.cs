@@ -196,11 +196,21 @@ public class MenuTests
 	{
 		string data = GameRun.NewDataFolder();
 		GameRun.Script(Guest, data);
-		string output = GameRun.Script("wait 3\ntap " + M + "DailyBonus/Claim\nshow UI Root/NetworkLoading(Clone)\nwait 2\n" + Msg + "wait 1\nshow UI Root/Menus/MainMenu/lvl", data, 1, "--offline");
+		string output = GameRun.Script("wait 3\ntap " + M + "DailyBonus/Claim\nshow UI Root/NetworkLoading(Clone)\nwait 2\n" + Msg + Msg + "wait 1\nshow UI Root/Menus/MainMenu/lvl", data, 1, "--offline");
 		Assert.Contains("NetworkLoading(Clone)\n  Popup  \"...\"", output);
 		Assert.Contains(Said(" يرجي التأكد من جودة الاتصال بالانترنت"), output);
 		Assert.Contains("\nTrue\n", output.Substring(output.IndexOf("Error: Error in loading")));
 		Assert.Contains("lvl  \"Lvl. 1\"", Shows(output).Last());
+	}
+
+	// with no internet the cloud's calls fail: a new player's registration is tried again, a claim answers its error
+	[Fact]
+	public void WithNoInternetTheCloudCallsFail()
+	{
+		Assert.Contains("##### Failed to register user", GameRun.Script("wait 1", null, 1, "--offline"));
+		string output = GameRun.Script(Guest + Msg + "internet off\ntap " + M + "DailyBonus/Claim\nwait 2\n" + Msg);
+		Assert.Contains("messageLbl  \"Error adding daily bonus\"", output);
+		Assert.DoesNotContain(KiiCloud.ServerCodeCalls, c => c.Entry == "claimDailyBonus");
 	}
 
 	[Fact]

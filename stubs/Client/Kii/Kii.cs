@@ -22,7 +22,7 @@ namespace KiiCorp.Cloud.Storage
 		public static KiiBucket Bucket(string name) { return new KiiBucket(name); }
 		public static KiiServerCodeEntry ServerCodeEntry(string name) { return new KiiServerCodeEntry(name); }
 
-		// Runs the request on the cloud now and hands its error (or null) to the answer on the next frame.
+		// Runs the request on the cloud now (with no internet: not at all) and hands its error (or null) to the answer on the next frame.
 		internal static void Call(Action request, Action<Exception> answer)
 		{
 			Exception error = null;
@@ -34,6 +34,10 @@ namespace KiiCorp.Cloud.Storage
 			catch (KiiCloudException e)
 			{
 				error = CloudException.From(e);
+			}
+			catch (NetworkException e)
+			{
+				error = e;
 			}
 			Runtime.Post(() => answer(error));
 		}
@@ -48,6 +52,7 @@ namespace KiiCorp.Cloud.Storage
 		static void Check()
 		{
 			if (!initialized) throw new InvalidOperationException("Kii.Initialize() must be called before using Kii Cloud");
+			if (Runtime.Offline) throw new NetworkException("Unable to reach Kii Cloud: no internet connection");
 		}
 	}
 
@@ -71,6 +76,8 @@ namespace KiiCorp.Cloud.Storage
 	public class BadRequestException : CloudException { public BadRequestException(string message) : base(message) { } }
 	public class NotFoundException : CloudException { public NotFoundException(string message) : base(message) { } }
 	public class ConflictException : CloudException { public ConflictException(string message) : base(message) { } }
+	// With no internet the request never reaches the cloud.
+	public class NetworkException : CloudException { public NetworkException(string message) : base(message) { } }
 
 	public class KiiBucket
 	{
