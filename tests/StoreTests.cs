@@ -124,10 +124,11 @@ public class StoreTests
 	public void CoinPacksAnswerUnpaidAndTheVideoGivesFreeCoins()
 	{
 		string output = Run("tap " + S + "Back\nwait 1\nshow UI Root/NewUserDiscount\ntap UI Root/NewUserDiscount/Buy\nwait 1\n"
-			+ "tap " + G + "CurrencyGrid/Coins 2/Buttons/Buy\n" + Yes + "show UI Root/MessagePopup(Clone)\n" + Ok
+			+ "tap " + G + "CurrencyGrid/Coins 5/Buttons/Buy\n" + Yes + "show UI Root/MessagePopup(Clone)\n" + Ok
 			+ "tap " + G + "CurrencyGrid/Coins 0/Buttons/Buy\nwait 0.5\nshow");
 		Assert.Contains("Banner  [Sale]\n    Timer  \"23:59:5", output);
-		Assert.Contains("item ID ==> 5", output);
+		Assert.Contains("item ID ==> 8", output);
+		Assert.Contains("Purchase of coins_5_discount failed: PaymentDeclined", output);
 		Assert.Contains("messageLbl  \"Error while processing purchase\"", output);
 		Assert.Contains(ArabicFixer.Fix(string.Format("مبروك، لقد ربحت {0} عملة", 15)), output);
 		Assert.Contains("Money  \"1015\"", After(output, "show\n"));

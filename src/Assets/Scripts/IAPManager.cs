@@ -21,8 +21,8 @@ public class IAPManager : MonoBehaviour, IStoreListener
         }
     }
 
-    // Indexed by productIndex; 5..7 are coin packs 2..4 at the new-user discount (NGUIStorePurchaseBehaviour.BuyIAP)
-    public string[] productIds = { "coins_1", "coins_2", "coins_3", "coins_4", "coins_5", "coins_2_discount", "coins_3_discount", "coins_4_discount" };
+    // Indexed by productIndex; 5..8 are coin packs 2..5 at the new-user discount (NGUIStorePurchaseBehaviour.BuyIAP)
+    public string[] productIds = { "coins_1", "coins_2", "coins_3", "coins_4", "coins_5", "coins_2_discount", "coins_3_discount", "coins_4_discount", "coins_5_discount" };
 
     private IStoreController controller;
     private bool initializeFailed;
