@@ -90,7 +90,7 @@ public class MenuTests
 	{
 		string data = GameRun.NewDataFolder();
 		string first = GameRun.Script(Guest + Msg, data), second = GameRun.Script("wait 3\n" + Msg, data);
-		Assert.Contains("messageLbl  \"UniqueID\n[c][66b2ff]" + Cloud(data)["Users"]["user00001"]["Fields"]["longCode"] + "[-][/c]\"", first);
+		Assert.Contains("messageLbl  \"" + ArabicFixer.Fix("هذا رمزك الخاص، شاركه مع أصدقائك ليضيفوك") + "\n[c][66b2ff]" + Cloud(data)["Users"]["user00001"]["Fields"]["longCode"] + "[-][/c]\"", first);
 		Assert.DoesNotContain("\nmessageLbl", Shows(second)[0]);
 		Assert.DoesNotMatch(@"Error: [\w.]*Exception", first + second);
 	}
@@ -196,11 +196,21 @@ public class MenuTests
 	{
 		string data = GameRun.NewDataFolder();
 		GameRun.Script(Guest, data);
-		string output = GameRun.Script("wait 3\ntap " + M + "DailyBonus/Claim\nshow UI Root/NetworkLoading(Clone)\nwait 2\n" + Msg + "wait 1\nshow UI Root/Menus/MainMenu/lvl", data, 1, "--offline");
+		string output = GameRun.Script("wait 3\ntap " + M + "DailyBonus/Claim\nshow UI Root/NetworkLoading(Clone)\nwait 2\n" + Msg + Msg + "wait 1\nshow UI Root/Menus/MainMenu/lvl", data, 1, "--offline");
 		Assert.Contains("NetworkLoading(Clone)\n  Popup  \"...\"", output);
 		Assert.Contains(Said(" يرجي التأكد من جودة الاتصال بالانترنت"), output);
 		Assert.Contains("\nTrue\n", output.Substring(output.IndexOf("Error: Error in loading")));
 		Assert.Contains("lvl  \"Lvl. 1\"", Shows(output).Last());
+	}
+
+	// with no internet the cloud's calls fail: a new player's registration is tried again, a claim answers its error
+	[Fact]
+	public void WithNoInternetTheCloudCallsFail()
+	{
+		Assert.Contains("##### Failed to register user", GameRun.Script("wait 1", null, 1, "--offline"));
+		string output = GameRun.Script(Guest + Msg + "internet off\ntap " + M + "DailyBonus/Claim\nwait 2\n" + Msg);
+		Assert.Contains("messageLbl  \"Error adding daily bonus\"", output);
+		Assert.DoesNotContain(KiiCloud.ServerCodeCalls, c => c.Entry == "claimDailyBonus");
 	}
 
 	[Fact]
