@@ -281,7 +281,7 @@ public class MenuTests
 		GameObject tip = new GameObject("Tip");
 		tip.AddComponent<UILabel>();
 		tip.AddComponent<TipsBehaviour>();
-		Assert.Matches("^Tip([0-9]|1[01])$", tip.GetComponent<UILabel>().text);
+		Assert.DoesNotMatch("^(Tip[0-9]+)?$", tip.GetComponent<UILabel>().text);
 		GameObject list = new GameObject("List"), grid = new GameObject("Grid"), item = new GameObject("Item");
 		grid.transform.SetParent(list.transform, false);
 		item.transform.SetParent(grid.transform, false);
