@@ -2,20 +2,20 @@ using System.Collections.Generic;
 
 public class GameAIManager
 {
-	List<int> defeatedBots;
+    List<int> defeatedBots;
 
-	public GameAIManager()
-	{
-		defeatedBots = new List<int>();
-	}
+    public GameAIManager()
+    {
+        defeatedBots = new List<int>();
+    }
 
-	public GameAIManager(List<int> defeatedBots)
-	{
-		this.defeatedBots = defeatedBots ?? new List<int>();
-	}
+    public GameAIManager(List<int> defeatedBots)
+    {
+        this.defeatedBots = defeatedBots ?? new List<int>();
+    }
 
-	public List<int> DefeatedBots
-	{
-		get { return defeatedBots; }
-	}
+    public List<int> DefeatedBots
+    {
+        get { return defeatedBots; }
+    }
 }

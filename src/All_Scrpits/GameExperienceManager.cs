@@ -1,48 +1,48 @@
 public class GameExperienceManager
 {
-	const int expPerLevel = 100;
+    const int expPerLevel = 100;
 
-	int totalExp;
-	int level = 1;
-	int exp;
+    int totalExp;
+    int level = 1;
+    int exp;
 
-	public GameExperienceManager()
-	{
-	}
+    public GameExperienceManager()
+    {
+    }
 
-	public GameExperienceManager(int totalExp)
-	{
-		AddExperience(totalExp);
-	}
+    public GameExperienceManager(int totalExp)
+    {
+        AddExperience(totalExp);
+    }
 
-	public int Level
-	{
-		get { return level; }
-	}
+    public int Level
+    {
+        get { return level; }
+    }
 
-	public int Exp
-	{
-		get { return exp; }
-	}
+    public int Exp
+    {
+        get { return exp; }
+    }
 
-	public int TotalExp
-	{
-		get { return totalExp; }
-	}
+    public int TotalExp
+    {
+        get { return totalExp; }
+    }
 
-	public int GetLevelExp()
-	{
-		return level * expPerLevel;
-	}
+    public int GetLevelExp()
+    {
+        return level * expPerLevel;
+    }
 
-	public void AddExperience(int amount)
-	{
-		totalExp += amount;
-		exp += amount;
-		while (exp >= GetLevelExp())
-		{
-			exp -= GetLevelExp();
-			level++;
-		}
-	}
+    public void AddExperience(int amount)
+    {
+        totalExp += amount;
+        exp += amount;
+        while (exp >= GetLevelExp())
+        {
+            exp -= GetLevelExp();
+            level++;
+        }
+    }
 }

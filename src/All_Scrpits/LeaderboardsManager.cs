@@ -2,21 +2,21 @@ using UnityEngine;
 
 public class LeaderboardsManager : MonoBehaviour
 {
-	[HideInInspector]
-	public int submittedElo;
+    [HideInInspector]
+    public int submittedElo;
 
-	public void SubmitElo(int elo)
-	{
-		submittedElo = elo;
-		Debug.Log("Leaderboard: submitted elo " + elo);
-	}
+    public void SubmitElo(int elo)
+    {
+        submittedElo = elo;
+        Debug.Log("Leaderboard: submitted elo " + elo);
+    }
 
-	public void ShowLeaderboards()
-	{
-		NGUILeaderboardsBehaviour leaderboards = FindObjectOfType<NGUILeaderboardsBehaviour>();
-		if (leaderboards != null && leaderboards.leaderboardMenu.alpha == 0)
-		{
-			leaderboards.ToggleShow();
-		}
-	}
+    public void ShowLeaderboards()
+    {
+        NGUILeaderboardsBehaviour leaderboards = FindObjectOfType<NGUILeaderboardsBehaviour>();
+        if (leaderboards != null && leaderboards.leaderboardMenu.alpha == 0)
+        {
+            leaderboards.ToggleShow();
+        }
+    }
 }

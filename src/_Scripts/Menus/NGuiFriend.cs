@@ -1,9 +1,9 @@
 public class NGuiFriend
 {
-	public string id;
-	public string userName;
-	public string shortCode;
-	public int level;
-	public int avatarIndex;
-	public bool isPremium;
+    public string id;
+    public string userName;
+    public string shortCode;
+    public int level;
+    public int avatarIndex;
+    public bool isPremium;
 }
