@@ -2,12 +2,8 @@ using UnityEngine;
 
 public class LeaderboardsManager : MonoBehaviour
 {
-    [HideInInspector]
-    public int submittedElo;
-
     public void SubmitElo(int elo)
     {
-        submittedElo = elo;
         Debug.Log("Leaderboard: submitted elo " + elo);
     }
 

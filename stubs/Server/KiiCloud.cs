@@ -24,8 +24,6 @@ public static partial class KiiCloud
 {
 	public static string DataFile;
 	public static string SeedFile = Path.Combine(AppContext.BaseDirectory, "kii-data.json");
-	// E-mail addresses a password reset was requested for.
-	public static List<string> PasswordResets { get { lock (sync) return Data.PasswordResets; } }
 
 	class User
 	{
@@ -48,7 +46,6 @@ public static partial class KiiCloud
 		public Dictionary<string, Dictionary<string, Obj>> Buckets = new Dictionary<string, Dictionary<string, Obj>>();
 		public Dictionary<string, Topic> Topics = new Dictionary<string, Topic>();
 		public Dictionary<string, List<JsonObject>> Inbox = new Dictionary<string, List<JsonObject>>();
-		public List<string> PasswordResets = new List<string>();
 	}
 
 	static readonly object sync = new object();
@@ -200,7 +197,6 @@ public static partial class KiiCloud
 
 	public static string GetUser(string id) { lock (sync) return View(UserById(id), false); }
 	public static string FindUserByEmail(string email) { lock (sync) return View(Find(x => Same(x.Email, email), email), false); }
-	public static string FindUserByUserName(string name) { lock (sync) return View(Find(x => Same(x.UserName, name), name), false); }
 
 	// email / displayName: null leaves them as they are.
 	public static string UpdateUser(string id, string email, string displayName)
@@ -229,15 +225,7 @@ public static partial class KiiCloud
 		}
 	}
 
-	public static void ResetPassword(string email)
-	{
-		lock (sync)
-		{
-			Find(x => Same(x.Email, email), email);
-			Data.PasswordResets.Add(email);
-			Save();
-		}
-	}
+	public static void ResetPassword(string email) { lock (sync) Find(x => Same(x.Email, email), email); }
 
 	// ---- Buckets and objects (fields as JSON text) ----
 

@@ -156,11 +156,6 @@ namespace KiiCorp.Cloud.Storage
 			return new KiiUser().Load(Kii.Now(() => KiiCloud.FindUserByEmail(email)));
 		}
 
-		public static KiiUser FindUserByUserName(string userName)
-		{
-			return new KiiUser().Load(Kii.Now(() => KiiCloud.FindUserByUserName(userName)));
-		}
-
 		public static Builder BuilderWithEmail(string email)
 		{
 			if (string.IsNullOrEmpty(email) || email.IndexOf('@') < 1) throw new ArgumentException("Invalid email address: " + email);

@@ -37,7 +37,6 @@ namespace UnityEngine
 	public sealed class AudioClip : Object
 	{
 		internal AudioClip() { }
-		public AudioClip(string name) { this.name = name; }
 	}
 
 	public class TextAsset : Object

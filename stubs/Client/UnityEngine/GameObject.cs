@@ -33,8 +33,6 @@ namespace UnityEngine
 		public Transform transform { get { return tr; } }
 		public GameObject gameObject { get { return this; } }
 
-		public bool CompareTag(string t) { return tag == t; }
-
 		public bool activeSelf { get { return activeFlag; } }
 		public bool activeInHierarchy
 		{

@@ -16,8 +16,7 @@ namespace UnityEngine
 
 	public struct Ray
 	{
-		public Vector3 origin, direction;
-		public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction; }
+		public Ray(Vector3 origin, Vector3 direction) { }
 	}
 
 	public struct RaycastHit
@@ -73,18 +72,13 @@ namespace UnityEngine
 
 	public class Animator : Behaviour
 	{
-		public int playedState = -1;
-		public readonly List<string> triggers = new List<string>();
-
-		public void Play(int stateNameHash) { playedState = stateNameHash; }
-		public void SetTrigger(string name) { triggers.Add(name); }
+		public void Play(int stateNameHash) { }
+		public void SetTrigger(string name) { }
 	}
 
 	public class ParticleSystem : Component
 	{
-		bool playing;
-		public bool isPlaying { get { return playing; } }
-		public void Play() { playing = true; }
-		public void Stop() { playing = false; }
+		public void Play() { }
+		public void Stop() { }
 	}
 }

@@ -6,12 +6,11 @@ namespace UnityEngine.SceneManagement
 	public struct Scene
 	{
 		public string name { get; internal set; }
-		public int buildIndex { get; internal set; }
 	}
 
 	public static class SceneManager
 	{
-		public static Scene GetActiveScene() { return new Scene { name = Runtime.sceneName, buildIndex = Runtime.sceneIndex }; }
+		public static Scene GetActiveScene() { return new Scene { name = Runtime.sceneName }; }
 		public static void LoadScene(string sceneName) { Runtime.pendingScene = sceneName; }
 	}
 }

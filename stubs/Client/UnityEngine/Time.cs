@@ -5,7 +5,6 @@ namespace UnityEngine
 	{
 		internal static double now, unscaledNow;
 
-		public static float time { get { return (float)now; } }
 		public static float deltaTime { get; private set; }
 		public static float unscaledDeltaTime { get; private set; }
 		public static float smoothDeltaTime { get { return deltaTime; } }

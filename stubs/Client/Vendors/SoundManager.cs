@@ -1,28 +1,15 @@
-// Stand-in for AntiLunchBox's Sound Manager Pro (SoundManager): no audio is played; it records what the game plays and the volumes it sets.
-using System.Collections.Generic;
+// Stand-in for AntiLunchBox's Sound Manager Pro (SoundManager): no audio is played; it keeps the music volume the game sets (the sound button reads it back).
 using UnityEngine;
 
 public static class SoundManager
 {
-	public static readonly List<string> SFX = new List<string>();
-	public static readonly List<string> Music = new List<string>();
 	public static float MusicVolume = 1f;
-	public static float SFXVolume = 1f;
 
-	public static void PlaySFX(string clipName, bool looping = false, float delay = 0f)
-	{
-		SFX.Add(clipName);
-	}
+	public static void PlaySFX(string clipName, bool looping = false, float delay = 0f) { }
 
-	public static void Play(AudioClip clip, bool loop)
-	{
-		Music.Add(clip == null ? null : clip.name);
-	}
+	public static void Play(AudioClip clip, bool loop) { }
 
-	public static void PlayConnection(string levelName, bool immediately, int index)
-	{
-		Music.Add(levelName);
-	}
+	public static void PlayConnection(string levelName, bool immediately, int index) { }
 
 	public static void SetVolumeMusic(float volume)
 	{
@@ -34,8 +21,5 @@ public static class SoundManager
 		return MusicVolume;
 	}
 
-	public static void SetVolumeSFX(float volume)
-	{
-		SFXVolume = volume;
-	}
+	public static void SetVolumeSFX(float volume) { }
 }

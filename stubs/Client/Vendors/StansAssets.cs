@@ -1,6 +1,5 @@
-// Stand-in for Stan's Assets (Android Native / Ultimate Mobile): singletons, Twitter sign-in (nobody signs in here) and the local notification schedule.
+// Stand-in for Stan's Assets (Android Native / Ultimate Mobile): singletons, Twitter sign-in (nobody signs in here) and local notifications (each gets an id; none fires here).
 using System;
-using System.Collections.Generic;
 using UnityEngine.StandIn;
 
 public abstract class SA_Singleton<T> where T : SA_Singleton<T>, new()
@@ -52,18 +51,14 @@ public class AndroidTwitterManager : SA_Singleton<AndroidTwitterManager>
 
 public class UM_NotificationController : SA_Singleton<UM_NotificationController>
 {
-	// Pending local notifications: id -> title and when it fires.
-	public readonly Dictionary<int, KeyValuePair<string, DateTime>> Scheduled = new Dictionary<int, KeyValuePair<string, DateTime>>();
 	int lastId;
 
 	public int ScheduleLocalNotification(string title, DateTime fireAt)
 	{
-		Scheduled[++lastId] = new KeyValuePair<string, DateTime>(title, fireAt);
-		return lastId;
+		return ++lastId;
 	}
 
 	public void CancelLocalNotification(int id)
 	{
-		Scheduled.Remove(id);
 	}
 }

@@ -1,31 +1,13 @@
-// Stand-in for the Wizzo tracking SDK (Wizzo): no tracking service; it records the session pauses and the tracked actions.
-using System.Collections.Generic;
-
+// Stand-in for the Wizzo tracking SDK (Wizzo): no tracking service; each call does nothing.
 public class Wizzo
 {
 	public enum ACTION { HIGHSCORE }
 
-	public readonly bool Enabled;
-	public bool Paused;
-	public readonly List<ACTION> Tracked = new List<ACTION>();
+	public Wizzo(bool enabled) { }
 
-	public Wizzo(bool enabled)
-	{
-		Enabled = enabled;
-	}
+	public void OnPause() { }
 
-	public void OnPause()
-	{
-		Paused = true;
-	}
+	public void OnResume() { }
 
-	public void OnResume()
-	{
-		Paused = false;
-	}
-
-	public void TrackAction(ACTION action)
-	{
-		Tracked.Add(action);
-	}
+	public void TrackAction(ACTION action) { }
 }
