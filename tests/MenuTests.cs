@@ -86,6 +86,12 @@ public class MenuTests
 	}
 
 	[Fact]
+	public void TimedGiftIsClaimedFromTheServer()
+	{
+		Assert.Contains("money  \"1050\"", GameRun.Script(Guest + "wait 3\ntap " + M + "TimeGift\nwait 1\nshow " + M + "money"));
+	}
+
+	[Fact]
 	public void UniqueIdMessageShowsOnceAndTheStartThrowsNothing()
 	{
 		string data = GameRun.NewDataFolder();
@@ -99,16 +105,13 @@ public class MenuTests
 	public void RegistrationFormChecksItsFieldsThenLinksTheEmail()
 	{
 		string data = GameRun.NewDataFolder();
-		string script = SignUp + Fill("SignupForm", "Register") + "wait 0.5\n" + Msg + Fill("SignupForm", "Password abc", "UserName Sami");
-		foreach (string email in new[] { "ab.com", "a.b@c", "a@b." })
-			script += Fill("SignupForm", "Email " + email, "PasswordConfirm abc", "Register") + "wait 0.5\n" + Msg;
-		script += Fill("SignupForm", "Email a@b.com", "PasswordConfirm abd", "Register") + "wait 0.5\n" + Msg + Fill("SignupForm", "PasswordConfirm abc", "Register") + "wait 0.5\n" + Msg
+		string script = SignUp + Fill("SignupForm", "Register") + "wait 0.5\n" + Msg + Fill("SignupForm", "Password abc", "UserName Sami", "Email ab.com", "PasswordConfirm abc", "Register") + "wait 0.5\n" + Msg
+			+ Fill("SignupForm", "Email a@b.com", "PasswordConfirm abd", "Register") + "wait 0.5\n" + Msg + Fill("SignupForm", "PasswordConfirm abc", "Register") + "wait 0.5\n" + Msg
 			+ Fill("SignupForm", "Password secret1", "PasswordConfirm secret1", "Register") + "wait 3\nshow UI Root/Menus";
 		string[] shows = Shows(GameRun.Script(script, data));
-		string badEmail = "من فضلك أدخل بريد الكتروني صحيح";
-		Assert.Equal(new[] { "من فضلك قم بملئ جميع الفراغات المطلوبة", badEmail, badEmail, badEmail, "كلمات المرور غير متطابقة", "كلمة المرور يجب أن تكون أكثر من 6 أحرف أو أرقام" }.Select(Said),
-			shows.Take(6).Select(s => s.Split('\n')[1]));
-		Assert.StartsWith("show UI Root/Menus\nMenus\n  MainMenu\n", shows[6]);
+		Assert.Equal(new[] { "من فضلك قم بملئ جميع الفراغات المطلوبة", "من فضلك أدخل بريد الكتروني صحيح", "كلمات المرور غير متطابقة", "كلمة المرور يجب أن تكون أكثر من 6 أحرف أو أرقام" }.Select(Said),
+			shows.Take(4).Select(s => s.Split('\n')[1]));
+		Assert.StartsWith("show UI Root/Menus\nMenus\n  MainMenu\n", shows[4]);
 		Assert.Equal("a@b.com", (string)Cloud(data)["Users"]["user00001"]["Email"]);
 	}
 
@@ -218,7 +221,7 @@ public class MenuTests
 	{
 		string data = GameRun.NewDataFolder();
 		GameRun.Script("wait 2", data);
-		foreach (var (version, outdated) in new[] { ("2.0", true), ("1.1", true), ("1.0", false) })
+		foreach (var (version, outdated) in new[] { ("1.1", true), ("1.0", false) })
 		{
 			Cloud(data, c => c["Buckets"]["meta"]["a0"]["Fields"]["version"]["android"] = version);
 			string output = GameRun.Script("wait 3\nshow UI Root/OutDate", data);

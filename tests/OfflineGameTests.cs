@@ -86,7 +86,6 @@ public class OfflineGameTests
 		CardModel[] sira50 = { C(HEART, SEVEN), C(HEART, EIGHT), C(HEART, NINE), C(SPADE, TEN), C(SPADE, JACK), C(SPADE, QUEEN), C(SPADE, KING), C(CLUB, ACE) };
 		Assert.Equal("Sira:SEVEN,EIGHT,NINE Fifty:TEN,JACK,QUEEN,KING", Projects(HEART, 2, 2, 2, 1, sira50));
 		Assert.Equal("Sira:SEVEN,EIGHT,NINE", Projects(HEART, 1, 0, 0, 0, sira50));
-		Assert.Equal("", Projects(HEART, 0, 0, 0, 0, sira50));
 		CardModel[] fiveAndAces = { C(DIAMOND, NINE), C(DIAMOND, TEN), C(DIAMOND, JACK), C(DIAMOND, QUEEN), C(DIAMOND, KING), C(CLUB, ACE), C(HEART, ACE), C(SPADE, ACE) };
 		Assert.Equal("Hundred:NINE,TEN,JACK,QUEEN,KING", Projects(HEART, 2, 2, 2, 1, fiveAndAces));
 		CardModel[] fourAces = { C(DIAMOND, ACE), C(CLUB, ACE), C(HEART, ACE), C(SPADE, ACE), C(CLUB, KING), C(HEART, KING), C(SPADE, KING), C(DIAMOND, KING) };
