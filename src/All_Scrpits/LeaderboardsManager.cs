@@ -2,21 +2,17 @@ using UnityEngine;
 
 public class LeaderboardsManager : MonoBehaviour
 {
-	[HideInInspector]
-	public int submittedElo;
+    public void SubmitElo(int elo)
+    {
+        Debug.Log("Leaderboard: submitted elo " + elo);
+    }
 
-	public void SubmitElo(int elo)
-	{
-		submittedElo = elo;
-		Debug.Log("Leaderboard: submitted elo " + elo);
-	}
-
-	public void ShowLeaderboards()
-	{
-		NGUILeaderboardsBehaviour leaderboards = FindObjectOfType<NGUILeaderboardsBehaviour>();
-		if (leaderboards != null && leaderboards.leaderboardMenu.alpha == 0)
-		{
-			leaderboards.ToggleShow();
-		}
-	}
+    public void ShowLeaderboards()
+    {
+        NGUILeaderboardsBehaviour leaderboards = FindObjectOfType<NGUILeaderboardsBehaviour>();
+        if (leaderboards != null && leaderboards.leaderboardMenu.alpha == 0)
+        {
+            leaderboards.ToggleShow();
+        }
+    }
 }
