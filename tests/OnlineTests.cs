@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text.Json.Nodes;
+using System.Text.RegularExpressions;
 using ArabicSupport;
 using Xunit;
 using static CardColor;
@@ -18,12 +19,13 @@ public class OnlineTests
 	const string G = "UI Root/GameNGUI/", Seats = G + "Players", Open = "tap UI Root/Menus/MainMenu/Play\ntap UI Root/Menus/MainMenu/SelectionMenu/Rooms\nwait 1\n";
 	const string PlayNow = "tap UI Root/Menus/MainMenu/Play\ntap UI Root/Menus/MainMenu/SelectionMenu/PlayNow\n", Both = "wait 2\nplayer 1\n" + PlayNow + "wait 5\nplayer 2\n" + PlayNow + "wait 63\n";
 	// the script, run with returning players named Ali, Sami, Nora and Huda
-	static string Run(string script, int players = 2)
+	static string Run(string script, int players = 2, Func<string, string> react = null)
 	{
-		return GameRun.Run(output => new Lines("wait 3\n" + script, output), GameRun.Returning("Ali Sami Nora Huda"), players);
+		return GameRun.Run(output => new Lines("wait 3\n" + script, output, react), GameRun.Returning("Ali Sami Nora Huda"), players);
 	}
 
-	class Lines(string script, StringWriter output) : StringReader(script)
+	// react: the command for a line "react", given what has been printed so far
+	class Lines(string script, StringWriter output, Func<string, string> react = null) : StringReader(script)
 	{
 		string[] until;
 		readonly Queue<string> body = new Queue<string>();
@@ -34,7 +36,11 @@ public class OnlineTests
 			string text = until == null || body.Count > 0 ? null : output.ToString();
 			if (text != null && waited++ < 300 && (text.Length - text.Replace(until[1], "").Length) / until[1].Length < int.Parse(until[0]))
 				foreach (string l in until.Skip(2)) body.Enqueue(l);
-			if (body.Count > 0) return body.Dequeue();
+			if (body.Count > 0)
+			{
+				string next = body.Dequeue();
+				return next == "react" ? react(output.ToString()) : next;
+			}
 			until = null;
 			string line = base.ReadLine();
 			if (line == null || !line.StartsWith("until ")) return line;
@@ -167,6 +173,45 @@ public class OnlineTests
 		foreach (string popup in new[] { shows[1], shows[2] })
 			Assert.Contains("resultLabel  \"" + ArabicFixer.Fix("قيد خاطئ - النقاط للفريق الخصم") + "\"\n  checkerNameLabel  \"Ali\"", popup);
 		Assert.Matches("team1  \"(162|135)\"\n +team2  \"0\"", shows[3]);
+	}
+
+	[Fact]
+	public void TheComputerPlayersKeedIsScoredOnEveryTable()
+	{
+		// Ali plays another suit than the one led (not trump) while holding it; then he taps, before a trick's last card, a
+		// card he held back: the computer player (the other team's) catches him (a tap reaches every table in one frame)
+		string[] held = null;
+		string cheat = null;
+		string React(string output)
+		{
+			string shown = output.Substring(output.LastIndexOf("> show UI Root/Cards\n"));
+			string[] Cards(string place) => Regex.Matches(shown, "(?<=\n)  " + place + "\n((?:    .*\n)*)")
+				.SelectMany(m => Regex.Matches(m.Groups[1].Value, @"^    (\w+-\w+)", RegexOptions.Multiline).Select(c => c.Groups[1].Value)).ToArray();
+			string Suit(string card) => card.Split('-')[0];
+			string[] hand = Cards("HandSouth"), table = Cards(@"Table\w+");
+			if (cheat != null && hand.Contains(cheat))
+				held = null; // tapped before his turn
+			string led = table.Length is > 0 and < 4 && table.All(c => Suit(c) == Suit(table[0])) ? Suit(table[0]) : null;
+			if (held == null && led != null && !shown.Contains("[Trump" + led + "]") && hand.Any(c => Suit(c) == led) && hand.Any(c => Suit(c) != led))
+			{
+				held = hand.Where(c => Suit(c) == led).ToArray();
+				return "tap UI Root/Cards/HandSouth/" + (cheat = hand.First(c => Suit(c) != led));
+			}
+			string[] play = held == null ? new string[0] : table.Length < 3 ? hand.Intersect(held).ToArray() : hand.Except(held).ToArray();
+			return play.Length > 0 ? "tap UI Root/Cards/HandSouth/" + play[0] : "player 1";
+		}
+		const string Popup = "show UI Root/KeedPanel/p_KeedPopup\n";
+		string output = Run(Create("t_free t_timer10") + Join(2, 2) + Join(3, 3) + "player 1\ntap " + Inside + "/b_start\nwait 66\n"
+			+ Until(1, "checkerNameLabel", "player 1\nshow UI Root/Cards\nshow " + G + "trump\nreact\n" + Answer("Pass", 1, 2, 3) + "player 1\n" + Popup)
+			+ "player 2\n" + Popup + "player 3\n" + Popup + "wait 9\n" + string.Concat(new[] { 1, 2, 3 }.Select(p => "player " + p + "\nshow UI Root/RoundResult/TableContent\n")), 3, React);
+		string[] popups = Shows(output).Where(s => s.Contains("checkerNameLabel")).ToArray(), results = Shows(output).Where(s => s.StartsWith("show UI Root/RoundResult")).ToArray();
+		// the computer player caught Ali, on every table; the round goes to Nora's team (team2 is the table's own team)
+		Assert.Equal(3, popups.Length);
+		foreach (string popup in popups)
+			Assert.Contains("checkerNameLabel  \"" + ArabicFixer.Fix("آلي") + "\"\n  checkerAvatarSprite  [avatar106]\n  cheaterContainer\n  cheaterNameLabel  \"Ali\"", popup);
+		foreach (string ours in new[] { results[0], results[1] })
+			Assert.Matches("Row9\n +Grid\n +team1  \"[1-9][0-9]*\"\n +team2  \"0\"", ours);
+		Assert.Matches("Row9\n +Grid\n +team1  \"0\"\n +team2  \"[1-9][0-9]*\"", results[2]);
 	}
 
 	[Fact]

@@ -409,8 +409,10 @@ public static class PhotonNetwork
 	{
 		if (peer != 0 && Runtime.Offline)
 			Disconnect();
+		// what the relay holds now runs in the next frame: a message never reaches a client in the frame it was sent
+		int n = incoming.Count;
 		Pull();
-		for (int n = incoming.Count; n > 0 && isMessageQueueRunning; n--)
+		for (; n > 0 && isMessageQueueRunning; n--)
 		{
 			try
 			{
