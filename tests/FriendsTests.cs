@@ -210,6 +210,21 @@ public class FriendsTests
 		Assert.Contains("[2] Starting level 0", output);
 	}
 
+	// two players choose a level: the first opens a public game as Play now does, the second joins it; each plays at his
+	// level's bid, computer players take the empty seats
+	[Fact]
+	public void TwoPlayersChoosingALevelPlayOneGame()
+	{
+		const string Level = "tap UI Root/Menus/LevelSelectionMenu/Scroll View/Level_";
+		string output = Run(Cloud(), "wait 3", "call MenuManager.OpenLevelSelectionMenu", "wait 1", Level + "1", "wait 0.5", Level + "1", "wait 5", "player 2",
+			"call MenuManager.OpenLevelSelectionMenu", "wait 1", Level + "0", "wait 66", "show UI Root/Cards/HandSouth", "player 1", "show UI Root/GameNGUI/Players", "show UI Root/Cards");
+		Assert.Matches("Player West\n    Name  \"1# " + ArabicFixer.Fix("لاعب آلي") + "\"(.*\n)*  Player North\n    Name  \"Sara\"(.*\n)*  Player East\n    Name  \"3# ", After(output, "show UI Root/GameNGUI/Players"));
+		Assert.Matches("\nHandSouth\n  \\w+-\\w+ ", After(output, "show UI Root/Cards/HandSouth"));
+		Assert.Matches("\n  HandSouth\n    \\w+-\\w+ ", After(output, "show UI Root/Cards"));
+		string[] games = KiiCloud.ServerCodeCalls.Where(c => c.Entry == "joinGame").Select(c => c.UserId + " " + c.Arguments).ToArray();
+		Assert.Matches("^" + Ali + " \\{\"gameId\":\"(\\w+)\",\"level\":1,.*\n" + Sara + " \\{\"gameId\":\"\\1\",\"level\":0,", string.Join("\n", games));
+	}
+
 	[Fact]
 	public void TeamCallsReachTheServer()
 	{

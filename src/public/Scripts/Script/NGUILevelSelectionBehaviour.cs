@@ -111,7 +111,9 @@ public class NGUILevelSelectionBehaviour : NGUIMenuBehaviour {
 										choosingOpponent.Show (new EventDelegate (() => {
 												Debug.Log ("Starting level " + level);
 												PhotonNetwork.LeaveRoom(true);
-												GlobalGameObject.game.LoadScene ("GameScene");
+												GlobalGameObject.game.isPlayNowGame = true;
+												NetworkLoadingBehaviour.Instance.StartLoading (false);
+												PlayNowRoomLogic.Instance.CallPlayNow ();
 										}));
 								} else {
 										GlobalGameObject.game.analyticsManager.InvitedFriend (GlobalGameObject.game.experienceManager.Level, level);
