@@ -204,16 +204,15 @@ public class MenuTests
 		Assert.Contains(Said(" يرجي التأكد من جودة الاتصال بالانترنت"), output);
 		Assert.Contains("\nTrue\n", output.Substring(output.IndexOf("Error: Error in loading")));
 		Assert.Contains("lvl  \"Lvl. 1\"", Shows(output).Last());
+		Assert.Contains("messageLbl  \"Error adding daily bonus\"", output);
+		Assert.DoesNotContain(KiiCloud.ServerCodeCalls, c => c.Entry == "claimDailyBonus");
 	}
 
-	// with no internet the cloud's calls fail: a new player's registration is tried again, a claim answers its error
+	// with no internet the cloud's calls fail: a new player's registration is tried again
 	[Fact]
 	public void WithNoInternetTheCloudCallsFail()
 	{
 		Assert.Contains("##### Failed to register user", GameRun.Script("wait 1", null, 1, "--offline"));
-		string output = GameRun.Script(Guest + Msg + "internet off\ntap " + M + "DailyBonus/Claim\nwait 2\n" + Msg);
-		Assert.Contains("messageLbl  \"Error adding daily bonus\"", output);
-		Assert.DoesNotContain(KiiCloud.ServerCodeCalls, c => c.Entry == "claimDailyBonus");
 	}
 
 	[Fact]

@@ -150,6 +150,16 @@ public class OnlineTests
 	}
 
 	[Fact]
+	public void APlayNowGamesLeaverReachesTheMenu()
+	{
+		string output = Run("wait 1\n" + PlayNow + "wait 10\ntap " + G + "Menu/Leave\nwait 3\nshow UI Root/Menus/MainMenu/Play\nshow " + Seats + "\n", 1);
+		string[] shows = Shows(output);
+		Assert.Contains("loading game scene", output);
+		Assert.Equal("show UI Root/Menus/MainMenu/Play\nPlay  (button)", shows[0]);
+		Assert.Equal("show " + Seats, shows[1].TrimEnd());
+	}
+
+	[Fact]
 	public void ADisconnectedPlayerRejoinsTheRoomAndFocusLostPausesTheTableForTheOthers()
 	{
 		const string Message = "UI Root/MessagePopup(Clone)";

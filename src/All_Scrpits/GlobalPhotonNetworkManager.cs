@@ -157,13 +157,16 @@ public class GlobalPhotonNetworkManager : MonoBehaviour
 
     }
 
-    // the game against the computer is left: online again, and back to the menu
+    // the game against the computer, or an online game by its Leave button, is left: back to the menu
     void OnLeftRoom()
     {
-        if (!PhotonNetwork.offlineMode)
+        if (PhotonNetwork.offlineMode)
+        {
+            PhotonNetwork.offlineMode = false;
+            connectRequested = false;
+        }
+        else if (!GlobalGameObject.game.LeaveBtn)
             return;
-        PhotonNetwork.offlineMode = false;
-        connectRequested = false;
         if (Application.loadedLevelName == "GameScene")
             GlobalGameObject.game.LoadScene("MenuScene");
     }
