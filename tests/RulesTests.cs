@@ -40,6 +40,29 @@ public class RulesTests
 		Assert.Equal(new[] { 2, 0, 11, 10, 4, 3, 0, 0 }, values.Select(v => Card(SPADE, v).getPoints(HEART)));
 	}
 
+	[Fact]
+	public void NewModel_EachSeatHasItsOwnId()
+	{
+		Assert.Equal(new[] { -1, -2, -3, -4 }, new GameModel().Players.Select(p => p.ID));
+	}
+
+	// A hand as the computer player's choices read it (CardSet's best-card helpers), answering card indexes.
+	class Hand : CardHand
+	{
+		public Hand(params CardModel[] cards) : base(new GameModel()) { foreach (CardModel card in cards) addCard(card); }
+		public int BestWithoutTrump(CardColor trump) { return GetMyBestCardWithOutTrump(trump); }
+		public int BestOfTheRest(CardColor trump, params int[] ignored) { return GetMyBestCardIndexFromRest(trump, ignored.ToList()); }
+	}
+
+	[Fact]
+	public void BestCard_StrongestOfEachSuitsBest_AndOfTheCardsNotSetAside()
+	{
+		Hand hand = new Hand(Card(CLUB, ACE), Card(SPADE, KING), Card(DIAMOND, SEVEN), Card(HEART, JACK));
+		Assert.Equal(0, hand.BestWithoutTrump(HEART)); // the club ace, not the diamond seven
+		Assert.Equal(1, hand.BestOfTheRest(NONE, 0)); // the ace set aside: the spade king
+		Assert.Equal(3, hand.BestOfTheRest(NONE, 0, 1));
+	}
+
 	static Project Run(CardColor color, params CardValue[] values)
 	{
 		return new Project(values.Length == 3 ? ProjectType.Sira : ProjectType.Fifty, values.Select(v => Card(color, v)).ToList());

@@ -250,13 +250,13 @@ public abstract class CardSet
 
     protected int GetMyBestCardIndexFromRest(CardColor trump, List<int> ignoreCards)
     {
-        CardModel bestcard = cards[0];
+        CardModel bestcard = null;
         int index = 0;
-        int resultIndex = 0;
+        int resultIndex = -1;
 
         foreach (CardModel card in cards)
         {
-            if (card.compareTo(bestcard, trump) > 0 && !ignoreCards.Contains(index))
+            if (!ignoreCards.Contains(index) && (bestcard == null || card.compareTo(bestcard, trump) > 0))
             {
                 bestcard = card;
                 resultIndex = index;
@@ -318,7 +318,7 @@ public abstract class CardSet
         foreach (int result_index in results)
         {
             CardModel card = this.cards[result_index];
-            if (bestcard.compareTo(card, trump) > 0)
+            if (card.compareTo(bestcard, trump) > 0)
             {
                 bestcard = card;
                 bestcardIndex = result_index;

@@ -28,11 +28,11 @@ public class GameModel : Observable
         players[0] = firstTeam.FirstPlayer;
         players[0].ID = -1;
         players[1] = secondTeam.FirstPlayer;
-        players[0].ID = -2;
+        players[1].ID = -2;
         players[2] = firstTeam.SecondPlayer;
-        players[0].ID = -3;
+        players[2].ID = -3;
         players[3] = secondTeam.SecondPlayer;
-        players[0].ID = -4;
+        players[3].ID = -4;
 
         currentPlayer = players[2];
 		currentDistributer = players[3];
