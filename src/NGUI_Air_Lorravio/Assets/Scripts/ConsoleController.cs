@@ -61,7 +61,7 @@ public class ConsoleController : InterfaceController
             try
             {
                 answer = Console.ReadLine();
-                while (answer == null || !Regex.IsMatch(answer, "^[YN]$"))
+                while (!Regex.IsMatch(answer, "^[YN]$"))
                 {
                     view.askBidFirstRound();
                     answer = Console.ReadLine();
@@ -112,7 +112,7 @@ public class ConsoleController : InterfaceController
             try
             {
                 answer = Console.ReadLine();
-                while (answer == null || !Regex.IsMatch(answer, "^[" + choices + "]$"))
+                while (!Regex.IsMatch(answer, "^[" + choices + "]$"))
                 {
                     view.askBidSecondRound();
                     answer = Console.ReadLine();
@@ -162,9 +162,13 @@ public class ConsoleController : InterfaceController
                     string answer = Console.ReadLine();
                     try
                     {
-                        num = Convert.ToInt32(answer);
+                        num = int.Parse(answer);
                     }
                     catch (FormatException)
+                    {
+                        view.displayWarning("Wrong answer format. Try again.\n");
+                    }
+                    catch (OverflowException)
                     {
                         view.displayWarning("Wrong answer format. Try again.\n");
                     }
