@@ -616,14 +616,14 @@ public abstract class NGuiBehaviour : MonoBehaviour {
 				GoToMainMenu (true);
 			}
 		}
-		if(Input.GetKeyDown(KeyCode.X)) {
+		if(Debug.isDebugBuild && Input.GetKeyDown(KeyCode.X)) {
 			// Pos, Proj1, Proj2
 			ShowProjects(HandCardPosition.WEST, new Project(ProjectType.Sira, new System.Collections.Generic.List<CardModel>{new CardModel(CardColor.CLUB, CardValue.TEN, new CardDef(null, null, "8", "Club")), new CardModel(CardColor.CLUB, CardValue.JACK, new CardDef(null, null, "8", "Club")), new CardModel(CardColor.CLUB, CardValue.QUEEN, new CardDef(null, null, "8", "Club"))}));
 		}
-		if(Input.GetKeyDown(KeyCode.Z)) {
+		if(Debug.isDebugBuild && Input.GetKeyDown(KeyCode.Z)) {
 			ShowDouble(2);
 		}
-		if(Input.GetKeyDown(KeyCode.C)) {
+		if(Debug.isDebugBuild && Input.GetKeyDown(KeyCode.C)) {
 			// Pos, Proj1, Proj2
 			ShowProjects(HandCardPosition.WEST, new Project(ProjectType.Sira, new System.Collections.Generic.List<CardModel>{new CardModel(CardColor.CLUB, CardValue.TEN, new CardDef(null, null, "8", "Club")), new CardModel(CardColor.CLUB, CardValue.JACK, new CardDef(null, null, "8", "Club")), new CardModel(CardColor.CLUB, CardValue.QUEEN, new CardDef(null, null, "8", "Club"))}), new Project(ProjectType.Sira, new System.Collections.Generic.List<CardModel>{new CardModel(CardColor.CLUB, CardValue.TEN, new CardDef(null, null, "8", "Club")), new CardModel(CardColor.CLUB, CardValue.JACK, new CardDef(null, null, "8", "Club")), new CardModel(CardColor.CLUB, CardValue.QUEEN, new CardDef(null, null, "8", "Club"))}));
 		}
