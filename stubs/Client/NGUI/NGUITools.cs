@@ -1,4 +1,4 @@
-// Stand-in for NGUI's NGUITools helpers that the game uses: AddChild (also as a GameObject extension).
+// Stand-in for NGUI's NGUITools helpers that the game uses: AddChild (also as a GameObject extension) and Destroy.
 using UnityEngine;
 
 public static class NGUITools
@@ -14,5 +14,18 @@ public static class NGUITools
 		t.localScale = Vector3.one;
 		go.layer = parent.layer;
 		return go;
+	}
+
+	// As NGUI does while playing: the object leaves its parent (a grid no longer counts it) at once, and is
+	// destroyed at the end of the frame.
+	public static void Destroy(Object obj)
+	{
+		GameObject go = obj as GameObject;
+		if (go != null)
+		{
+			go.SetActive(false);
+			go.transform.parent = null;
+		}
+		Object.Destroy(obj);
 	}
 }

@@ -26,7 +26,7 @@ public class TableContentScript : MonoBehaviour
 				if (rows.Count > roundsPlayed)
 				{
 						foreach (GameObject go in rows)
-								Destroy(go);
+								NGUITools.Destroy(go);
 						rows = new List<GameObject>();
 				}
 				for (int i = 0; i < roundsPlayed; i++)
@@ -38,12 +38,11 @@ public class TableContentScript : MonoBehaviour
 								GameObject row = NGUITools.AddChild(roundsGrid.gameObject, rowTemplate);
 								rows.Add(row);
 								row.SetActive(true);
-
-								Transform grid = row.transform.Find("Grid").transform;
-								grid.Find("team1").transform.GetComponent<UILabel>().text = scoreTeam1 + "";
-								grid.Find("team2").transform.GetComponent<UILabel>().text = scoreTeam2 + "";
-								row.transform.Find("Round Grid/1").GetComponent<UILabel>().text = "  " + (i + 1);
 						}
+						Transform grid = rows[i].transform.Find("Grid").transform;
+						grid.Find("team1").transform.GetComponent<UILabel>().text = scoreTeam1 + "";
+						grid.Find("team2").transform.GetComponent<UILabel>().text = scoreTeam2 + "";
+						rows[i].transform.Find("Round Grid/1").GetComponent<UILabel>().text = "  " + (i + 1);
 						totalScoreTeam1 += scoreTeam1;
 						totalScoreTeam2 += scoreTeam2;
 				}
