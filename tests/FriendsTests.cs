@@ -183,6 +183,31 @@ public class FriendsTests
 		Assert.Contains("messageLbl  \"Friend rejected the game\"", output);
 	}
 
+	// a second invite shown after the first was skipped is rejected by its own 30 s timer, not the first's; the I key (a
+	// tester's invite) does nothing in a released build
+	[Fact]
+	public void ASkippedInvitesTimerLeavesTheNextInviteAndTheTestKeyDoesNothing()
+	{
+		const string Refused = "[2] !!!!!!!!!serving popup forGameRefuse";
+		string output = Run(Cloud(), "wait 2", "key I", Push(Omar, Ali, "GameInvite", "Omar", ",\"roomId\":\"R1\""), "wait 10",
+			Push(Sara, Ali, "GameInvite", "Sara", ",\"roomId\":\"R2\""), NextPopup, "wait 25", "show UI Root/NotifPopup/InvitePopup", "wait 6");
+		Assert.Contains("content  \"" + UnityConstants.ConvertToNGUIArabicText("يدعوك صديقك Sara للانضمام إليه في الغرفة R2") + "\"", After(output, "show UI Root/NotifPopup/InvitePopup"));
+		Assert.DoesNotContain(Refused, output.Substring(0, output.IndexOf("]> wait 6")));
+		Assert.Contains(Refused, After(output, "wait 6"));
+		Assert.DoesNotContain("at NGUINotificationBehaviour.Update", output);
+	}
+
+	// the friends' data did not load (the internet dropped at the start): online friends missing from the list are passed over
+	[Fact]
+	public void OnlineStatusOfFriendsMissingFromTheList()
+	{
+		string output = Run(Cloud((my, n) => Befriend(my, Sara)), "wait 0.1", "internet off", "wait 1", "internet on", "wait 2", "call NGUIMainBehaviour.ShowFriendMenu", "wait 8",
+			"show UI Root/Menus/MainMenu/onlineFriends");
+		Assert.Contains("Failed to load friend user00002", output);
+		Assert.Contains("onlineFriends  \"1 online\"", output);
+		Assert.DoesNotContain("KeyNotFoundException", output);
+	}
+
 	// around me: the server's players before and after me, and my own row; the top: ranked, with medals
 	[Fact]
 	public void LeaderboardsAroundMeAndTheTop()

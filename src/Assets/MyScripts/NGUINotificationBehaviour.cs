@@ -174,7 +174,7 @@ public class NGUINotificationBehaviour : MonoBehaviour
                 HidePopups();
             }
 
-            if (Input.GetKeyUp(KeyCode.J))
+            if (Debug.isDebugBuild && Input.GetKeyUp(KeyCode.J))
             {
                 GlobalGameObject.game.hasInvite = true;
                 GlobalGameObject.game.invitedRoom = "test";
@@ -213,7 +213,7 @@ public class NGUINotificationBehaviour : MonoBehaviour
             }
         }
 
-        if (Input.GetKeyUp(KeyCode.I))
+        if (Debug.isDebugBuild && PhotonNetwork.inRoom && Input.GetKeyUp(KeyCode.I))
         {
             Debug.Log(KiiUser.FindUserByEmail("tester@mail.example").ID);
             NGuiNotification noti =
@@ -320,6 +320,7 @@ public class NGUINotificationBehaviour : MonoBehaviour
 
     private void ShowInvitePopup(string notiMessage)
     {
+        CancelInvoke("Reject");
         Invoke("Reject", 30);
         TweenAlpha tweener = null;
         EventDelegate handler = null;

@@ -72,10 +72,10 @@ public class NGUIFriendBehaviour : MonoBehaviour
             btn.isEnabled = false;
         }
 
-        foreach (string id in game.friNotiManager.onlineFriends)
+        foreach (string id in onlineDotsDict.Keys)
         {
             Debug.Log("checking online firend stats " + onlineDots.Count + "  " + id + "  " + onlineDotsDict.Count);
-            if (onlineDotsDict.ContainsKey(id))
+            if (game.friNotiManager.onlineFriends.Contains(id))
             {
                 onlineDotsDict[id].gameObject.SetActive(true);
 
