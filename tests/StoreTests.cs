@@ -114,10 +114,37 @@ public class StoreTests
 	public void NameChangesThroughTheNameChangePack()
 	{
 		string output = Run("tap " + S + "Back\nwait 1\ntap " + M + "MainMenu/CircleBar/Profile\nwait 1\ntap " + M + "ProfileMenu/ChangeName\nwait 1\n"
-			+ "tap " + G + "PacksGrid/2Free 0/Buttons/Free\n" + Yes + "tap " + G + "PacksGrid/1Owned 0/Buttons/Owned\ntype " + S + "ChangeName/Input Abu Fahad\nwait 1\n"
+			+ "tap " + G + "PacksGrid/2Free 0/Buttons/Free\n" + Yes + "tap " + G + "PacksGrid/1Owned 0/Buttons/Owned\ntap " + S + "ChangeName/Close\nwait 1\n"
+			+ "tap " + G + "PacksGrid/1Owned 0/Buttons/Owned\nshow " + S + "ChangeName\ntype " + S + "ChangeName/Input Abu Fahad\nwait 1\n"
 			+ "show " + V + "\ntap " + S + "Back\nwait 1\ntap " + M + "MainMenu/CircleBar/Profile\nwait 1\nshow " + M + "ProfileMenu");
+		Assert.Contains("ChangeName\n  Input  <input \"\">", After(output, "show " + S + "ChangeName"));
 		Assert.Contains("2Free 0\n      Bg  [pack0]", After(output, "show " + V));
 		Assert.Contains("Name  \"Abu Fahad\"\n", After(output, "show " + M + "ProfileMenu"));
+	}
+
+	// an item's popup localizes its title and its description each by its own flag
+	[Fact]
+	public void ItemPopupLocalizesTheDescriptionByItsOwnFlag()
+	{
+		GlobalGameObject.game = Global();
+		GlobalGameObject.game.moneyManager = new GameMoneyManager();
+		GlobalGameObject.game.analyticsManager = GlobalGameObject.game.gameObject.AddComponent<UnityAnalyticsIntegration>();
+		Transform store = GlobalGameObject.game.transform, grid = new GameObject("Grids").transform;
+		NGUIStoreBehaviour menu = Host.Build.At(store, "StoreMenu", typeof(NGUIStoreBehaviour)).GetComponent<NGUIStoreBehaviour>();
+		menu.popupContainer = Host.Build.At(store, "Popup", typeof(UIPanel)).GetComponent<UIPanel>();
+		menu.popupTitle = Host.Build.At(store, "Popup/Title", typeof(UILabel)).GetComponent<UILabel>();
+		menu.popupDescription = Host.Build.At(store, "Popup/Description", typeof(UILabel)).GetComponent<UILabel>();
+		menu.popupButtons = Host.Build.At(store, "Popup/Buttons").transform;
+		menu.popupSpecificContainers = Host.Build.At(store, "Popup/Containers/CurrencyGrid").transform.parent;
+		Host.Build.At(grid, "CurrencyGrid/Coins 1/Buttons/Buy/price", typeof(UILabel));
+		Host.Build.At(grid, "CurrencyGrid/Coins 1/Buttons/Buy", typeof(UISprite));
+		OpenStorePopup item = Host.Build.At(grid, "CurrencyGrid/Coins 1", typeof(OpenStorePopup)).GetComponent<OpenStorePopup>();
+		item.storeBehaviour = menu;
+		item.title = item.description = "Tip1";
+		item.localizeDesc = true;
+		item.gameObject.SendMessage("OnClick");
+		Assert.Equal(("Tip1", ArabicFixer.Fix(I2.Loc.LocalizationManager.GetTermTranslation("Tip1"))), (menu.popupTitle.text, menu.popupDescription.text));
+		GlobalGameObject.game = null;
 	}
 
 	[Fact]

@@ -23,17 +23,17 @@ public class OpenStorePopup : MonoBehaviour
         if (type == "ChatGrid")
             storeBehaviour.OpenPopup(false, transform,
                 localize ? ArabicFixer.Fix(I2.Loc.LocalizationManager.GetTermTranslation(title)) : title,
-                localize ? ArabicFixer.Fix(I2.Loc.LocalizationManager.GetTermTranslation(description)) : description,
+                localizeDesc ? ArabicFixer.Fix(I2.Loc.LocalizationManager.GetTermTranslation(description)) : description,
                 chatBubbles);
         else if (type == "PacksGrid")
             storeBehaviour.OpenPopup(type == "CurrencyGrid", transform,
                 localize ? ArabicFixer.Fix(I2.Loc.LocalizationManager.GetTermTranslation(title)) : title,
-                localize ? ArabicFixer.Fix(I2.Loc.LocalizationManager.GetTermTranslation(description)) : description,
+                localizeDesc ? ArabicFixer.Fix(I2.Loc.LocalizationManager.GetTermTranslation(description)) : description,
                 null, GetComponentInChildren<CountdownTimer>());
         else
             storeBehaviour.OpenPopup(type == "CurrencyGrid", transform,
                 localize ? ArabicFixer.Fix(I2.Loc.LocalizationManager.GetTermTranslation(title)) : title,
-                localize ? ArabicFixer.Fix(I2.Loc.LocalizationManager.GetTermTranslation(description)) : description);
+                localizeDesc ? ArabicFixer.Fix(I2.Loc.LocalizationManager.GetTermTranslation(description)) : description);
 
 
         // === send analytic event ===

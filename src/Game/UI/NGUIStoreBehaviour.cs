@@ -532,6 +532,7 @@ public class NGUIStoreBehaviour : NGUIMenuBehaviour
 	}
 
 	public void OpenChangeName() {
+		changeNameContainer.alpha = 1;
 		changeNameContainer.gameObject.SetActive (true);
 		changeNameInput.value = string.Empty;
 	}
