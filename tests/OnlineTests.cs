@@ -6,6 +6,8 @@ using System.Reflection;
 using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
 using ArabicSupport;
+using UnityEngine;
+using UnityEngine.StandIn;
 using Xunit;
 using static CardColor;
 using static CardValue;
@@ -262,6 +264,42 @@ public class OnlineTests
 		Assert.True(keed("Rabbaa", new object[] { C(HEART, NINE), C(SPADE, ACE), p[0], trumps }));
 		gnc.doubleFactor = 2;
 		Assert.False(keed("Rabbaa", new object[] { C(HEART, NINE), C(SPADE, ACE), p[0], trumps }));
+	}
+
+	// the emoji grid's buttons are those the animation controller lists; a sprite emoji thrown before the seats' anchors are
+	// read (3 s after the start) flies once they are
+	[Fact]
+	public void TheEmojiGridsButtonsAndAnEarlySpriteEmoji()
+	{
+		Runtime.Reset();
+		GameObject scene = new GameObject("Emojis"), global = new GameObject("Global"), button = Runtime.Prefab("1");
+		scene.SetActive(false);
+		global.SetActive(false);
+		GlobalGameObject.game = global.AddComponent<GlobalGameObject>();
+		GlobalGameObject.game.moneyManager = new GameMoneyManager();
+		GlobalGameObject.game.storeManager = new GameStoreManager { EmojisOwned = new List<int> { 2 } };
+		button.AddComponent<AddActionButn>();
+		Host.Build.At(button.transform, "Quantity/Count", typeof(UILabel));
+		Host.Build.At(button.transform, "Coins");
+		Host.Build.Wire(button);
+		Runtime.Register("ThrowingEmojis/1", button);
+		ActionsAnimationController controller = scene.AddComponent<ActionsAnimationController>();
+		ThrowingEmoji throwing = Host.Build.At(scene.transform, "Throwing", typeof(ThrowingEmoji)).GetComponent<ThrowingEmoji>();
+		throwing.throwningEmojiGrid = Host.Build.At(scene.transform, "Throwing/Grid", typeof(UIGrid));
+		throwing.eastProfileAndEmojiButton = Host.Build.At(scene.transform, "East/ProfileButton").transform.parent.gameObject;
+		Host.Build.At(scene.transform, "East/EmojiButton");
+		Host.Build.Wire(scene);
+		controller.SouthEmoji.gameObject.AddComponent<TweenPosition>();
+		controller.EastEmojiAnchor.transform.localPosition = new Vector3(100, 0, 0);
+		scene.SetActive(true);
+		Runtime.RunFor(0.2f);
+		Assert.Same(throwing.throwningEmojiGrid.transform.GetChild(0).GetComponent<AddActionButn>(), controller.AllEmojiAction[0]);
+		controller.AddTargetPos(new EmojsAction(controller.test) { From = HandCardPosition.SOUTH, To = HandCardPosition.EAST, Type = EmojiType.Moving, sprite = controller.SouthEmoji, sprite02 = controller.EastEmoji });
+		Runtime.RunFor(3f);
+		Assert.Equal(new Vector3(100, 0, 0), ((TweenPosition)controller.CurrentTweens[0]).to);
+		Runtime.RunFor(3f);
+		Assert.False(controller.IfThrowingEmojiNow);
+		GlobalGameObject.game = null;
 	}
 
 	[Fact]

@@ -85,9 +85,8 @@ public class ThrowingEmoji : MonoBehaviour
                                                                                                  : throwingEmojiAvatar == ThrowingEmojiAvatar.east ? eastProfileAndEmojiButton.transform.Find("EmojiButton").GetComponent<TweenPosition>() 
                                                                                                                                                    : northProfileAndEmojiButton.transform.Find("EmojiButton").GetComponent<TweenPosition>();
             addEmojiAction.Controller = controller;
-            addEmojiAction.Controller.AllEmojiAction.Add(addEmojiAction);
 
-            NGUITools.AddChild(throwningEmojiGrid, th_EmojiPrefab);
+            addEmojiAction.Controller.AllEmojiAction.Add(NGUITools.AddChild(throwningEmojiGrid, th_EmojiPrefab).GetComponent<AddActionButn>());
             i++;
         }
         throwningEmojiGrid.GetComponent<UIGrid>().enabled = true;

@@ -46,6 +46,7 @@ public class ActionsAnimationController : MonoBehaviour
         MapHandPositions.Add(HandCardPosition.NORTH, NorthEmojiAnchor.transform.localPosition);
         MapHandPositions.Add(HandCardPosition.WEST, WestEmojiAnchor.transform.localPosition);
         MapHandPositions.Add(HandCardPosition.SOUTH, SouthEmojiAnchor.transform.localPosition);
+        ActiveAnim();
     }
 
     IEnumerator Start()
@@ -114,7 +115,8 @@ public class ActionsAnimationController : MonoBehaviour
 
     public void ActiveAnim()
     {
-        if (Actions.Count > 0)
+        // a sprite emoji flies between the seats' anchors, known 3 s after the start
+        if (Actions.Count > 0 && (Actions[0].PrefabName != null || MapHandPositions.Count > 0))
         {
             if (Actions[0].PrefabName != null)
             {
