@@ -208,6 +208,18 @@ public class MenuTests
 		Assert.DoesNotContain(KiiCloud.ServerCodeCalls, c => c.Entry == "claimDailyBonus");
 	}
 
+	// a save file that cannot be read: the game starts as without one, shows the player's data and saves over it
+	[Fact]
+	public void AnUnreadableSaveFileIsStartedOver()
+	{
+		string data = GameRun.NewDataFolder(), save = Path.Combine(data, "player1", "GameData.dat");
+		GameRun.Script(Guest, data);
+		File.WriteAllText(save, "not a save");
+		string output = GameRun.Script("wait 3\ntap " + M + "DailyBonus/Claim\nwait 2\nshow " + M + "money", data);
+		Assert.Contains("money  \"1100\"", Shows(output).Last());
+		Assert.NotEqual("not a save", File.ReadAllText(save));
+	}
+
 	// with no internet the cloud's calls fail: a new player's registration is tried again
 	[Fact]
 	public void WithNoInternetTheCloudCallsFail()

@@ -475,14 +475,24 @@ public class GlobalGameObject : MonoBehaviour
 
     public void Load()
     {
+        PlayerData playerData = null;
         if(File.Exists(Application.persistentDataPath + "/GameData.dat"))
         {
             BinaryFormatter bf = new BinaryFormatter();
             bf.Binder = new PlayerDataBinder();
             FileStream file = File.Open(Application.persistentDataPath + "/GameData.dat",FileMode.Open);
-            PlayerData playerData = (PlayerData)bf.Deserialize(file);
+            try
+            {
+                playerData = (PlayerData)bf.Deserialize(file);
+            }
+            catch (System.Runtime.Serialization.SerializationException)
+            {
+                // an unreadable save: start as without one
+            }
             file.Close();
-
+        }
+        if (playerData != null)
+        {
             experienceManager = new GameExperienceManager(playerData.totalExp);
             moneyManager = new GameMoneyManager(playerData.money, playerData.Hardcurrency);
             profileManager = new GameProfileManager(playerData.noGames, playerData.gamesWon, playerData.lastRank, playerData.highestRank, playerData.CurrentNumberofNetworkWonGames);
