@@ -76,6 +76,7 @@ namespace Host
 			main.reconnectionPopup = Build.At(go.transform, "reconnectionPopup", typeof(TweenScale), typeof(AnimationTweenStarter));
 			main.reconnectionPopup.GetComponent<TweenScale>().enabled = false;
 			main.reconnectionPopup.GetComponent<AnimationTweenStarter>().tweeners = new UITweener[] { main.reconnectionPopup.GetComponent<TweenScale>() };
+			main.reconnectionPopup.GetComponent<AnimationTweenStarter>().tweenOnEnable = true;
 			Label(main.reconnectionPopup, "Label", "Reconnected");
 			Click(main.reconnectionPopup, "Reload", () => GlobalGameObject.game.LoadScene("MenuScene"));
 			main.reconnectionPopup.SetActive(false);

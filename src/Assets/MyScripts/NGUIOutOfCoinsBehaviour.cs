@@ -57,12 +57,15 @@ public class NGUIOutOfCoinsBehaviour : MonoBehaviour {
                             NetworkLoadingBehaviour.Instance.EndLoading();
                             if(response.error == null) {
                                 GlobalGameObject.game.moneyManager.Money = response.user.money;
+                                GlobalGameObject.game.ShowMessage(ArabicFixer.Fix(string.Format(LocalizationManager.GetTermTranslation("Congrats, You've been rewarded {0} coins"), 200)), null);
+                            }
+                            else {
+                                GlobalGameObject.game.ShowMessage(ArabicFixer.Fix("حدث خطأ اثناء تنفيذ العملية .... برجاء إعادة المحاولة"), null);
                             }
                         },
                         0
                     );
                     Hide();
-                    GlobalGameObject.game.ShowMessage(ArabicFixer.Fix(string.Format(LocalizationManager.GetTermTranslation("Congrats, You've been rewarded {0} coins"), 200)), null);
                 }
                 else {
                     GlobalGameObject.game.ShowMessage(ArabicFixer.Fix(string.Format(LocalizationManager.GetTermTranslation("Error loading reward video"))), null);

@@ -11,6 +11,8 @@ public class AnimationTweenStarter : MonoBehaviour {
 	}
 	
 	void OnEnable () {
+		if (!tweenOnEnable)
+			return;
 		foreach (UITweener tweener in tweeners)
 		{
 			tweener.Toggle();

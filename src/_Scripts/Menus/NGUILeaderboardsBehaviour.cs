@@ -98,6 +98,13 @@ public class NGUILeaderboardsBehaviour : MonoBehaviour
             Avatar.spriteName = "avatar" + game.storeManager.AvatarIndex;
           
             
+            for (int i = 0; i < EnableRankSprites.Count; i++)
+            {
+                for (int j = 0; j < EnableRankSprites[i].Sprites.Count; j++)
+                {
+                    EnableRankSprites[i].Sprites[j].enabled = false;
+                }
+            }
             switch (game.GetEloRank(game.elo))
             {		
 	            case EloRank.Bronze:

@@ -116,12 +116,10 @@ public class NGUIMainBehaviour : NGUIMenuBehaviour
 
         if(openedBefore && Random.value > 0.05f)
 		{
-			if (GlobalGameObject.game.storeManager.HasPremiumPack() == true)
+			if (GlobalGameObject.game.storeManager.HasPremiumPack() == false)
 			{
-				return;
+				GlobalGameObject.game.unityAdsManager.ShowAd();
 			}
-			
-			GlobalGameObject.game.unityAdsManager.ShowAd();
 
 		}
 		openedBefore = true;
@@ -193,7 +191,7 @@ public class NGUIMainBehaviour : NGUIMenuBehaviour
         }
 
         // Reset money testing 
-        if (Input.GetKeyDown(KeyCode.R))
+        if (Debug.isDebugBuild && Input.GetKeyDown(KeyCode.R))
         {
             GlobalGameObject.game.api.resetTimeBonus(delegate (BeloteAPI.UserDataResponse respone)
             {
@@ -673,8 +671,8 @@ public class NGUIMainBehaviour : NGUIMenuBehaviour
 										}
 										});
 									}
-										}, "Facebook account is already linked" +
-"Restoring it will remove the current account" +
+										}, "Facebook account is already linked\n" +
+"Restoring it will remove the current account\n" +
 "Restore account?", "تأكيد", "إلغاء");
 							}
 							else

@@ -17,7 +17,7 @@ public class ScrollingText : MonoBehaviour
 				float distance = Mathf.Abs (transform.position.y - transform.parent.parent.position.y);
 
 				Vector3 newScale = Vector3.one;
-				newScale *= (1f - distance * shrinkFactor);
+				newScale *= Mathf.Max (0, 1f - distance * shrinkFactor);
 				lbl.transform.localScale = newScale;
 
 				Color currentColour = Color.white;
