@@ -116,6 +116,7 @@ namespace Host
 		{
 			string[] parts = arg.Split(new[] { ' ' }, 2);
 			int dot = parts[0].LastIndexOf('.');
+			if (dot < 0) { Say("no method " + parts[0]); return; }
 			string typeName = parts[0].Substring(0, dot), method = parts[0].Substring(dot + 1);
 			MonoBehaviour target = Runtime.Behaviours.FirstOrDefault(b => b.GetType().Name == typeName)
 				?? UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().FirstOrDefault(b => b.GetType().Name == typeName);

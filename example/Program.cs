@@ -56,7 +56,8 @@ namespace Host
 				object player = Activator.CreateInstance(host.GetType("Host.Player"), p, Path.Combine(Path.GetFullPath(data), "player" + p), offline, players > 1, admin);
 				clients.Add((Func<string, bool>)Delegate.CreateDelegate(typeof(Func<string, bool>), player, "Execute"));
 			}
-			input = input ?? (script == null ? Console.In : new StreamReader(script));
+			using StreamReader file = input == null && script != null ? new StreamReader(script) : null;
+			input = input ?? file ?? Console.In;
 			int current = 0;
 			string line;
 			while ((line = input.ReadLine()) != null)
