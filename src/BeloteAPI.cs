@@ -1040,7 +1040,6 @@ public class BeloteAPI
             {
                 Debug.Log("Exception " + e.ToString());
                 response.error = new BeloteAPIError(-1, "Unexpected error");
-                GetRank(callback);
             }
             else
             {
@@ -1885,7 +1884,6 @@ public class BeloteAPI
             {
                 Debug.Log("Exception " + e.ToString());
                 response.error = new BeloteAPIError(-1, "Unexpected error");
-                GetRank(callback);
             }
             else
             {
@@ -1916,7 +1914,6 @@ public class BeloteAPI
             {
                 Debug.Log("Exception " + e.ToString());
                 response.error = new BeloteAPIError(-1, "Unexpected error");
-                GetRank(callback);
             }
             else
             {
@@ -1949,7 +1946,6 @@ public class BeloteAPI
             {
                 Debug.Log("Exception " + e.ToString());
                 response.error = new BeloteAPIError(-1, "Unexpected error");
-                GetRank(callback);
             }
             else
             {
@@ -1979,7 +1975,6 @@ public class BeloteAPI
             {
                 Debug.Log("Exception " + e.ToString());
                 response.error = new BeloteAPIError(-1, "Unexpected error");
-                GetRank(callback);
             }
             else
             {

@@ -215,6 +215,26 @@ public class MenuTests
 		Assert.Contains("##### Failed to register user", GameRun.Script("wait 1", null, 1, "--offline"));
 	}
 
+	// a cloud call that fails with no internet answers once: not tried again, no rank request instead (issue 24: 6, 16, 20)
+	[Fact]
+	public void FailedCloudCallsAnswerOnce()
+	{
+		string data = GameRun.NewDataFolder();
+		GameRun.Script(Guest, data);
+		Func<string, int> failures = output => output.Split('\n').Count(l => l.StartsWith("Exception "));
+		// the rank, asked once the player's data is loaded
+		string rank = GameRun.Run(o => new OnlineTests.Lines(OnlineTests.Until(1, "Logged User URI", "wait 0.05") + "internet off\nwait 1", o), data);
+		Assert.Equal(1, failures(rank.Substring(rank.IndexOf("> internet off"))));
+		// the timed gift's claim, then its time
+		string gift = GameRun.Script("wait 4\ninternet off\ntap " + M + "TimeGift\nwait 1\ninternet on\nwait 1", data);
+		Assert.Equal(2, failures(gift));
+		Assert.Single(KiiCloud.ServerCodeCalls, c => c.Entry == "getPlayerRank");
+		// the video's coins
+		string video = GameRun.Script("wait 4\ntap " + M + "Store\nwait 1\ninternet off\ntap UI Root/Menus/StoreMenu/Scroll View/CurrencyGrid/Coins 0/Buttons/Buy\nwait 1\ninternet on\nwait 1", data);
+		Assert.Equal(1, failures(video));
+		Assert.Single(KiiCloud.ServerCodeCalls, c => c.Entry == "getPlayerRank");
+	}
+
 	[Fact]
 	public void EscapeAsksBeforeLeavingTheGame()
 	{
