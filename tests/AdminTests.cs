@@ -42,7 +42,7 @@ public class AdminTests
 
 		File.Delete(Path.Combine(data, "kii-cloud.json"));
 		string unknown = Admin(data);
-		Assert.Contains("##### Failed to login + KiiCorp.Cloud.Storage.CloudException: Unauthorized: invalid access token", unknown);
+		Assert.Contains("##### Failed to login + KiiCorp.Cloud.Storage.UnauthorizedException: Unauthorized: invalid access token", unknown);
 		Assert.DoesNotContain("topics added", unknown);
 		Assert.Empty(KiiCloud.ServerCodeCalls);
 	}

@@ -235,6 +235,19 @@ public class MenuTests
 		Assert.Single(KiiCloud.ServerCodeCalls, c => c.Entry == "getPlayerRank");
 	}
 
+	// a saved token the cloud no longer knows (revoked): login fails once, then a new player is registered (issue 24: 8)
+	[Fact]
+	public void RevokedTokenRegistersANewPlayer()
+	{
+		string data = GameRun.NewDataFolder();
+		GameRun.Script(Guest, data);
+		Cloud(data, c => c["Users"]["user00001"]["Token"] = "revoked");
+		string output = GameRun.Script("wait 3\nshow " + M + "lvl", data);
+		Assert.Single(output.Split('\n'), l => l.StartsWith("##### Failed to login"));
+		Assert.Contains("Registered User URI : user00002", output);
+		Assert.Contains("lvl  \"Lvl. 1\"", output);
+	}
+
 	[Fact]
 	public void EscapeAsksBeforeLeavingTheGame()
 	{

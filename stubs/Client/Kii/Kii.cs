@@ -56,7 +56,7 @@ namespace KiiCorp.Cloud.Storage
 		}
 	}
 
-	// The cloud's error answers (401 and 403 stay plain CloudExceptions).
+	// The cloud's error answers (403 stays a plain CloudException).
 	public class CloudException : Exception
 	{
 		public CloudException(string message) : base(message) { }
@@ -66,6 +66,7 @@ namespace KiiCorp.Cloud.Storage
 			switch (e.Status)
 			{
 				case 400: return new BadRequestException(e.Message);
+				case 401: return new UnauthorizedException(e.Message);
 				case 404: return new NotFoundException(e.Message);
 				case 409: return new ConflictException(e.Message);
 				default: return new CloudException(e.Message);
@@ -74,6 +75,7 @@ namespace KiiCorp.Cloud.Storage
 	}
 
 	public class BadRequestException : CloudException { public BadRequestException(string message) : base(message) { } }
+	public class UnauthorizedException : CloudException { public UnauthorizedException(string message) : base(message) { } }
 	public class NotFoundException : CloudException { public NotFoundException(string message) : base(message) { } }
 	public class ConflictException : CloudException { public ConflictException(string message) : base(message) { } }
 	// With no internet the request never reaches the cloud.

@@ -70,6 +70,7 @@ public class MyKiiInitializeBehaviour : KiiInitializeBehaviour
                 if (exception != null)
                 {
                     Debug.Log("##### Failed to login + " + exception.ToString());
+                    if (exception is UnauthorizedException) PlayerPrefs.SetString("token", string.Empty);
                     Connect();
                     return;
                 }
