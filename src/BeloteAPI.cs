@@ -2605,7 +2605,7 @@ public class BeloteAPI
         KiiPushPlugin push = GlobalGameObject.game.GetComponent<KiiPushPlugin>();
 
         bool development = Debug.isDebugBuild;
-        KiiPushInstallation.DeviceType deviceType = KiiPushInstallation.DeviceType.IOS;
+        KiiPushInstallation.DeviceType deviceType = Application.platform == RuntimePlatform.Android ? KiiPushInstallation.DeviceType.ANDROID : KiiPushInstallation.DeviceType.IOS;
         push.RegisterPush((pushToken, e0) =>
         {
             if (e0 != null)

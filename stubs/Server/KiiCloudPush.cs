@@ -1,6 +1,7 @@
 // Stand-in for Kii Cloud's push service: user-scope topics, their ACLs and subscriptions, push
 // installations, and the per-user inboxes that the clients' KiiPushPlugin stand-ins poll.
-// A message sent to a topic is queued for every subscribed user who has installed push.
+// A message sent to a topic is queued for every subscribed user who has installed push as an Android device
+// (the game runs as its Android build: its device tokens are Android ones, which no other device type reaches).
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -66,12 +67,12 @@ public static partial class KiiCloud
 		}
 	}
 
-	public static void InstallPush(string userId, string deviceToken)
+	public static void InstallPush(string userId, string deviceToken, string deviceType)
 	{
 		lock (sync)
 		{
 			if (string.IsNullOrEmpty(deviceToken)) throw new KiiCloudException(400, "Bad request: INVALID_INPUT_DATA installationRegistrationID");
-			UserById(userId).PushInstalled = true;
+			UserById(userId).PushInstalled = deviceType == "ANDROID";
 			Save();
 		}
 	}

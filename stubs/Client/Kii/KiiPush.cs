@@ -82,14 +82,14 @@ namespace KiiCorp.Cloud.Storage
 
 	public class KiiPushInstallation
 	{
-		public enum DeviceType { IOS }
+		public enum DeviceType { ANDROID, IOS }
 
 		internal KiiPushInstallation() { }
 
 		public void Install(string deviceID, DeviceType deviceType, Action<Exception> callback)
 		{
 			string me = KiiTopic.Me;
-			Kii.Call(() => KiiCloud.InstallPush(me, deviceID), callback);
+			Kii.Call(() => KiiCloud.InstallPush(me, deviceID, deviceType.ToString()), callback);
 		}
 	}
 
