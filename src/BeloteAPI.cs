@@ -155,6 +155,7 @@ public class BeloteAPI
                        //if exception return 
                        if (e2 != null)
                        {
+                           if (callback != null) callback(false, null);
                            return;
                        }
                        if (callback != null)
@@ -196,6 +197,7 @@ public class BeloteAPI
 
             if (e != null)
             {
+                if (callback != null) callback();
                 return;
 
 
@@ -291,7 +293,7 @@ public class BeloteAPI
                         //if exception return 
                         if (e2 != null)
                         {
-
+                            if (callback != null) callback(null, false);
                             return;
                         }
                         Newstext = System.Text.Encoding.UTF8.GetString(file.ToArray());
@@ -384,7 +386,7 @@ public class BeloteAPI
                         //if exception return 
                         if (e2 != null)
                         {
-
+                            if (callback != null) callback(null, false);
                             return;
                         }
                         NewsImage = new Texture2D(200, 200);
