@@ -155,6 +155,7 @@ public class BeloteAPI
                        //if exception return 
                        if (e2 != null)
                        {
+                           if (callback != null) callback(false, null);
                            return;
                        }
                        if (callback != null)
@@ -196,6 +197,7 @@ public class BeloteAPI
 
             if (e != null)
             {
+                if (callback != null) callback();
                 return;
 
 
@@ -291,7 +293,7 @@ public class BeloteAPI
                         //if exception return 
                         if (e2 != null)
                         {
-
+                            if (callback != null) callback(null, false);
                             return;
                         }
                         Newstext = System.Text.Encoding.UTF8.GetString(file.ToArray());
@@ -384,7 +386,7 @@ public class BeloteAPI
                         //if exception return 
                         if (e2 != null)
                         {
-
+                            if (callback != null) callback(null, false);
                             return;
                         }
                         NewsImage = new Texture2D(200, 200);
@@ -1040,7 +1042,6 @@ public class BeloteAPI
             {
                 Debug.Log("Exception " + e.ToString());
                 response.error = new BeloteAPIError(-1, "Unexpected error");
-                GetRank(callback);
             }
             else
             {
@@ -1885,7 +1886,6 @@ public class BeloteAPI
             {
                 Debug.Log("Exception " + e.ToString());
                 response.error = new BeloteAPIError(-1, "Unexpected error");
-                GetRank(callback);
             }
             else
             {
@@ -1916,7 +1916,6 @@ public class BeloteAPI
             {
                 Debug.Log("Exception " + e.ToString());
                 response.error = new BeloteAPIError(-1, "Unexpected error");
-                GetRank(callback);
             }
             else
             {
@@ -1949,7 +1948,6 @@ public class BeloteAPI
             {
                 Debug.Log("Exception " + e.ToString());
                 response.error = new BeloteAPIError(-1, "Unexpected error");
-                GetRank(callback);
             }
             else
             {
@@ -1979,7 +1977,6 @@ public class BeloteAPI
             {
                 Debug.Log("Exception " + e.ToString());
                 response.error = new BeloteAPIError(-1, "Unexpected error");
-                GetRank(callback);
             }
             else
             {
@@ -2610,7 +2607,7 @@ public class BeloteAPI
         KiiPushPlugin push = GlobalGameObject.game.GetComponent<KiiPushPlugin>();
 
         bool development = Debug.isDebugBuild;
-        KiiPushInstallation.DeviceType deviceType = KiiPushInstallation.DeviceType.IOS;
+        KiiPushInstallation.DeviceType deviceType = Application.platform == RuntimePlatform.Android ? KiiPushInstallation.DeviceType.ANDROID : KiiPushInstallation.DeviceType.IOS;
         push.RegisterPush((pushToken, e0) =>
         {
             if (e0 != null)
