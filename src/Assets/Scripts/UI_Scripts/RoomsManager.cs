@@ -1147,7 +1147,17 @@ public class RoomsManager : MonoBehaviour
                         go.transform.position = Vector3.zero;
                         go.GetComponent<UI_RoomListItem>().SetItemData(info);
 
-                        LastRooms.Add(info.name);
+                        if (!AllRoomsDictionary.ContainsKey(info.name))
+                        {
+                            LastRooms.Add(info.name);
+
+                            GameObject go2 = Instantiate(roomItemPrefab);
+                            roomsListGrid.AddChild(go2.transform);
+                            go2.transform.localScale = Vector3.one;
+                            go2.transform.position = Vector3.zero;
+                            go2.GetComponent<UI_RoomListItem>().SetItemData(info);
+                            AllRoomsDictionary.Add(info.name, go2);
+                        }
 
                         JoinableRoomsDictionary.Add(info.name, go);
                     }
@@ -1263,7 +1273,7 @@ public class RoomsManager : MonoBehaviour
     {
         // Stop the loading screen
         NetworkLoadingBehaviour.Instance.EndLoading();
-        if ( !GlobalGameObject.game.fromDC )
+        if ( GlobalGameObject.game.isPlayNowGame )
             return;
         GlobalGameObject.game.hasInvite = false;
         GlobalGameObject.game.fromDC = false;

@@ -73,7 +73,7 @@ public class NetworkLoadingBehaviour : MonoBehaviour {
         isLoading = false;
 		GetComponentInChildren<UI_popupAnimControl>().AnimateClose(null, GetComponent<UIPanel>(),false);
 
-            if (CanLoadRooms && !GlobalPhotonNetworkManager.isInternet || !PhotonNetwork.connected)
+            if (CanLoadRooms && (!GlobalPhotonNetworkManager.isInternet || !PhotonNetwork.connected))
             {
                 GlobalGameObject.game.ShowMessage(ArabicFixer.Fix(" يرجي التأكد من جودة الاتصال بالانترنت"), delegate
                 {
