@@ -208,6 +208,17 @@ public class MenuTests
 		Assert.DoesNotContain(KiiCloud.ServerCodeCalls, c => c.Entry == "claimDailyBonus");
 	}
 
+	// the connection drops in the menu, then a claim fails: its own message only, no rooms' connection message (issue 21, find 11)
+	[Fact]
+	public void ALoadingNotForTheRoomsEndsWithoutTheRoomsConnectionMessage()
+	{
+		string data = GameRun.NewDataFolder();
+		GameRun.Script(Guest, data);
+		string[] shows = Shows(GameRun.Script("wait 3\ninternet off\nwait 1\ntap " + M + "DailyBonus/Claim\nwait 2\n" + Msg + "wait 1\nshow UI Root/MessagePopup(Clone)", data));
+		Assert.Contains("messageLbl  \"Error adding daily bonus\"", shows[0]);
+		Assert.DoesNotContain("\nMessagePopup(Clone)", shows[1]);
+	}
+
 	// with no internet the cloud's calls fail: a new player's registration is tried again
 	[Fact]
 	public void WithNoInternetTheCloudCallsFail()

@@ -122,6 +122,21 @@ public class OnlineTests
 		Assert.EndsWith("l_name  \"Saloon\"\n", shows[2]);
 	}
 
+	// issue 21, finds 23 and 15
+	[Fact]
+	public void AJoinableSearchKeepsTheListWholeAndAGoneRoomsSeatSaysSo()
+	{
+		string list = Rooms + "RoomsList/joinableRoomsListGridView/joinableRoomsListGrid", drag = "drag " + list + "/RoomItem(Clone) -250 0\nwait 3\n";
+		string output = Run(Create("t_timer10") + Create("t_timer10", 3, "Diwan") + "player 2\n" + Open + "tap " + Rooms + "RoomsList/t_joinable\ntype " + Rooms + "RoomsList/i_searchJoinable Diwan\nwait 2\n"
+			+ Create("t_timer10", 4, "Saloon") + "player 2\nwait 1\n" + drag + drag + "show " + list + "\nplayer 3\ntap " + Inside + "/b_leave\ntap " + Rooms + "ConfirmExitRoom/Popup/b_yes\n"
+			+ "player 2\ntap " + list + "/RoomItem(Clone)#2/Seat2\nwait 3\nshow " + Rooms + "Failure/Popup\n", 4);
+		string[] shows = Shows(output);
+		// Sami finds Diwan among the rooms with a free seat; Saloon opens, his drags list every room
+		Assert.Equal(new[] { "Majlis", "Diwan", "Saloon" }, Regex.Matches(shows[0], "l_roomName  \"(.*)\"").Select(m => m.Groups[1].Value));
+		// Nora leaves Diwan, which closes, as Sami taps its seat: he is told the room is gone
+		Assert.Contains("l_message  \"" + ArabicFixer.Fix("هذه الغرفة لم تعد موجودة") + "\"", shows[1]);
+	}
+
 	[Fact]
 	public void PlayNowIntoAStartedGameTheLateJoinerTakesASeatChatEmojisAndARoundReachEveryoneALeaverIsReplaced()
 	{
