@@ -137,6 +137,16 @@ public class OnlineTests
 		Assert.Contains("l_message  \"" + ArabicFixer.Fix("هذه الغرفة لم تعد موجودة") + "\"", shows[1]);
 	}
 
+	// issue 21, find 24: the rooms screen's Next button (wired in the scene file) pages the rooms with a free seat (a fifth player, new)
+	[Fact]
+	public void NextListsTheFollowingRoomsWithAFreeSeat()
+	{
+		string list = Rooms + "RoomsList/joinableRoomsListGridView/joinableRoomsListGrid", next = "call RoomsManager.PressNext\nwait 1\n";
+		string output = Run("player 5\ntap UI Root/Menus/LoginMenu/Play\nwait 4\n" + Create("t_timer10") + Create("t_timer10", 3, "Diwan") + Create("t_timer10", 4, "Saloon")
+			+ Create("t_timer10", 5, "Khaima") + "player 2\n" + Open + "tap " + Rooms + "RoomsList/t_joinable\nwait 1\n" + next + next + "show " + list + "\n", 5);
+		Assert.Equal(new[] { "Majlis", "Diwan", "Saloon" }, Regex.Matches(Shows(output)[0], "l_roomName  \"(.*)\"").Select(m => m.Groups[1].Value));
+	}
+
 	[Fact]
 	public void PlayNowIntoAStartedGameTheLateJoinerTakesASeatChatEmojisAndARoundReachEveryoneALeaverIsReplaced()
 	{

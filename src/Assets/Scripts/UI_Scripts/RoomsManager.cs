@@ -785,7 +785,7 @@ public class RoomsManager : MonoBehaviour
 
                 // Rooms left at the front of the list after the update are no longer available
                 int lastStaleIndex = LastRooms.Count - 1;
-                for (int i = 0; i < PhotonNetwork.GetRoomList().Length && i < (pageIndex + 1) * maxPageItemsNumber; i++)
+                for (int i = 0; i < PhotonNetwork.GetRoomList().Length && i < (Mathf.Max(pageIndex, joinablePageIndex) + 1) * maxPageItemsNumber; i++)
                 {
                     RoomInfo info = PhotonNetwork.GetRoomList()[i];
                     int index = LastRooms.IndexOf(info.name);
