@@ -234,7 +234,7 @@ public class PlayNowRoomLogic : MonoBehaviour
             if (PhotonNetwork.playerList[i].customProperties["TeamPosition"] != null)
                 GlobalGameObject.game.networkPlayers[(int)PhotonNetwork.playerList[i].customProperties["TeamPosition"] - 1] = PhotonNetwork.playerList[i];
 
-            Debug.Log("PlayNow Class --> networkPlayers updated toooo : " + (GlobalGameObject.game.networkPlayers[i] == null ? "null" : GlobalGameObject.game.networkPlayers[i].ID.ToString()));
+            Debug.Log("PlayNow Class --> networkPlayers updated toooo : " + (PhotonNetwork.playerList[i].customProperties["TeamPosition"] == null ? "null" : PhotonNetwork.playerList[i].ID.ToString()));
         }
         GlobalGameObject.game.networkGame = true;
 

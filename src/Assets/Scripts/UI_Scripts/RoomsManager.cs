@@ -418,7 +418,7 @@ public class RoomsManager : MonoBehaviour
         PhotonPlayer p = null;
         for (int i = 0; p == null && i < PhotonNetwork.playerList.Length; i++)
         {
-            if ((int)PhotonNetwork.playerList[i].customProperties["TeamPosition"] == playerPos)
+            if (PhotonNetwork.playerList[i].customProperties["TeamPosition"] != null && (int)PhotonNetwork.playerList[i].customProperties["TeamPosition"] == playerPos)
                 p = PhotonNetwork.playerList[i];
 
         }

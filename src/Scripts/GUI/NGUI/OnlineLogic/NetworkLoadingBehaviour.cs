@@ -50,6 +50,7 @@ public class NetworkLoadingBehaviour : MonoBehaviour {
     //If LoadingForRooms is true, loading is ended after 10 seconds
     public void StartLoading(bool LoadingForRooms = false) {
 		isLoading = true;
+        CancelInvoke("resumeEndLoading");
 
         CanLoadRooms = LoadingForRooms;
         TweenAlpha.Begin(gameObject, 0.15f, 1f );
@@ -141,9 +142,10 @@ public class NetworkLoadingBehaviour : MonoBehaviour {
             });
         }
 
-        else if (CanLoadRooms && GlobalPhotonNetworkManager.isInternet && PhotonNetwork.connected)
+        else if (CanLoadRooms && isLoading && GlobalPhotonNetworkManager.isInternet && PhotonNetwork.connected)
         {
             Debug.LogError("Load roomsssssssssssssss");
+            isLoading = false;
 
             EndLoading();
 
