@@ -124,6 +124,31 @@ public class OnlineTests
 		Assert.EndsWith("l_name  \"Saloon\"\n", shows[2]);
 	}
 
+	// issue 21, finds 23 and 15
+	[Fact]
+	public void AJoinableSearchKeepsTheListWholeAndAGoneRoomsSeatSaysSo()
+	{
+		string list = Rooms + "RoomsList/joinableRoomsListGridView/joinableRoomsListGrid", drag = "drag " + list + "/RoomItem(Clone) -250 0\nwait 3\n";
+		string output = Run(Create("t_timer10") + Create("t_timer10", 3, "Diwan") + "player 2\n" + Open + "tap " + Rooms + "RoomsList/t_joinable\ntype " + Rooms + "RoomsList/i_searchJoinable Diwan\nwait 2\n"
+			+ Create("t_timer10", 4, "Saloon") + "player 2\nwait 1\n" + drag + drag + "show " + list + "\nplayer 3\ntap " + Inside + "/b_leave\ntap " + Rooms + "ConfirmExitRoom/Popup/b_yes\n"
+			+ "player 2\ntap " + list + "/RoomItem(Clone)#2/Seat2\nwait 3\nshow " + Rooms + "Failure/Popup\n", 4);
+		string[] shows = Shows(output);
+		// Sami finds Diwan among the rooms with a free seat; Saloon opens, his drags list every room
+		Assert.Equal(new[] { "Majlis", "Diwan", "Saloon" }, Regex.Matches(shows[0], "l_roomName  \"(.*)\"").Select(m => m.Groups[1].Value));
+		// Nora leaves Diwan, which closes, as Sami taps its seat: he is told the room is gone
+		Assert.Contains("l_message  \"" + ArabicFixer.Fix("هذه الغرفة لم تعد موجودة") + "\"", shows[1]);
+	}
+
+	// issue 21, find 24: the rooms screen's Next button (wired in the scene file) pages the rooms with a free seat (a fifth player, new)
+	[Fact]
+	public void NextListsTheFollowingRoomsWithAFreeSeat()
+	{
+		string list = Rooms + "RoomsList/joinableRoomsListGridView/joinableRoomsListGrid", next = "call RoomsManager.PressNext\nwait 1\n";
+		string output = Run("player 5\ntap UI Root/Menus/LoginMenu/Play\nwait 4\n" + Create("t_timer10") + Create("t_timer10", 3, "Diwan") + Create("t_timer10", 4, "Saloon")
+			+ Create("t_timer10", 5, "Khaima") + "player 2\n" + Open + "tap " + Rooms + "RoomsList/t_joinable\nwait 1\n" + next + next + "show " + list + "\n", 5);
+		Assert.Equal(new[] { "Majlis", "Diwan", "Saloon" }, Regex.Matches(Shows(output)[0], "l_roomName  \"(.*)\"").Select(m => m.Groups[1].Value));
+	}
+
 	[Fact]
 	public void PlayNowIntoAStartedGameTheLateJoinerTakesASeatChatEmojisAndARoundReachEveryoneALeaverIsReplaced()
 	{
