@@ -182,6 +182,22 @@ public class OnlineTests
 	}
 
 	[Fact]
+	public void AnAwayPlayerIsKickedOnceAndTheOthersTakeNoMasterAfterIt()
+	{
+		// Ali (the master), then Sami, goes to the background at his turn and comes back after it ran out: Sami (next in line), then
+		// Ali (the master) kicks him; Nora takes the master from neither
+		foreach (int p in new[] { 1, 2 })
+		{
+			string output = Run("wait 2\nplayer 1\n" + PlayNow + "wait 5\nplayer 2\n" + PlayNow + "wait 5\nplayer 3\n" + PlayNow + "wait 63\n" + Until(1, "[" + p + "]> pause",
+				Answer("Pass", 1, 2, 3) + "player " + p + "\nshow " + G + "Timers\nreact\n") + "wait 30\nplayer " + p + "\nresume\nwait 30\n", 3,
+				o => o.Contains("Card Player by") && o.Substring(o.LastIndexOf("> show")).Contains("South") ? "pause" : "wait 0.5");
+			Assert.Equal(p == 1, output.Contains("[2] I'm the new master"));
+			Assert.Contains("[3] Player Left Game", output);
+			Assert.DoesNotContain("[3] I'm the new master", output);
+		}
+	}
+
+	[Fact]
 	public void StartFromTheRoomThenAWrongKeedGivesTheRoundToTheAccusedTeam()
 	{
 		string output = Run(Create("t_free t_timer10") + Join(2, 2) + "player 1\ntap " + Inside + "/b_start\nwait 1\nplayer 2\nshow " + Inside + "/l_gameStarting\nwait 66\n"

@@ -2148,7 +2148,7 @@ public class GameNetworkController : MonoBehaviour
 				
 				int newMasterId = GetNewMasterId(id);
 				
-				if (newMasterId == PhotonNetwork.player.ID) //I will be the next master
+				if (newMasterId == PhotonNetwork.player.ID && model.currentPlayer.ID == id) //I will be the next master, the master has not kicked
 				{
 					PhotonNetwork.SetMasterClient(PhotonNetwork.player);
 					yield return new WaitForSeconds(1.5f);
@@ -2164,6 +2164,8 @@ public class GameNetworkController : MonoBehaviour
 			
 			Debug.Log("newly assigned master is away too, Will assign myself as master and then Kick Player with ID: " + id + " after 5 seconds");
 			yield return new WaitForSeconds(5f);
+			if (model.currentPlayer.ID != id || id <= 0)
+				yield break;
 			PhotonNetwork.SetMasterClient(PhotonNetwork.player);
 			yield return new WaitForSeconds(1.5f);
 			
