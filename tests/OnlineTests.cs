@@ -198,6 +198,19 @@ public class OnlineTests
 	}
 
 	[Fact]
+	public void ALateJoinerOnAHumansSeatIsListedUnderHisOwnNameInTheSeatHeTakes()
+	{
+		// Sami drops and returns to his seat (its list entry is cleared 40 s after the drop); Nora joins the started game on that seat
+		string output = Run(Create("t_timer10") + Join(2, 2) + "player 1\ntap " + Inside + "/b_start\nwait 66\n" + Bid(40, 1, 2) + Until(24, "[1] Card Player by")
+			+ "player 2\ninternet off\nwait 2\ninternet on\ntap UI Root/MessagePopup(Clone)/Popup/OK\nwait 8\n" + Until(1, "[1] RECEIVED NEW DECK", Answer("Pass", 1, 2))
+			+ Bid(40, 1, 2) + Join(3, 2) + Until(2, "[1] RECEIVED NEW DECK", Answer("Pass", 1, 2)) + "player 1\nshow " + Seats + "\nplayer 4\n" + Open + "show " + Row.TrimEnd('/') + "\n", 4);
+		string[] shows = Shows(output);
+		// Nora, moved to the first free seat (West on Ali's table), is listed there, not under Ali's name
+		Assert.Contains(Named("West", "Nora"), shows[0]);
+		Assert.Contains("Seat3  (button)\n    l_name  \"Nora\"", shows[1]);
+	}
+
+	[Fact]
 	public void StartFromTheRoomThenAWrongKeedGivesTheRoundToTheAccusedTeam()
 	{
 		string output = Run(Create("t_free t_timer10") + Join(2, 2) + "player 1\ntap " + Inside + "/b_start\nwait 1\nplayer 2\nshow " + Inside + "/l_gameStarting\nwait 66\n"

@@ -553,15 +553,15 @@ public class GameNetworkController : MonoBehaviour
 			}
 			
 			ExitGames.Client.Photon.Hashtable prop = new ExitGames.Client.Photon.Hashtable();
-			prop.Add(RoomProperty.PlayersIDs[teamPos], PhotonNetwork.player.ID.ToString());
+			prop.Add(RoomProperty.PlayersIDs[teamPos], newPlayer.ID.ToString());
 			//Name
-			prop.Add(RoomProperty.Players[teamPos], GlobalGameObject.game.userName);
+			prop.Add(RoomProperty.Players[teamPos], (string)newPlayer.customProperties["name"]);
 			//Avatar
-			prop.Add(RoomProperty.PlayersIcons[teamPos], "avatar" + GlobalGameObject.game.storeManager.AvatarIndex);
+			prop.Add(RoomProperty.PlayersIcons[teamPos], "avatar" + newPlayer.customProperties["avatarIndex"]);
 			//Prem State
-			prop.Add(RoomProperty.PlayersPremStates[teamPos], GlobalGameObject.game.storeManager.HasPremiumPack());
+			prop.Add(RoomProperty.PlayersPremStates[teamPos], (bool)newPlayer.customProperties["goldUser"]);
 			//Rank
-			prop.Add(RoomProperty.PlayersRanks[teamPos], GlobalGameObject.game.elo);
+			prop.Add(RoomProperty.PlayersRanks[teamPos], (int)newPlayer.customProperties["elo"]);
 			
 			PhotonNetwork.room.SetCustomProperties(prop);
 			
