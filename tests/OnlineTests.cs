@@ -211,6 +211,18 @@ public class OnlineTests
 	}
 
 	[Fact]
+	public void ALateJoinerWhoDropsAsHeReachesTheTableLeavesHisSeatFree()
+	{
+		// Nora joins the started game and loses her connection as the table opens, before the master seats her
+		string output = Run(Create("t_timer10") + Join(2, 2) + "player 1\ntap " + Inside + "/b_start\nwait 66\n" + Bid(10, 1, 2) + "player 3\n" + Open + "tap " + Row + "Seat3\n"
+			+ Until(1, "[1] JOINED LATE GAME and GAME STARTED", "wait 0.05\n") + "player 3\ninternet off\nwait 3\nplayer 4\n" + Open + "show " + Row + "Seat3\n", 4);
+		Assert.Contains("[1] Invoked Player Left Game", output);
+		Assert.DoesNotContain("AdjustPlayerPos", output);
+		// the master completes her seat's entry: with nobody to move out of it, the room's clean-up frees it
+		Assert.Contains("Seat3  (button)\n  l_name\n", Shows(output)[0]);
+	}
+
+	[Fact]
 	public void StartFromTheRoomThenAWrongKeedGivesTheRoundToTheAccusedTeam()
 	{
 		string output = Run(Create("t_free t_timer10") + Join(2, 2) + "player 1\ntap " + Inside + "/b_start\nwait 1\nplayer 2\nshow " + Inside + "/l_gameStarting\nwait 66\n"

@@ -395,19 +395,22 @@ public class GameNetworkManager : MonoBehaviour
 					newPos = i;
 				}
 			}
-			var oldPlayerHash = new ExitGames.Client.Photon.Hashtable();
-			oldPlayerHash.Add(RoomProperty.PlayersIDs[newPos], oldPlayer.ID.ToString());
-			oldPlayerHash.Add(RoomProperty.Players[newPos], oldPlayer.customProperties["name"].ToString());
-			oldPlayerHash.Add(RoomProperty.PlayersIcons[newPos], "avatar" + oldPlayer.customProperties["avatarIndex"]);
-			oldPlayerHash.Add(RoomProperty.PlayersPremStates[newPos], (bool)oldPlayer.customProperties["goldUser"]);
-			oldPlayerHash.Add(RoomProperty.PlayersRanks[newPos], (int)oldPlayer.customProperties["elo"]);
-			PhotonNetwork.room.SetCustomProperties(oldPlayerHash);
+			if (oldPlayer != null && newPos >= 0)
+			{
+				var oldPlayerHash = new ExitGames.Client.Photon.Hashtable();
+				oldPlayerHash.Add(RoomProperty.PlayersIDs[newPos], oldPlayer.ID.ToString());
+				oldPlayerHash.Add(RoomProperty.Players[newPos], oldPlayer.customProperties["name"].ToString());
+				oldPlayerHash.Add(RoomProperty.PlayersIcons[newPos], "avatar" + oldPlayer.customProperties["avatarIndex"]);
+				oldPlayerHash.Add(RoomProperty.PlayersPremStates[newPos], (bool)oldPlayer.customProperties["goldUser"]);
+				oldPlayerHash.Add(RoomProperty.PlayersRanks[newPos], (int)oldPlayer.customProperties["elo"]);
+				PhotonNetwork.room.SetCustomProperties(oldPlayerHash);
 
-			var playerPosHash = new ExitGames.Client.Photon.Hashtable();
-			playerPosHash.Add("TeamPosition", newPos + 1);
-			oldPlayer.SetCustomProperties(playerPosHash);
+				var playerPosHash = new ExitGames.Client.Photon.Hashtable();
+				playerPosHash.Add("TeamPosition", newPos + 1);
+				oldPlayer.SetCustomProperties(playerPosHash);
 
-			GameNetworkController.networkInstance.MyIDs[(int)oldPlayer.customProperties["TeamPosition"] - 1] = oldPlayer.ID;
+				GameNetworkController.networkInstance.MyIDs[(int)oldPlayer.customProperties["TeamPosition"] - 1] = oldPlayer.ID;
+			}
 
 			CleanUpRoomProperties();
 
