@@ -527,26 +527,26 @@ public class GameNetworkManager : MonoBehaviour
 		}
 
 
-		if (Input.GetKeyUp(KeyCode.N))
+		if (Debug.isDebugBuild && Input.GetKeyUp(KeyCode.N))
 		{
 			Debug.Log("THERE ARE " + PhotonNetwork.playerList.Length + " PLAYERS IN THE GAME!!!!!");
 			Debug.LogError((string)PhotonNetwork.room.customProperties[RoomProperty.PlayersIDs[1]]);
 		}
-		if (Input.GetKeyUp(KeyCode.D))
+		if (Debug.isDebugBuild && Input.GetKeyUp(KeyCode.D))
 			PhotonNetwork.Disconnect();
-		if (Input.GetKeyUp(KeyCode.P))
+		if (Debug.isDebugBuild && Input.GetKeyUp(KeyCode.P))
 		{
 			Debug.Log("Current player ID: " + PhotonNetwork.player.ID);
 			Debug.Log("Position Index For this player is " + PhotonNetwork.player.customProperties["TeamPosition"].ToString() + "/4");
 		}
-		if (Input.GetKeyUp(KeyCode.O))
+		if (Debug.isDebugBuild && Input.GetKeyUp(KeyCode.O))
 		{
 			foreach (PhotonPlayer p in GlobalGameObject.game.networkPlayers)
 			{
 				Debug.Log("Current players in networkPlayers ID: " + p.ID);
 			}
 		}
-		if (Input.GetKeyUp(KeyCode.S))
+		if (Debug.isDebugBuild && Input.GetKeyUp(KeyCode.S))
 		{
 			foreach (PhotonPlayer p in PhotonNetwork.playerList)
 			{

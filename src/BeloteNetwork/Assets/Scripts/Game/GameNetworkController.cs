@@ -152,7 +152,7 @@ public class GameNetworkController : MonoBehaviour
 		if (newUsScore < usScore)
 		{
 			int dValue = ((usScore - newUsScore) < 8) ? 10 : 50;
-			newUsScore += Time.fixedDeltaTime * dValue;
+			newUsScore += Time.deltaTime * dValue;
 			newUsScore = (newUsScore > usScore) ? usScore : newUsScore;
 			tableScoreText[0].text = "" + (int)newUsScore;
 		}
@@ -160,19 +160,19 @@ public class GameNetworkController : MonoBehaviour
 		{
 			int dValue = ((themScore - newThemScore) < 8) ? 10 : 50;
 			
-			newThemScore += Time.fixedDeltaTime * dValue;
+			newThemScore += Time.deltaTime * dValue;
 			newThemScore = (newThemScore > themScore) ? themScore : newThemScore;
 			tableScoreText[1].text = "" + (int)newThemScore;
 		}
 
-		if (Input.GetKeyUp(KeyCode.I))
+		if (Debug.isDebugBuild && Input.GetKeyUp(KeyCode.I))
 		{
 			foreach(var thing in PhotonNetwork.playerList)
 			{
 				Debug.LogError(thing.ID);
 			}
 		}
-		if(Input.GetKeyUp(KeyCode.S))
+		if(Debug.isDebugBuild && Input.GetKeyUp(KeyCode.S))
 		{
 			SoundManager.PlaySFX("Pass", false, 0.0F);
 		}
@@ -1075,7 +1075,7 @@ public class GameNetworkController : MonoBehaviour
 			foreach (Player player in model.players)
 			{
 				player.HasEkka = false;
-				for (int i = 0; i< player.hand.cards.Count; i++)
+				for (int i = player.hand.cards.Count - 1; i >= 0; i--)
 				{
 					CardModel card = player.Hand.getCard(i);
 					player.hand.removeCard(card);
@@ -2654,8 +2654,6 @@ public class GameNetworkController : MonoBehaviour
 		}
 		else
 		{
-			GlobalGameObject.game.analyticsManager.ViewedProfileIngame();
-			
 			foreach (PhotonPlayer player in PhotonNetwork.playerList)
 			{
 				if (player.ID == id)
