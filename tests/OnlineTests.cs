@@ -209,6 +209,47 @@ public class OnlineTests
 	}
 
 	[Fact]
+	public void AnAwayPlayerIsKickedOnceAndTheOthersTakeNoMasterAfterIt()
+	{
+		// Ali (the master), then Sami, goes to the background at his turn and comes back after it ran out: Sami (next in line), then
+		// Ali (the master) kicks him; Nora takes the master from neither
+		foreach (int p in new[] { 1, 2 })
+		{
+			string output = Run("wait 2\nplayer 1\n" + PlayNow + "wait 5\nplayer 2\n" + PlayNow + "wait 5\nplayer 3\n" + PlayNow + "wait 63\n" + Until(1, "[" + p + "]> pause",
+				Answer("Pass", 1, 2, 3) + "player " + p + "\nshow " + G + "Timers\nreact\n") + "wait 30\nplayer " + p + "\nresume\nwait 30\n", 3,
+				o => o.Contains("Card Player by") && o.Substring(o.LastIndexOf("> show")).Contains("South") ? "pause" : "wait 0.5");
+			Assert.Equal(p == 1, output.Contains("[2] I'm the new master"));
+			Assert.Contains("[3] Player Left Game", output);
+			Assert.DoesNotContain("[3] I'm the new master", output);
+		}
+	}
+
+	[Fact]
+	public void ALateJoinerOnAHumansSeatIsListedUnderHisOwnNameInTheSeatHeTakes()
+	{
+		// Sami drops and returns to his seat (its list entry is cleared 40 s after the drop); Nora joins the started game on that seat
+		string output = Run(Create("t_timer10") + Join(2, 2) + "player 1\ntap " + Inside + "/b_start\nwait 66\n" + Bid(40, 1, 2) + Until(24, "[1] Card Player by")
+			+ "player 2\ninternet off\nwait 2\ninternet on\ntap UI Root/MessagePopup(Clone)/Popup/OK\nwait 8\n" + Until(1, "[1] RECEIVED NEW DECK", Answer("Pass", 1, 2))
+			+ Bid(40, 1, 2) + Join(3, 2) + Until(2, "[1] RECEIVED NEW DECK", Answer("Pass", 1, 2)) + "player 1\nshow " + Seats + "\nplayer 4\n" + Open + "show " + Row.TrimEnd('/') + "\n", 4);
+		string[] shows = Shows(output);
+		// Nora, moved to the first free seat (West on Ali's table), is listed there, not under Ali's name
+		Assert.Contains(Named("West", "Nora"), shows[0]);
+		Assert.Contains("Seat3  (button)\n    l_name  \"Nora\"", shows[1]);
+	}
+
+	[Fact]
+	public void ALateJoinerWhoDropsAsHeReachesTheTableLeavesHisSeatFree()
+	{
+		// Nora joins the started game and loses her connection as the table opens, before the master seats her
+		string output = Run(Create("t_timer10") + Join(2, 2) + "player 1\ntap " + Inside + "/b_start\nwait 66\n" + Bid(10, 1, 2) + "player 3\n" + Open + "tap " + Row + "Seat3\n"
+			+ Until(1, "[1] JOINED LATE GAME and GAME STARTED", "wait 0.05\n") + "player 3\ninternet off\nwait 3\nplayer 4\n" + Open + "show " + Row + "Seat3\n", 4);
+		Assert.Contains("[1] Invoked Player Left Game", output);
+		Assert.DoesNotContain("AdjustPlayerPos", output);
+		// the master completes her seat's entry: with nobody to move out of it, the room's clean-up frees it
+		Assert.Contains("Seat3  (button)\n  l_name\n", Shows(output)[0]);
+	}
+
+	[Fact]
 	public void StartFromTheRoomThenAWrongKeedGivesTheRoundToTheAccusedTeam()
 	{
 		string output = Run(Create("t_free t_timer10") + Join(2, 2) + "player 1\ntap " + Inside + "/b_start\nwait 1\nplayer 2\nshow " + Inside + "/l_gameStarting\nwait 66\n"

@@ -395,19 +395,22 @@ public class GameNetworkManager : MonoBehaviour
 					newPos = i;
 				}
 			}
-			var oldPlayerHash = new ExitGames.Client.Photon.Hashtable();
-			oldPlayerHash.Add(RoomProperty.PlayersIDs[newPos], oldPlayer.ID.ToString());
-			oldPlayerHash.Add(RoomProperty.Players[newPos], oldPlayer.customProperties["name"].ToString());
-			oldPlayerHash.Add(RoomProperty.PlayersIcons[newPos], "avatar" + oldPlayer.customProperties["avatarIndex"]);
-			oldPlayerHash.Add(RoomProperty.PlayersPremStates[newPos], (bool)oldPlayer.customProperties["goldUser"]);
-			oldPlayerHash.Add(RoomProperty.PlayersRanks[newPos], (int)oldPlayer.customProperties["elo"]);
-			PhotonNetwork.room.SetCustomProperties(oldPlayerHash);
+			if (oldPlayer != null && newPos >= 0)
+			{
+				var oldPlayerHash = new ExitGames.Client.Photon.Hashtable();
+				oldPlayerHash.Add(RoomProperty.PlayersIDs[newPos], oldPlayer.ID.ToString());
+				oldPlayerHash.Add(RoomProperty.Players[newPos], oldPlayer.customProperties["name"].ToString());
+				oldPlayerHash.Add(RoomProperty.PlayersIcons[newPos], "avatar" + oldPlayer.customProperties["avatarIndex"]);
+				oldPlayerHash.Add(RoomProperty.PlayersPremStates[newPos], (bool)oldPlayer.customProperties["goldUser"]);
+				oldPlayerHash.Add(RoomProperty.PlayersRanks[newPos], (int)oldPlayer.customProperties["elo"]);
+				PhotonNetwork.room.SetCustomProperties(oldPlayerHash);
 
-			var playerPosHash = new ExitGames.Client.Photon.Hashtable();
-			playerPosHash.Add("TeamPosition", newPos + 1);
-			oldPlayer.SetCustomProperties(playerPosHash);
+				var playerPosHash = new ExitGames.Client.Photon.Hashtable();
+				playerPosHash.Add("TeamPosition", newPos + 1);
+				oldPlayer.SetCustomProperties(playerPosHash);
 
-			GameNetworkController.networkInstance.MyIDs[(int)oldPlayer.customProperties["TeamPosition"] - 1] = oldPlayer.ID;
+				GameNetworkController.networkInstance.MyIDs[(int)oldPlayer.customProperties["TeamPosition"] - 1] = oldPlayer.ID;
+			}
 
 			CleanUpRoomProperties();
 
@@ -524,26 +527,26 @@ public class GameNetworkManager : MonoBehaviour
 		}
 
 
-		if (Input.GetKeyUp(KeyCode.N))
+		if (Debug.isDebugBuild && Input.GetKeyUp(KeyCode.N))
 		{
 			Debug.Log("THERE ARE " + PhotonNetwork.playerList.Length + " PLAYERS IN THE GAME!!!!!");
 			Debug.LogError((string)PhotonNetwork.room.customProperties[RoomProperty.PlayersIDs[1]]);
 		}
-		if (Input.GetKeyUp(KeyCode.D))
+		if (Debug.isDebugBuild && Input.GetKeyUp(KeyCode.D))
 			PhotonNetwork.Disconnect();
-		if (Input.GetKeyUp(KeyCode.P))
+		if (Debug.isDebugBuild && Input.GetKeyUp(KeyCode.P))
 		{
 			Debug.Log("Current player ID: " + PhotonNetwork.player.ID);
 			Debug.Log("Position Index For this player is " + PhotonNetwork.player.customProperties["TeamPosition"].ToString() + "/4");
 		}
-		if (Input.GetKeyUp(KeyCode.O))
+		if (Debug.isDebugBuild && Input.GetKeyUp(KeyCode.O))
 		{
 			foreach (PhotonPlayer p in GlobalGameObject.game.networkPlayers)
 			{
 				Debug.Log("Current players in networkPlayers ID: " + p.ID);
 			}
 		}
-		if (Input.GetKeyUp(KeyCode.S))
+		if (Debug.isDebugBuild && Input.GetKeyUp(KeyCode.S))
 		{
 			foreach (PhotonPlayer p in PhotonNetwork.playerList)
 			{

@@ -152,7 +152,7 @@ public class GameNetworkController : MonoBehaviour
 		if (newUsScore < usScore)
 		{
 			int dValue = ((usScore - newUsScore) < 8) ? 10 : 50;
-			newUsScore += Time.fixedDeltaTime * dValue;
+			newUsScore += Time.deltaTime * dValue;
 			newUsScore = (newUsScore > usScore) ? usScore : newUsScore;
 			tableScoreText[0].text = "" + (int)newUsScore;
 		}
@@ -160,19 +160,19 @@ public class GameNetworkController : MonoBehaviour
 		{
 			int dValue = ((themScore - newThemScore) < 8) ? 10 : 50;
 			
-			newThemScore += Time.fixedDeltaTime * dValue;
+			newThemScore += Time.deltaTime * dValue;
 			newThemScore = (newThemScore > themScore) ? themScore : newThemScore;
 			tableScoreText[1].text = "" + (int)newThemScore;
 		}
 
-		if (Input.GetKeyUp(KeyCode.I))
+		if (Debug.isDebugBuild && Input.GetKeyUp(KeyCode.I))
 		{
 			foreach(var thing in PhotonNetwork.playerList)
 			{
 				Debug.LogError(thing.ID);
 			}
 		}
-		if(Input.GetKeyUp(KeyCode.S))
+		if(Debug.isDebugBuild && Input.GetKeyUp(KeyCode.S))
 		{
 			SoundManager.PlaySFX("Pass", false, 0.0F);
 		}
@@ -553,15 +553,15 @@ public class GameNetworkController : MonoBehaviour
 			}
 			
 			ExitGames.Client.Photon.Hashtable prop = new ExitGames.Client.Photon.Hashtable();
-			prop.Add(RoomProperty.PlayersIDs[teamPos], PhotonNetwork.player.ID.ToString());
+			prop.Add(RoomProperty.PlayersIDs[teamPos], newPlayer.ID.ToString());
 			//Name
-			prop.Add(RoomProperty.Players[teamPos], GlobalGameObject.game.userName);
+			prop.Add(RoomProperty.Players[teamPos], (string)newPlayer.customProperties["name"]);
 			//Avatar
-			prop.Add(RoomProperty.PlayersIcons[teamPos], "avatar" + GlobalGameObject.game.storeManager.AvatarIndex);
+			prop.Add(RoomProperty.PlayersIcons[teamPos], "avatar" + newPlayer.customProperties["avatarIndex"]);
 			//Prem State
-			prop.Add(RoomProperty.PlayersPremStates[teamPos], GlobalGameObject.game.storeManager.HasPremiumPack());
+			prop.Add(RoomProperty.PlayersPremStates[teamPos], (bool)newPlayer.customProperties["goldUser"]);
 			//Rank
-			prop.Add(RoomProperty.PlayersRanks[teamPos], GlobalGameObject.game.elo);
+			prop.Add(RoomProperty.PlayersRanks[teamPos], (int)newPlayer.customProperties["elo"]);
 			
 			PhotonNetwork.room.SetCustomProperties(prop);
 			
@@ -1075,7 +1075,7 @@ public class GameNetworkController : MonoBehaviour
 			foreach (Player player in model.players)
 			{
 				player.HasEkka = false;
-				for (int i = 0; i< player.hand.cards.Count; i++)
+				for (int i = player.hand.cards.Count - 1; i >= 0; i--)
 				{
 					CardModel card = player.Hand.getCard(i);
 					player.hand.removeCard(card);
@@ -2148,7 +2148,7 @@ public class GameNetworkController : MonoBehaviour
 				
 				int newMasterId = GetNewMasterId(id);
 				
-				if (newMasterId == PhotonNetwork.player.ID) //I will be the next master
+				if (newMasterId == PhotonNetwork.player.ID && model.currentPlayer.ID == id) //I will be the next master, the master has not kicked
 				{
 					PhotonNetwork.SetMasterClient(PhotonNetwork.player);
 					yield return new WaitForSeconds(1.5f);
@@ -2164,6 +2164,8 @@ public class GameNetworkController : MonoBehaviour
 			
 			Debug.Log("newly assigned master is away too, Will assign myself as master and then Kick Player with ID: " + id + " after 5 seconds");
 			yield return new WaitForSeconds(5f);
+			if (model.currentPlayer.ID != id || id <= 0)
+				yield break;
 			PhotonNetwork.SetMasterClient(PhotonNetwork.player);
 			yield return new WaitForSeconds(1.5f);
 			
@@ -2652,8 +2654,6 @@ public class GameNetworkController : MonoBehaviour
 		}
 		else
 		{
-			GlobalGameObject.game.analyticsManager.ViewedProfileIngame();
-			
 			foreach (PhotonPlayer player in PhotonNetwork.playerList)
 			{
 				if (player.ID == id)
