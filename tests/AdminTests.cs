@@ -5,7 +5,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue 8: ServerKiiInitialize's backend checks started from the host (--admin), and the Triangulator.
+// ServerKiiInitialize's backend checks started from the host (--admin), and the Triangulator.
 public class AdminTests
 {
 	static string Admin(string data, string script = "wait 1\nquit\n")
