@@ -1,6 +1,5 @@
 using ArabicSupport;
 using KiiCorp.Cloud.Storage;
-using System.Collections.Generic;
 using UnityEngine;
 
 public class ManualRegisterationManager : MonoBehaviour
@@ -189,7 +188,7 @@ public class ManualRegisterationManager : MonoBehaviour
                 return;
             }
 
-            PlayerPrefs.SetString("token", (string)((Dictionary<string, object>)registeredUser.GetAccessTokenDictionary())["access_token"]);
+            PlayerPrefs.SetString("token", (string)registeredUser.GetAccessTokenDictionary()["access_token"]);
             GlobalGameObject.game.email = registeredUser.Email;
             GlobalGameObject.game.kiiManager.LoadMyData();
             GlobalGameObject.game.Save();
