@@ -96,8 +96,8 @@ public class BeloteAPI
 
     public void GetLatestVersionAndNotes(MetaCallback callback)
     {
-        KiiObject test = Kii.Bucket("meta").NewKiiObject("a0");
-        test.Refresh((KiiObject refreshedObj, System.Exception e) =>
+        KiiObject meta = Kii.Bucket("meta").NewKiiObject("a0");
+        meta.Refresh((KiiObject refreshedObj, System.Exception e) =>
         {
             if (e != null)
             {
@@ -129,8 +129,8 @@ public class BeloteAPI
     }
     public void GetLeagueStats(LeagueStatusCallback callback)
     {
-        KiiObject test = Kii.Bucket("leaguesMeta").NewKiiObject("a0");
-        test.Refresh((KiiObject refreshedObj, System.Exception e) =>
+        KiiObject leaguesMeta = Kii.Bucket("leaguesMeta").NewKiiObject("a0");
+        leaguesMeta.Refresh((KiiObject refreshedObj, System.Exception e) =>
        {
            if (e != null)
            {

@@ -168,9 +168,9 @@ public class ManualRegisterationManager : MonoBehaviour
         {
             builder.SetName(username);
         }
-        KiiUser testUser = builder.Build();
+        KiiUser newUser = builder.Build();
 
-        testUser.Register(password, (registeredUser, e) =>
+        newUser.Register(password, (registeredUser, e) =>
         {
             NetworkLoadingBehaviour.Instance.EndLoading();
             //Register Failed
