@@ -7,7 +7,7 @@ using Xunit;
 using static CardColor;
 using static CardValue;
 
-// Issue 9: a game against three computer players, from the main menu's game-mode chooser, and the rules it rests on.
+// A game against three computer players, from the main menu's game-mode chooser, and the rules it rests on.
 public class OfflineGameTests
 {
 	static readonly string[] Deck = new[] { "Club", "Heart", "Diamond", "Spade" }.SelectMany(s => new[] { "7", "8", "9", "J", "Q", "K", "10", "A" }.Select(t => s + "-" + t)).ToArray();
