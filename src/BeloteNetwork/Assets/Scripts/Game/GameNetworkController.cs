@@ -795,7 +795,7 @@ public class GameNetworkController : MonoBehaviour
 	{
 		if (pcCards[player] is PlayerHandCards)
 		{
-			return pcCards[player].GetAllaGetPlayerallowedCard();
+			return pcCards[player].GetAllowedCards();
 		}
 		return null;
 	}

@@ -30,7 +30,7 @@ public abstract class HandCards : MonoBehaviour
 		}
 	}
 
-	public List<CardModel> GetAllaGetPlayerallowedCard()
+	public List<CardModel> GetAllowedCards()
 	{
 		return player.Hand.GetAllowedCards();
 	}

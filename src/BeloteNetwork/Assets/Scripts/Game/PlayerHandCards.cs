@@ -15,7 +15,7 @@ public class PlayerHandCards : HandCards
 	// caught by keed) every card can be played.
 	public override void AskUserToPlay()
 	{
-		List<CardModel> allowed = GetAllaGetPlayerallowedCard();
+		List<CardModel> allowed = GetAllowedCards();
 		for (int i = 0; i < cardObjects.Count; i++)
 		{
 			PlayerCardController controller = cardObjects[i].GetComponent<PlayerCardController>();
