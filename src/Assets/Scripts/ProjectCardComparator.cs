@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 public class ProjectCardComparator : IComparer<CardModel>
 	{
-	protected internal static ProjectCardComparator instance_Renamed = new ProjectCardComparator();
+	protected internal static ProjectCardComparator sharedInstance = new ProjectCardComparator();
 
 	private ProjectCardComparator()
 	{
@@ -23,7 +23,7 @@ public class ProjectCardComparator : IComparer<CardModel>
 
 	public static ProjectCardComparator instance()
 	{
-		return instance_Renamed;
+		return sharedInstance;
 	}
 
 	public virtual int Compare(CardModel c1, CardModel c2)

@@ -6,7 +6,7 @@ public class CardComparator : IComparer<CardModel>
     protected internal static CardColor trumpColor;
     protected internal static CardColor playedColor;
 
-    protected internal static CardComparator instance_Renamed = new CardComparator();
+    protected internal static CardComparator sharedInstance = new CardComparator();
 
     private CardComparator()
     {
@@ -16,21 +16,21 @@ public class CardComparator : IComparer<CardModel>
     {
         trumpColor = CardColor.NONE;
         playedColor = CardColor.NONE;
-        return instance_Renamed;
+        return sharedInstance;
     }
 
     public static CardComparator instance(CardColor trumpColor)
     {
         CardComparator.trumpColor = trumpColor;
         playedColor = CardColor.NONE;
-        return instance_Renamed;
+        return sharedInstance;
     }
 
     public static CardComparator instance(CardColor trumpColor, CardColor playedColor)
     {
         CardComparator.trumpColor = trumpColor;
         CardComparator.playedColor = playedColor;
-        return instance_Renamed;
+        return sharedInstance;
     }
 
     public virtual int Compare(CardModel c1, CardModel c2)
