@@ -131,32 +131,32 @@ public class CardTable
         public bool AmITheHighestColor(CardDef def)
         {
             CardColor cardColor = (CardColor)System.Enum.Parse(typeof(CardColor), def.Symbol.ToUpper());
-            CardValue cardValue = (CardValue)CardValue.SEVEN;
+            CardValue cardValue = CardValue.SEVEN;
             switch (def.Text)
             {
                 case "7":
-                    cardValue = (CardValue)CardValue.SEVEN;
+                    cardValue = CardValue.SEVEN;
                     break;
                 case "8":
-                    cardValue = (CardValue)CardValue.EIGHT;
+                    cardValue = CardValue.EIGHT;
                     break;
                 case "9":
-                    cardValue = (CardValue)CardValue.NINE;
+                    cardValue = CardValue.NINE;
                     break;
                 case "10":
-                    cardValue = (CardValue)CardValue.TEN;
+                    cardValue = CardValue.TEN;
                     break;
                 case "J":
-                    cardValue = (CardValue)CardValue.JACK;
+                    cardValue = CardValue.JACK;
                     break;
                 case "K":
-                    cardValue = (CardValue)CardValue.KING;
+                    cardValue = CardValue.KING;
                     break;
                 case "Q":
-                    cardValue = (CardValue)CardValue.QUEEN;
+                    cardValue = CardValue.QUEEN;
                     break;
                 case "A":
-                    cardValue = (CardValue)CardValue.ACE;
+                    cardValue = CardValue.ACE;
                     break;
 
             }
