@@ -39,10 +39,8 @@ public class ConsoleController : InterfaceController
     {
         get
         {
-            string name = "";
             view.askUserName();
-            name = "Player South";
-            return name;
+            return "Player South";
         }
     }
 
