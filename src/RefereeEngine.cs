@@ -225,16 +225,16 @@ public class RefereeEngine  {
         {
             if (takerScore < opponentScore)
             {
-                ourRoundedSum = (myTeam == takerTeam) ? 0 : 152;
-                theirRoundedSum = (myTeam != takerTeam) ? 0 : 152;
+                ourRoundedSum = (myTeam == takerTeam) ? 0 : FINAL_SCORE;
+                theirRoundedSum = (myTeam != takerTeam) ? 0 : FINAL_SCORE;
                 takerTeam.addScore(0);
-                opponentTeam.addScore(152);
+                opponentTeam.addScore(FINAL_SCORE);
             }
             else
             {
-                ourRoundedSum = (myTeam == takerTeam) ? 152 : 0;
-                theirRoundedSum = (myTeam != takerTeam) ? 152 : 0;
-                takerTeam.addScore(152);
+                ourRoundedSum = (myTeam == takerTeam) ? FINAL_SCORE : 0;
+                theirRoundedSum = (myTeam != takerTeam) ? FINAL_SCORE : 0;
+                takerTeam.addScore(FINAL_SCORE);
                 opponentTeam.addScore(0);
             }
             Debug.Log("Gahwa condition $#^@%&#&!#$&!#$&@!");
@@ -488,16 +488,16 @@ public class RefereeEngine  {
         {
             if (takerScore < opponentScore)
             {
-                ourRoundedSum = (myTeam == takerTeam) ? 0 : 152;
-                theirRoundedSum = (myTeam != takerTeam) ? 0 : 152;
+                ourRoundedSum = (myTeam == takerTeam) ? 0 : FINAL_SCORE;
+                theirRoundedSum = (myTeam != takerTeam) ? 0 : FINAL_SCORE;
                 takerTeam.addScore(0);
-                opponentTeam.addScore(152);
+                opponentTeam.addScore(FINAL_SCORE);
             }
             else
             {
-                ourRoundedSum = (myTeam == takerTeam) ? 152 : 0;
-                theirRoundedSum = (myTeam != takerTeam) ? 152 : 0;
-                takerTeam.addScore(152);
+                ourRoundedSum = (myTeam == takerTeam) ? FINAL_SCORE : 0;
+                theirRoundedSum = (myTeam != takerTeam) ? FINAL_SCORE : 0;
+                takerTeam.addScore(FINAL_SCORE);
                 opponentTeam.addScore(0);
             }
             Debug.Log("Gahwa condition (cheat) $#^@%&#&!#$&!#$&@!");
@@ -555,7 +555,7 @@ public class RefereeEngine  {
 
     public void RoundUpScores(ref int takerScore, ref int opponentScore)
     {
-        int trumpedColor = model.trumpColor != CardColor.NONE ? 6 : 5;
+        int roundUpThreshold = model.trumpColor != CardColor.NONE ? 6 : 5;
         int teamScoreFraction = GetFraction(takerScore);
         int opponentTeamScoreFraction = GetFraction(opponentScore);
         Debug.Log("Taker fraction " + teamScoreFraction);
@@ -563,7 +563,7 @@ public class RefereeEngine  {
 
         if (teamScoreFraction != opponentTeamScoreFraction)
         {
-            if (teamScoreFraction > trumpedColor)
+            if (teamScoreFraction > roundUpThreshold)
             {
                 takerScore = takerScore + (10 - teamScoreFraction);
             }
@@ -571,7 +571,7 @@ public class RefereeEngine  {
             {
                 takerScore = takerScore - (teamScoreFraction);
             }
-            if (opponentTeamScoreFraction > trumpedColor)
+            if (opponentTeamScoreFraction > roundUpThreshold)
             {
                 opponentScore = opponentScore + (10 - opponentTeamScoreFraction);
             }
