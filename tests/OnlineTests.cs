@@ -12,7 +12,7 @@ using Xunit;
 using static CardColor;
 using static CardValue;
 
-// Issue 7: online play, several players' clients in one run (Ali = player 1, Sami = 2, Nora = 3, Huda = 4), from the start:
+// Online play, several players' clients in one run (Ali = player 1, Sami = 2, Nora = 3, Huda = 4), from the start:
 // the rooms screen, play now, games between people. Deals are random: players take the turned-up card, pass on Sun and
 // double, and their turn timers play their cards.
 public class OnlineTests
@@ -124,7 +124,6 @@ public class OnlineTests
 		Assert.EndsWith("l_name  \"Saloon\"\n", shows[2]);
 	}
 
-	// issue 21, finds 23 and 15
 	[Fact]
 	public void AJoinableSearchKeepsTheListWholeAndAGoneRoomsSeatSaysSo()
 	{
@@ -139,7 +138,7 @@ public class OnlineTests
 		Assert.Contains("l_message  \"" + ArabicFixer.Fix("هذه الغرفة لم تعد موجودة") + "\"", shows[1]);
 	}
 
-	// issue 21, find 24: the rooms screen's Next button (wired in the scene file) pages the rooms with a free seat (a fifth player, new)
+	// the rooms screen's Next button (wired in the scene file) pages the rooms with a free seat (a fifth player, new)
 	[Fact]
 	public void NextListsTheFollowingRoomsWithAFreeSeat()
 	{
