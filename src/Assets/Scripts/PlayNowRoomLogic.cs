@@ -254,7 +254,7 @@ public class PlayNowRoomLogic : MonoBehaviour
         if (GlobalGameObject.game.isPlayNowGame)
         {
             Debug.Log("OnPhotonCreateRoomFailed INVOKED &#$*^@&@%*&#$^(*#$*&#@$^&@#$^!#*&@$*%@&@&");
-            if ((string)codeAndMsg[0].ToString() == "32765" || (string)codeAndMsg[0].ToString() == "32766" || (string)codeAndMsg[0].ToString() == "32758")
+            if (codeAndMsg[0].ToString() == "32765" || codeAndMsg[0].ToString() == "32766" || codeAndMsg[0].ToString() == "32758")
             {
                 if (!IsInvoking("DelayedJoinLobby"))
                     Invoke("DelayedJoinLobby", 0.5f);
@@ -267,7 +267,7 @@ public class PlayNowRoomLogic : MonoBehaviour
         if (GlobalGameObject.game.isPlayNowGame)
         {
             Debug.Log("OnPhotonJoinRoomFailed INVOKED &#$*^@&@%*&#$^(*#$*&#@$^&@#$^!#*&@$*%@&@&");
-            if ((string)codeAndMsg[0].ToString() == "32765" || (string)codeAndMsg[0].ToString() == "32766" || (string)codeAndMsg[0].ToString() == "32758")
+            if (codeAndMsg[0].ToString() == "32765" || codeAndMsg[0].ToString() == "32766" || codeAndMsg[0].ToString() == "32758")
             {
                 if (!IsInvoking("DelayedJoinLobby"))
                     Invoke("DelayedJoinLobby", 0.5f);
