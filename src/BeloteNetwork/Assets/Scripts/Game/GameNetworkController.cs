@@ -3694,8 +3694,8 @@ public class GameNetworkController : MonoBehaviour
 	{
 		Player player = playerById[myId];
 		
-		usScore = (int)referee.GetCardStackScore(model.getTeam(player), model.TrumpColor);
-		themScore = (int)referee.GetCardStackScore(model.getTeam(model.getNextPlayer(player)), model.TrumpColor);
+		usScore = referee.GetCardStackScore(model.getTeam(player), model.TrumpColor);
+		themScore = referee.GetCardStackScore(model.getTeam(model.getNextPlayer(player)), model.TrumpColor);
 	}
 	
 	public virtual void ResetScores()
