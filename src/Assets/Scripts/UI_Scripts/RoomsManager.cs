@@ -298,8 +298,6 @@ public class RoomsManager : MonoBehaviour
 
     public void CreateRoom()
     {
-        bool cp = true;
-
         if (!PhotonNetwork.insideLobby ||
             !GlobalGameObject.game.photonManager.connected ||
             Application.internetReachability == NetworkReachability.NotReachable ||
@@ -325,8 +323,8 @@ public class RoomsManager : MonoBehaviour
 
         roomOptions.customRoomProperties.Add("C3", 0);
         roomOptions.customRoomProperties.Add("GS", false);
-        roomOptions.customRoomProperties.Add("C4", IfFreeUserCreateRoom == cp ? roomsPasswordInput[1].value : roomsPasswordInput[0].value);
-        if (IfFreeUserCreateRoom == cp)
+        roomOptions.customRoomProperties.Add("C4", IfFreeUserCreateRoom == true ? roomsPasswordInput[1].value : roomsPasswordInput[0].value);
+        if (IfFreeUserCreateRoom == true)
         {
             // Normal user input
             roomOptions.customRoomProperties.Add("C6", PlaySystemOptions[2].value ? Enums.PlaySystem.free : Enums.PlaySystem.Restricted);
