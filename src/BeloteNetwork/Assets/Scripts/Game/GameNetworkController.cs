@@ -167,9 +167,9 @@ public class GameNetworkController : MonoBehaviour
 
 		if (Debug.isDebugBuild && Input.GetKeyUp(KeyCode.I))
 		{
-			foreach(var thing in PhotonNetwork.playerList)
+			foreach(var player in PhotonNetwork.playerList)
 			{
-				Debug.LogError(thing.ID);
+				Debug.LogError(player.ID);
 			}
 		}
 		if(Debug.isDebugBuild && Input.GetKeyUp(KeyCode.S))
@@ -3816,12 +3816,12 @@ public class GameNetworkController : MonoBehaviour
 		
 		nGui.StopTimer(pcCards[model.currentPlayer].handCardPosition);
 		
-		foreach (int x in ids)
+		foreach (int id in ids)
 		{
-			foreach (CardModel y in playerById[x].hand.cards)
+			foreach (CardModel card in playerById[id].hand.cards)
 			{
 				
-				model.getTeam(playerById[1]).cardStack.cards.Add(y);
+				model.getTeam(playerById[1]).cardStack.cards.Add(card);
 			}
 		}
 		FinishRound();
@@ -4224,17 +4224,17 @@ public class GameNetworkController : MonoBehaviour
 	
 	private bool IsMasterAlone()
 	{
-		int nnn = 0;
+		int humans = 0;
 		
-		foreach(int test in ids)
+		foreach(int id in ids)
 		{
-			if(test > 0)
+			if(id > 0)
 			{
-				nnn++;
+				humans++;
 			}
 		}
 		
-		if(nnn > 1)
+		if(humans > 1)
 		{
 			return false;
 		}
