@@ -481,9 +481,9 @@ public class GameNetworkController : MonoBehaviour
 		}
 	}
 	
-	private HandCards CreateHandCards(bool type)
+	private HandCards CreateHandCards(bool isHuman)
 	{
-		if (type) return Instantiate(playerGameObject).GetComponent<PlayerHandCards>();
+		if (isHuman) return Instantiate(playerGameObject).GetComponent<PlayerHandCards>();
 		ComputerHandCards comp = Instantiate(computerGameObject).GetComponent<ComputerHandCards>();
 		comp.difficulty = GetAIForDifficulty(HandCardPosition.NONE);
 		return comp;
@@ -2291,7 +2291,7 @@ public class GameNetworkController : MonoBehaviour
 			int cardsNumber = model.CurrentPlayer.Hand.Size;
 			
 			//Ekka 2arib zay basra
-			int numOfBots = 0;
+			int numOfHumans = 0;
 			
 			
 			if (cardsNumber == 6 && cheatingAllowed)
@@ -2363,12 +2363,12 @@ public class GameNetworkController : MonoBehaviour
 					{
 						if( id > 0) 
 						{
-							numOfBots++;
+							numOfHumans++;
 						}
 						
 					}
 					
-					if(numOfBots < PhotonNetwork.playerList.Length)
+					if(numOfHumans < PhotonNetwork.playerList.Length)
 					{
 						foreach(PhotonPlayer listener in PhotonNetwork.playerList)
 						{
