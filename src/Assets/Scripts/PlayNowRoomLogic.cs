@@ -215,9 +215,9 @@ public class PlayNowRoomLogic : MonoBehaviour
             PhotonNetwork.room.SetCustomProperties(props);
 
             //----- Set his teamPosition
-            Hashtable roomprops = new Hashtable();
-            roomprops.Add("TeamPosition", position + 1);
-            PhotonNetwork.player.SetCustomProperties(roomprops);
+            Hashtable positionProps = new Hashtable();
+            positionProps.Add("TeamPosition", position + 1);
+            PhotonNetwork.player.SetCustomProperties(positionProps);
 
             GlobalGameObject.game.joinedLateGame = true;
         }
