@@ -167,9 +167,9 @@ public class GameNetworkController : MonoBehaviour
 
 		if (Debug.isDebugBuild && Input.GetKeyUp(KeyCode.I))
 		{
-			foreach(var thing in PhotonNetwork.playerList)
+			foreach(var player in PhotonNetwork.playerList)
 			{
-				Debug.LogError(thing.ID);
+				Debug.LogError(player.ID);
 			}
 		}
 		if(Debug.isDebugBuild && Input.GetKeyUp(KeyCode.S))
@@ -481,9 +481,9 @@ public class GameNetworkController : MonoBehaviour
 		}
 	}
 	
-	private HandCards CreateHandCards(bool type)
+	private HandCards CreateHandCards(bool isHuman)
 	{
-		if (type) return Instantiate(playerGameObject).GetComponent<PlayerHandCards>();
+		if (isHuman) return Instantiate(playerGameObject).GetComponent<PlayerHandCards>();
 		ComputerHandCards comp = Instantiate(computerGameObject).GetComponent<ComputerHandCards>();
 		comp.difficulty = GetAIForDifficulty(HandCardPosition.NONE);
 		return comp;
@@ -2291,7 +2291,7 @@ public class GameNetworkController : MonoBehaviour
 			int cardsNumber = model.CurrentPlayer.Hand.Size;
 			
 			//Ekka 2arib zay basra
-			int numOfBots = 0;
+			int numOfHumans = 0;
 			
 			
 			if (cardsNumber == 6 && cheatingAllowed)
@@ -2363,12 +2363,12 @@ public class GameNetworkController : MonoBehaviour
 					{
 						if( id > 0) 
 						{
-							numOfBots++;
+							numOfHumans++;
 						}
 						
 					}
 					
-					if(numOfBots < PhotonNetwork.playerList.Length)
+					if(numOfHumans < PhotonNetwork.playerList.Length)
 					{
 						foreach(PhotonPlayer listener in PhotonNetwork.playerList)
 						{
@@ -3694,8 +3694,8 @@ public class GameNetworkController : MonoBehaviour
 	{
 		Player player = playerById[myId];
 		
-		usScore = (int)referee.GetCardStackScore(model.getTeam(player), model.TrumpColor);
-		themScore = (int)referee.GetCardStackScore(model.getTeam(model.getNextPlayer(player)), model.TrumpColor);
+		usScore = referee.GetCardStackScore(model.getTeam(player), model.TrumpColor);
+		themScore = referee.GetCardStackScore(model.getTeam(model.getNextPlayer(player)), model.TrumpColor);
 	}
 	
 	public virtual void ResetScores()
@@ -3816,12 +3816,12 @@ public class GameNetworkController : MonoBehaviour
 		
 		nGui.StopTimer(pcCards[model.currentPlayer].handCardPosition);
 		
-		foreach (int x in ids)
+		foreach (int id in ids)
 		{
-			foreach (CardModel y in playerById[x].hand.cards)
+			foreach (CardModel card in playerById[id].hand.cards)
 			{
 				
-				model.getTeam(playerById[1]).cardStack.cards.Add(y);
+				model.getTeam(playerById[1]).cardStack.cards.Add(card);
 			}
 		}
 		FinishRound();
@@ -4224,17 +4224,17 @@ public class GameNetworkController : MonoBehaviour
 	
 	private bool IsMasterAlone()
 	{
-		int nnn = 0;
+		int humans = 0;
 		
-		foreach(int test in ids)
+		foreach(int id in ids)
 		{
-			if(test > 0)
+			if(id > 0)
 			{
-				nnn++;
+				humans++;
 			}
 		}
 		
-		if(nnn > 1)
+		if(humans > 1)
 		{
 			return false;
 		}
