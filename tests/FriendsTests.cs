@@ -7,7 +7,7 @@ using System.Threading;
 using ArabicSupport;
 using Xunit;
 
-// Issue 6: friends, notifications, gifts, leaderboards, teams and the level selection, from the start with two players
+// Friends, notifications, gifts, leaderboards, teams and the level selection, from the start with two players
 // (Ali = player 1, Sara = player 2; Omar signed up but away). The game's server code is not rebuilt: what it would have
 // stored (friendships, notification records, Ali's level 10) is written into the cloud stand-in's data before the run,
 // and what it would push is sent to the user's topic at that point of the script.

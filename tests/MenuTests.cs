@@ -8,7 +8,7 @@ using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
 
-// Issue 3: the start and the menu screens' jobs, run from the host's start by typed commands.
+// The start and the menu screens' jobs, run from the host's start by typed commands.
 public class MenuTests
 {
 	const string M = "UI Root/Menus/MainMenu/", R = "UI Root/ManualRegisteration/", Msg = "show UI Root/MessagePopup(Clone)/messageLbl\ntap UI Root/MessagePopup(Clone)/Popup/OK\nwait 0.5\n";
@@ -220,7 +220,7 @@ public class MenuTests
 		Assert.NotEqual("not a save", File.ReadAllText(save));
 	}
 
-	// the connection drops in the menu, then a claim fails: its own message only, no rooms' connection message (issue 21, find 11)
+	// the connection drops in the menu, then a claim fails: its own message only, no rooms' connection message
 	[Fact]
 	public void ALoadingNotForTheRoomsEndsWithoutTheRoomsConnectionMessage()
 	{
@@ -238,7 +238,7 @@ public class MenuTests
 		Assert.Contains("##### Failed to register user", GameRun.Script("wait 1", null, 1, "--offline"));
 	}
 
-	// a cloud call that fails with no internet answers once: not tried again, no rank request instead (issue 24: 6, 16, 20)
+	// a cloud call that fails with no internet answers once: not tried again, no rank request instead
 	[Fact]
 	public void FailedCloudCallsAnswerOnce()
 	{
@@ -258,7 +258,7 @@ public class MenuTests
 		Assert.Single(KiiCloud.ServerCodeCalls, c => c.Entry == "getPlayerRank");
 	}
 
-	// a saved token the cloud no longer knows (revoked): login fails once, then a new player is registered (issue 24: 8)
+	// a saved token the cloud no longer knows (revoked): login fails once, then a new player is registered
 	[Fact]
 	public void RevokedTokenRegistersANewPlayer()
 	{
