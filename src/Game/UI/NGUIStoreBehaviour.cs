@@ -43,16 +43,16 @@ public class NGUIStoreBehaviour : NGUIMenuBehaviour
 	
 	void Awake()
 	{
-        foreach (Transform dem in scrollView.transform)
+        foreach (Transform grid in scrollView.transform)
         {
-            foreach (Transform grid in dem)
+            foreach (Transform item in grid)
             {
-                Transform free = grid.Find("Buttons/Free/price");
+                Transform free = item.Find("Buttons/Free/price");
 
                 float toFloat;
                 if (free != null && float.TryParse(free.GetComponent<UILabel>().text, out toFloat))
                 {
-                    UILabel displayP = grid.Find("Buttons/Free/displayP").GetComponent<UILabel>();
+                    UILabel displayP = item.Find("Buttons/Free/displayP").GetComponent<UILabel>();
                     displayP.gameObject.SetActive(true);
                     free.gameObject.SetActive(false);
 
