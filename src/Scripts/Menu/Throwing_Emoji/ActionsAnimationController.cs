@@ -218,12 +218,12 @@ public class ActionsAnimationController : MonoBehaviour
                 TempSprite.enabled = false;
             }
 
-            GameObject test = GameObject.Instantiate(Actions[0].sprite02.transform.gameObject);
-            test.transform.SetParent(TempSprite.transform.parent);
-            test.transform.localPosition = MapHandPositions[Actions[0].To];
-            test.transform.rotation = Actions[0].sprite02.transform.rotation;
-            test.transform.localScale = Actions[0].sprite02.transform.localScale;
-            test.SetActive(true);
+            GameObject secondSprite = GameObject.Instantiate(Actions[0].sprite02.transform.gameObject);
+            secondSprite.transform.SetParent(TempSprite.transform.parent);
+            secondSprite.transform.localPosition = MapHandPositions[Actions[0].To];
+            secondSprite.transform.rotation = Actions[0].sprite02.transform.rotation;
+            secondSprite.transform.localScale = Actions[0].sprite02.transform.localScale;
+            secondSprite.SetActive(true);
 
             EventDelegate del = new EventDelegate(Notify02);
 
@@ -254,7 +254,7 @@ public class ActionsAnimationController : MonoBehaviour
             }
 
             Debug.Log(Actions.Count);
-            Destroy(test);
+            Destroy(secondSprite);
             StartCoroutine(FinishedThrowingCurrentEmoji());
         }
     }
@@ -263,13 +263,13 @@ public class ActionsAnimationController : MonoBehaviour
     {
         if (Actions[0].Sprite03 != null)
         {
-            GameObject test02 = GameObject.Instantiate(Actions[0].Sprite03.transform.gameObject);
+            GameObject thirdSprite = GameObject.Instantiate(Actions[0].Sprite03.transform.gameObject);
             SoundManager.PlaySFX(Actions[0].ThirdSpriteSound);
-            test02.transform.SetParent(TempSprite.transform.parent);
-            test02.transform.localPosition = MapHandPositions[Actions[0].To];
-            test02.transform.localScale = new Vector3(1, 1, 1);
+            thirdSprite.transform.SetParent(TempSprite.transform.parent);
+            thirdSprite.transform.localPosition = MapHandPositions[Actions[0].To];
+            thirdSprite.transform.localScale = new Vector3(1, 1, 1);
 
-            test02.SetActive(true);
+            thirdSprite.SetActive(true);
 
             UITweener[] tweeners = Actions[0].Sprite03.GetComponents<UITweener>();
             if (tweeners.Length > 0)
@@ -287,7 +287,7 @@ public class ActionsAnimationController : MonoBehaviour
                 yield return null;
             }
 
-            Destroy(test02);
+            Destroy(thirdSprite);
 
         }
 
