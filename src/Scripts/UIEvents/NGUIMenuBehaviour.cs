@@ -54,7 +54,7 @@ public abstract class NGUIMenuBehaviour : MonoBehaviour {
             EventDelegate del = null;
             del = new EventDelegate(delegate
             {
-               TweenAlpha tween2 =  TweenAlpha.Begin(this.gameObject, 0f, 0f);
+               TweenAlpha.Begin(this.gameObject, 0f, 0f);
                this.gameObject.SetActive(false);
                         if (callback != null)
                         {
