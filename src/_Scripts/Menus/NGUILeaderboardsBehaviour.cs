@@ -280,8 +280,8 @@ public class NGUILeaderboardsBehaviour : MonoBehaviour
         label.text = name;
         
         //premium
-        GameObject x = cur.Find("avatarFrame/s_gold").gameObject;
-        if (x!=null) x.SetActive(_isPremium);
+        GameObject premiumMark = cur.Find("avatarFrame/s_gold").gameObject;
+        if (premiumMark!=null) premiumMark.SetActive(_isPremium);
         
         EloRank r = game.GetEloRank(rank);
         //rank
