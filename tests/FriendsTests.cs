@@ -78,12 +78,15 @@ public class FriendsTests
 	public void FriendListShowsOnlineFriendsFirstAndRemovesAFriend()
 	{
 		string output = Run(Cloud((my, n) => Befriend(my, Omar, Sara)), "wait 6", "call NGUIMainBehaviour.OpenFriendInvite", "wait 1", "show " + Friends, "show UI Root/Menus/MainMenu/onlineFriends",
-			"tap " + Friends + "/1-Omar/Buttons/remove", "wait 0.5", "tap UI Root/ConfirmationPopup(Clone)/Yes", "wait 1", "show " + Friends);
+			"tap " + Friends + "/1-Omar/Buttons/remove", "wait 0.5", "tap UI Root/ConfirmationPopup(Clone)/Yes", "wait 3", "show " + Friends);
 		Assert.Contains("\n  0-Sara\n    FriendID  \"8HXZJY\"\n    labels\n      Name  \"Sara\"\n      Description  \"LVL. 1\"\n    avatar  [avatar0] (button)\n    online  [online]\n", output);
 		Assert.Matches("\n  1-Omar\n(    .*\n)*?    avatar .*\n    Buttons", output);
 		Assert.Contains("onlineFriends  \"1 online\"", output);
 		Assert.Contains("server code removeFriend {\"friendId\":\"user00003\"} by user00001", KiiCloud.FormatServerCodeCalls());
 		Assert.DoesNotContain("Omar", After(output, "show " + Friends));
+		// past the 2.5 s online refresh: the removed row is no longer walked, and Sara keeps her online dot
+		Assert.Contains("    online  [online]\n", After(output, "show " + Friends));
+		Assert.DoesNotContain("NullReferenceException", output);
 	}
 
 	[Fact]

@@ -333,6 +333,10 @@ public class NGUIFriendBehaviour : MonoBehaviour
                         NetworkLoadingBehaviour.Instance.EndLoading();
                         if (response.error == null) {
                             game.friNotiManager.RemoveFriend(fri.id);
+                            onlineDots.Remove(onlineDotsDict[fri.id]);
+                            onlineDotsDict.Remove(fri.id);
+                            inviteBtns.Remove(inviteBtnsDict[fri.id]);
+                            inviteBtnsDict.Remove(fri.id);
                             Destroy (container.gameObject);
                             grid.enabled = true;
                         } else {
